@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using WmsCircle.DataPack;
+using WmsCircle.DataPack.Login;
+using WmsCircle.DataPack.Delivery;
+using WmsCircle.DataPack.Operation;
+using WmsCircle.DataPack.System;
+using WmsCircle.Entity;
+using WmsCircle.Enums;
+using WmsCircle.Messaging;
+using WmsCircle.Config;
+
+namespace WmsServer.Core;
+
+/// <summary>
+/// Process-wide session data shared by all screens. Fields written from connection callbacks run on
+/// a different thread than the UI that reads them.
+/// </summary>
+public static class UApp
+{
+    public static MenuType CurrentMenuType = MenuType.Unknown;
+    public static Heartbeat Heartbeat = new Heartbeat();
+    public static LoginResult LoginResult = new LoginResult();
+    /// <summary>
+    /// Fields without an initializer stay null until the matching server result or login sets them.
+    /// </summary>
+    public static LoginRequest LoginRequest;
+    public static OperationStatusResult OperationStatusResult;
+    public static List<PodLayoutLayersColor> PodLayoutLayersColors;
+    public static List<UserConfig> UserConfigs;
+    public static Dictionary<int, Menu> Menus;
+    public static Dictionary<int, TaskStatus> TaskStatusMap = new Dictionary<int, TaskStatus>();
+    public static Dictionary<int, List<StationGroup>?>? StationGroups;
+    public static List<DeliveryType>? DeliveryTypes;
+    public static Dictionary<OrderType, TaskTypeDefaultPrintTemplate> PrintTemplateMap = new();
+
+
+    /// <summary>
+    /// Returns the status strings in the dictionary's enumeration order, with one entry per map
+    /// value.
+    /// </summary>
+    public static List<string> GetTaskStatus()
+    {
+        var list = new List<string>();
+        foreach (var t in TaskStatusMap.Values)
+        {
+            list.Add(t.Status);
+        }
+
+        return list;
+    }
+
+    /// <summary>
+    /// An unknown work type or missing data returns a new empty list. A key present with a null
+    /// value returns null.
+    /// </summary>
+    public static List<StationGroup> GetStationGroups(OrderType workTypeId)
+    {
+        if (StationGroups != null && StationGroups.TryGetValue((int)workTypeId, out var list))
+        {
+            return list;
+        }
+
+        return new List<StationGroup>();
+    }
+
+    
+    public static void NavUserControl(UserControlView userControlView,object? obj =null)
+    {
+        MApp.Send(new NavUserControl(userControlView,obj));
+    }
+    
+    public static string GetDeliveryPrintTemplate()
+    {
+        return WmsConfig.GetDeliveryPrintTemplate();
+    }
+
+    public static string GetReceivePrintTemplate()
+    {
+        return WmsConfig.GetReceivePrintTemplate();
+    }
+
+    public static string GetCycleCountPrintTemplate()
+    {
+        return WmsConfig.GetCycleCountPrintTemplate();
+    }
+
+    public static int GetProdBasicTypesOfRack()
+    {
+        return WmsConfig.GetProdBasicTypesOfRack();
+    }
+}

@@ -1,0 +1,56 @@
+using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+using CommunityToolkit.Mvvm.ComponentModel;
+using WmsStationUI.ViewModels;
+using System;
+
+namespace WmsStationUI.Converters;
+
+/// <summary>
+/// Maps a view model to a page by name, so that WmsStationUI.ViewModels.Stock.ListViewModel
+/// resolves to WmsStationUI.Pages.Stock.List.
+/// </summary>
+public class ViewLocator : IDataTemplate
+{
+    public Control? Build(object? param)
+    {
+        if (param is null)
+            return null;
+
+        // The page name is the type name with "ViewModel" removed wherever it appears.
+        var name = param.GetType().Name.Replace("ViewModel", "");
+        var subNameSpacePath = param.GetType().FullName!
+            .Replace("WmsStationUI.ViewModels.", "")
+            .Replace(param.GetType().Name,"")   
+            .Replace(".", "");
+        var lastName = "";
+        if (string.IsNullOrEmpty(subNameSpacePath))
+        {
+             lastName = "WmsStationUI.Pages." + name;
+            
+        }
+        else
+        {
+             lastName = "WmsStationUI.Pages." + subNameSpacePath + "."+name;
+        }
+        // Type.GetType with a bare name searches only the calling assembly and core library, so
+        // pages must live in this assembly.
+        var type = Type.GetType(lastName);
+
+
+
+        if (type != null)
+        {
+            return (Control)Activator.CreateInstance(type)!;
+        }
+        return new TextBlock { Text = "Not Found: " + name };
+    }
+
+    /// <summary>
+    /// Accepts every data object, so any unmapped model shows the "Not Found" text.
+    /// </summary>
+    public bool Match(object? data)
+    {
+        return true;
+    }
+}

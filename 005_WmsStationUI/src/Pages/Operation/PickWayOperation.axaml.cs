@@ -1,0 +1,18 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Markup.Xaml;
+
+namespace WmsStationUI.Pages.Operation
+{
+    public partial class PickWayOperation : UserControl
+    {
+        /// <summary>
+        /// Placeholder page; its markup holds only a fixed welcome text.
+        /// </summary>
+        public PickWayOperation()
+        {
+            InitializeComponent();
+        }
+    }
+}

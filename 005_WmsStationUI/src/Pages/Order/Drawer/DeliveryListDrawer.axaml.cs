@@ -1,0 +1,18 @@
+using Avalonia.Controls;
+using CommunityToolkit.Mvvm.Input;
+using Ursa.Common;
+using Ursa.Controls;
+using WmsStationUI.ViewModels.Order.Drawer;
+
+namespace WmsStationUI.Pages.Order.Drawer;
+
+public partial class DeliveryListDrawer : UserControl
+{
+    /// <summary>
+    /// Compiled bindings in the layout expect a DeliveryListDrawerViewModel as DataContext.
+    /// </summary>
+    public DeliveryListDrawer()
+    {
+        InitializeComponent();
+    }
+}

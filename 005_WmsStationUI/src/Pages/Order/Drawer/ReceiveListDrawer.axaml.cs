@@ -1,0 +1,13 @@
+using Avalonia.Controls;
+using WmsLocalization.Assets;
+
+namespace WmsStationUI.Pages.Order.Drawer;
+
+public partial class ReceiveListDrawer : UserControl
+{
+    public ReceiveListDrawer()
+    {
+        // Loads the XAML layout; without it the drawer shows nothing.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace  WmsStationUI.Pages.Order;
+
+public partial class ReceiveItemDetails : UserControl
+{
+    public ReceiveItemDetails()
+    {
+        // Builds the tab and receiving panel from markup; without it the view stays empty.
+        InitializeComponent();
+    }
+}

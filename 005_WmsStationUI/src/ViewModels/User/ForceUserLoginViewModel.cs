@@ -1,0 +1,93 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using System;
+using System.Windows.Input;
+using WmsCircle.DataPack;
+using WmsCircle.DataPack.Login;
+using WmsCircle.Enums;
+using WmsCircle.Messaging;
+using WmsLocalization.Assets;
+using WmsServer.Core;
+using WmsServer.Utils;
+using WmsStationUI.Pages.Base;
+using WmsStationUI.Pages.User;
+
+namespace WmsStationUI.ViewModels.User
+{
+    public partial class ForceUserLoginViewModel : BaseUIViewModel<ForceUserLogin>
+    {
+        [ObservableProperty]
+        private string _onlineIpAddress;
+
+        [ObservableProperty]
+        private string _selfIpAddress;
+        [ObservableProperty]
+        private bool _isRequestLoading;
+
+        public ICommand RequestForceLoginCommand { get; }
+        public ICommand CloseApplicationCommand { get; }
+        public ICommand CopyIpToClipboardCommand { get; }
+        public ICommand CopyRequestToClipboardCommand { get; }
+        private LoginResult loginResult;
+        public ForceUserLoginViewModel()
+        {
+            RequestForceLoginCommand = new RelayCommand(RequestForceLoginCommand_handler);
+            CloseApplicationCommand = new RelayCommand(CloseApplicationCommand_handler);
+            CopyRequestToClipboardCommand = new RelayCommand<string>(CopyRequestToClipboardCommand_handler);
+            CopyIpToClipboardCommand = new RelayCommand<string>(CopyIpToClipboardCommand_handler);
+        }
+        private void LoginComplete_handler(object sender, object e)
+        {
+            MApp.Send(new LoginSuccessState(UApp.LoginResult));
+            ToastUtils.ShowSuccess(UApp.LoginResult.Result);
+        }
+
+        private void WebSocket_LoginResult(object sender, LoginResultMessage e)
+        {
+            LoginResult Result = e.GetData();
+            // The outer status decides success or warning. UApp.LoginResult is replaced only when
+            // the inner result is also LoginSucceed. Other successful replies still show a success
+            // toast.
+            if (e.result.Equals(ResultStatus.Succeed.ToString()))
+            {
+                if (Result.Result.Equals(StationTaskStatus.LoginSucceed.ToString()))
+                {
+                    UApp.LoginResult = Result;
+                }
+                ToastUtils.ShowSuccess(Result.Result);
+            }
+            else
+            {
+                ToastUtils.ShowWarning(Result.Result);
+            }
+        }
+        private void CopyIpToClipboardCommand_handler(string obj) => CopyToClipboard(obj);
+
+        private void CopyRequestToClipboardCommand_handler(string parm) => CopyToClipboard(parm);
+
+        private void CloseApplicationCommand_handler() => SystemUtils.Shutdown();
+
+        private void RequestForceLoginCommand_handler()
+        {
+            // Does nothing while ButtonLoading.isUse() is true.
+            if (ButtonLoading.isUse()) return;
+            // Sets the force flag on the shared login request before navigating back to the Login
+            // view.
+            UApp.LoginRequest.Force = 1;
+            IsRequestLoading = true;
+            UApp.NavUserControl(UserControlView.Login);
+        }
+
+        public override void OnLoaded()
+        {
+            base.OnLoaded();
+            // Control.Tag must hold a LoginResult. Otherwise the `as` yields null and reading
+            // SelfSessionId throws.
+            loginResult = Control.Tag as LoginResult;
+            SelfIpAddress = loginResult.SelfSessionId;
+            // When there is no online session, the UnAssign text is shown in place of an id.
+            OnlineIpAddress = loginResult.OnlineSessionId == null ? ResLanguage.UnAssign : loginResult.OnlineSessionId;
+        }
+
+    }
+}

@@ -1,0 +1,14 @@
+using WmsCircle.Server;
+
+namespace WmsStationUI.Desktop.Service;
+
+public class DesktopPermissionService : IPermissionService
+{
+  /// <summary>
+  /// Desktop has no runtime permission model, so every request reports Unknown without prompting.
+  /// </summary>
+  public Task<PermissionStatus> RequestPermissionAsync(string permission)
+  {
+    return Task.FromResult(PermissionStatus.Unknown);
+  }
+}
