@@ -20,11 +20,11 @@ public abstract class AlpacaPrintService : IWmsPrintService
         _discoveredBluetoothPrinter = discoveredBluetoothPrinter;
 
         // A scan that finds nothing keeps the previous list, so printers that went offline can
-        // still show.
+        // still show. A copy is kept, since the discovery clears its own list at the next scan.
         _discoveredNetworkPrinter.Register((sender, list) =>
         {
             if (list.Count > 0)
-                _networkPrinterHosts = list;
+                _networkPrinterHosts = list.ToList();
         });
         // Starts empty so callers never get null before the first scan reports.
         _networkPrinterHosts = [];
