@@ -37,7 +37,7 @@ public class PrinterDiscoveryTests : IDisposable
 
     private static async Task<List<PrinterItem>> Scan(IDiscoveredNetworkPrinter discovery)
     {
-        var found = new TaskCompletionSource<List<PrinterItem>>();
+        var found = new TaskCompletionSource<List<PrinterItem>>(TaskCreationOptions.RunContinuationsAsynchronously);
         discovery.Register((sender, list) => found.TrySetResult(list.ToList()));
         discovery.StartDiscovery();
         return await found.Task.WaitAsync(TimeSpan.FromSeconds(10));
@@ -68,7 +68,7 @@ public class PrinterDiscoveryTests : IDisposable
             """);
         Environment.SetEnvironmentVariable("WMS_STANDIN_BLE_DEVICES", _file);
         var reports = new List<(object Sender, PrinterItem Item)>();
-        var ended = new TaskCompletionSource();
+        var ended = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         var discovery = new DiscoveredBluetoothPrinter();
         discovery.Register((sender, item) =>
         {

@@ -48,10 +48,10 @@ public static class NApp
         Logger.Debug("Init");
 
         // Fixed handlers that copy server results into the shared session state in UApp.
-        _connectManager.Register(MessageType.HeartBeatResult, HeartBeatHandler);
-        _connectManager.Register(MessageType.OperationStatusResult,OperatorStatusResultHandler);
-        _connectManager.Register(MessageType.LayoutLayerResult, PodLayoutLayerHandler);
-        _connectManager.Register(MessageType.UserConfigLoadResult,UserConfigHandler);
+        _connectManager.Register(MessageType.HEARTBEAT, HeartBeatHandler);
+        _connectManager.Register(MessageType.OPERATION_STATUS_REQUEST,OperatorStatusResultHandler);
+        _connectManager.Register(MessageType.POST_POD_LAYOUT_LAYER_COLOR, PodLayoutLayerHandler);
+        _connectManager.Register(MessageType.POST_USER_CONFIG,UserConfigHandler);
     }
 
     public static void StartConnectToWms()
@@ -115,7 +115,7 @@ public static class NApp
             Logger.Debug($"Device network state {_isConnectedNetwork}->{conn}");
             _isConnectedNetwork = conn;
             OnNetworkState?.Invoke(null,
-                new ConnectingState(_isConnectedNetwork ? ConnectState.ConnectStatus : ConnectState.OnError,
+                new ConnectingState(_isConnectedNetwork ? ConnectState.Connected : ConnectState.Fail,
                     _isConnectedNetwork ? ResLanguage.Connected : ResLanguage.Disconnected));
             // Any change in either direction closes an open socket. Only an open socket is closed;
             // otherwise this does nothing.

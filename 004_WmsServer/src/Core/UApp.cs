@@ -17,7 +17,7 @@ namespace WmsServer.Core;
 /// </summary>
 public static class UApp
 {
-    public static MenuType CurrentMenuType = MenuType.Unknown;
+    public static MenuType CurrentMenuType = MenuType.NONE;
     public static Heartbeat Heartbeat = new Heartbeat();
     public static LoginResult LoginResult = new LoginResult();
     /// <summary>
@@ -28,7 +28,7 @@ public static class UApp
     public static List<PodLayoutLayersColor> PodLayoutLayersColors;
     public static List<UserConfig> UserConfigs;
     public static Dictionary<int, Menu> Menus;
-    public static Dictionary<int, TaskStatus> TaskStatusMap = new Dictionary<int, TaskStatus>();
+    public static Dictionary<int, WmsCircle.Entity.TaskStatus> TaskStatusMap = new Dictionary<int, WmsCircle.Entity.TaskStatus>();
     public static Dictionary<int, List<StationGroup>?>? StationGroups;
     public static List<DeliveryType>? DeliveryTypes;
     public static Dictionary<OrderType, TaskTypeDefaultPrintTemplate> PrintTemplateMap = new();

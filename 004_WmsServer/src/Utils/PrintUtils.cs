@@ -64,7 +64,7 @@ public static class PrintUtils
     /// </summary>
     public static void InitPrintTemplate()
     {
-        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DefaultCountOrderPrintTask, out var printObj))
+        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out var printObj))
         {
             CreatePrintDeliveryImage(new DeliveryOrderCompletePrintData()
             {
@@ -179,12 +179,12 @@ public static class PrintUtils
     /// </summary>
     private static string CreatePrintDeliveryImage(DeliveryOrderCompletePrintData data)
     {
-        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DefaultCountOrderPrintTask, out var printObj))
+        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out var printObj))
         {
             LoadDeliveryPrintTemplateFromData(printObj);
         }
 
-        if (canvasPanelTemplates.TryGetValue(OrderType.DefaultCountOrderPrintTask, out var templateData))
+        if (canvasPanelTemplates.TryGetValue(OrderType.DELIVERY, out var templateData))
         {
             // Maps each property name of the print data to its string value, with null becoming
             // empty. Template Bind keys must match these names exactly, since the lookup is
@@ -291,7 +291,7 @@ public static class PrintUtils
     /// </summary>
     private static void LoadDeliveryPrintTemplateFromData(TaskTypeDefaultPrintTemplate templateData)
     {
-        if (!canvasPanelTemplates.ContainsKey(OrderType.DefaultCountOrderPrintTask))
+        if (!canvasPanelTemplates.ContainsKey(OrderType.DELIVERY))
         {
             var dataTemplate = new PrintTemplateData
             {
@@ -439,6 +439,6 @@ public static class PrintUtils
         canvas.UpdateLayout();
         // Add throws if the key already exists. The ContainsKey check in the caller prevents that
         // on repeat calls.
-        canvasPanelTemplates.Add(OrderType.DefaultCountOrderPrintTask, templateCanvasItem);
+        canvasPanelTemplates.Add(OrderType.DELIVERY, templateCanvasItem);
     }
 }

@@ -41,7 +41,7 @@ public static class ToastUtils
     public static void Show(string message, NotificationType notificationType = NotificationType.Information)
     {
         // In toast mode the notification manager is ignored even when it is set.
-        if (ToastType == ToastType.Toast)
+        if (ToastType == ToastType.WindowToast)
         {
             ToastManager?.Show(new Toast(message));
             return;
@@ -52,7 +52,7 @@ public static class ToastUtils
 
     public static void ShowInfo(string message)
     {
-        if (ToastType == ToastType.Toast)
+        if (ToastType == ToastType.WindowToast)
         {
             ToastManager?.Show(new Toast(message));
             return;
@@ -88,7 +88,7 @@ public static class ToastUtils
     
     private static void ShowSuccessOnUiThread(string message)
     {
-        if (ToastType == ToastType.Toast)
+        if (ToastType == ToastType.WindowToast)
         {
             ToastManager?.Show(new Toast(message), NotificationType.Success);
             return;
@@ -120,7 +120,7 @@ public static class ToastUtils
     
     private static void ShowWarningOnUiThread(string message)
     {
-        if (ToastType == ToastType.Toast)
+        if (ToastType == ToastType.WindowToast)
         {
             ToastManager?.Show(new Toast(message), NotificationType.Warning);
             return;
@@ -151,7 +151,7 @@ public static class ToastUtils
     
     private static void ShowErrorOnUiThread(string message)
     {
-        if (ToastType == ToastType.Toast)
+        if (ToastType == ToastType.WindowToast)
         {
             ToastManager?.Show(new Toast(message), NotificationType.Error);
             return;

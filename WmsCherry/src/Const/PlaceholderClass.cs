@@ -1,0 +1,8 @@
+namespace WmsCherry.Const;
+
+/// <summary>
+/// Empty class; the namespace holds no other types.
+/// </summary>
+public class PlaceholderClass
+{
+}

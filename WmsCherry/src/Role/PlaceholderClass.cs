@@ -1,0 +1,8 @@
+namespace WmsCherry.Role;
+
+/// <summary>
+/// Empty class; the namespace holds no other types.
+/// </summary>
+public class PlaceholderClass
+{
+}

@@ -1,0 +1,132 @@
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using CommunityToolkit.Mvvm.ComponentModel;
+using Newtonsoft.Json.Linq;
+using WmsCircle.DataPack;
+using WmsCircle.DataPack.Login;
+using WmsCircle.DataPack.System;
+using WmsCircle.Server;
+using WmsServer.Config;
+using WmsServer.Core;
+using WmsServer.Core.WebSocket;
+using WmsServer.Utils;
+using Xunit;
+
+namespace WmsStation.Tests;
+
+/// <summary>
+/// NApp connected, as the program starts it, to a loopback peer that plays the server.
+/// </summary>
+public sealed class ConnectedApp : IDisposable
+{
+    public readonly LoopbackPeer Peer = new();
+    private readonly string _dir = Directory.CreateTempSubdirectory("wms-napp").FullName;
+
+    private class Device : IDeviceUtils, INetworkState
+    {
+        public string GetDeviceId() => "00AA11BB22CC";
+        public string GetLocalIp() => "127.0.0.1";
+        public bool IsWiFiConnected() => false;
+        public bool IsEthernetConnected() => true;
+        public bool IsNetworkConnected() => true;
+    }
+
+    public ConnectedApp()
+    {
+        File.WriteAllText(Path.Combine(_dir, "config.json"),
+            $$"""{"ServerUrl":"127.0.0.1","ServerPort":{{Peer.Port}},"StationType":"DELIVERY","StationGroupId":1}""");
+        ConfigUtils.Register(new ConfigManager(Path.Combine(_dir, "config.json"), Path.Combine(_dir, "license.json"),
+            Path.Combine(_dir, "appcache.json")));
+        var device = new Device();
+        SystemUtils.Register(device, device);
+        NApp.Init();
+        NApp.ResetConnectUrl();
+        NApp.StartConnectToWms();
+        Peer.Connected.Task.Wait(TimeSpan.FromSeconds(10));
+    }
+
+    public void Dispose()
+    {
+        NApp.Destroy();
+        Peer.Dispose();
+    }
+}
+
+public class ConnectionTests(ConnectedApp app) : IClassFixture<ConnectedApp>
+{
+    private class Screen : ObservableObject
+    {
+    }
+
+    private static string Reply(string messageType, string data) =>
+        $$"""{"msgId":"1","result":"SUCCESS","isZip":0,"messageType":"{{messageType}}","data":{{data}}}""";
+
+    [Fact]
+    public async Task RequestIsSentAndItsReplyReachesTheRegisteredHandler()
+    {
+        var reply = new TaskCompletionSource<DeviceRoleMessage>(TaskCreationOptions.RunContinuationsAsynchronously);
+        NApp.Register<DeviceRoleMessage>((sender, message) => reply.TrySetResult(message));
+
+        NApp.SendMessage(MessageType.USER_DEVICE_START, new DeviceStartRequest("00AA11BB22CC", "127.0.0.1"));
+        var sent = JObject.Parse(await app.Peer.Next("USER_DEVICE_START"));
+        Assert.Equal("00AA11BB22CC", (string)sent["data"]!["DeviceId"]);
+        Assert.False(string.IsNullOrEmpty((string)sent["msgId"]));
+
+        await app.Peer.Send(Reply("USER_DEVICE_START", """{"DeviceId":"00AA11BB22CC","IsActive":1}"""));
+        var message = await reply.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal(1, message.GetData().IsActive);
+    }
+
+    [Fact]
+    public async Task MalformedMessagesAreDroppedAndTheNextStillArrives()
+    {
+        var reply = new TaskCompletionSource<DeviceRoleMessage>(TaskCreationOptions.RunContinuationsAsynchronously);
+        NApp.Register<DeviceRoleMessage>(MessageType.USER_DEVICE_APPLY, (sender, message) => reply.TrySetResult(message));
+
+        await app.Peer.Send("not json at all");
+        await app.Peer.Send("""{"messageType":"NO_SUCH_TYPE","data":{}}""");
+        await app.Peer.Send(Reply("USER_DEVICE_APPLY", """{"IsActive":2}"""));
+
+        var message = await reply.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal(2, message.GetData().IsActive);
+    }
+
+    [AvaloniaFact]
+    public async Task RecipientHandlersRunOnTheUiThreadUntilUnRegistered()
+    {
+        var first = new Screen();
+        var second = new Screen();
+        var firstCalls = new List<bool>();
+        var secondCalls = 0;
+        NApp.Register<HeartbeatMessage>(first, (sender, message) => firstCalls.Add(Dispatcher.UIThread.CheckAccess()));
+        NApp.Register<HeartbeatMessage>(second, (sender, message) => secondCalls++);
+
+        await app.Peer.Send(Reply("HEARTBEAT", """{"PauseStatus":0}"""));
+        await Until(() => secondCalls == 1);
+        NApp.UnRegister(first);
+        await app.Peer.Send(Reply("HEARTBEAT", """{"PauseStatus":1}"""));
+        await Until(() => secondCalls == 2);
+
+        Assert.Equal([true], firstCalls);
+        NApp.UnRegister(second);
+    }
+
+    private static async Task Until(Func<bool> done)
+    {
+        for (var i = 0; i < 200 && !done(); i++)
+        {
+            await Task.Delay(25);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public async Task SendingWhileClosedDoesNotThrow()
+    {
+        var manager = new ConnectManager();
+        await manager.SendMessageAsync(null, new MessageRequest(MessageType.HEARTBEAT));
+        manager.ResetConnectUrl("ws://127.0.0.1:1/station");
+        await manager.CloseAsync();
+        Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, manager.State);
+    }
+}

@@ -1,0 +1,85 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading.Channels;
+
+namespace WmsStation.Tests;
+
+/// <summary>
+/// Plays the server's part over a loopback WebSocket: keeps the last client that connected, hands
+/// out what it sends and sends it raw text.
+/// </summary>
+public sealed class LoopbackPeer : IDisposable
+{
+    private readonly HttpListener _listener = new();
+    private WebSocket _client;
+    public readonly Channel<string> Received = Channel.CreateUnbounded<string>();
+    public readonly TaskCompletionSource Connected = new(TaskCreationOptions.RunContinuationsAsynchronously);
+    public int Port { get; }
+
+    public LoopbackPeer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        _listener.Prefixes.Add($"http://127.0.0.1:{Port}/");
+        _listener.Start();
+        _ = AcceptLoop();
+    }
+
+    private async Task AcceptLoop()
+    {
+        while (_listener.IsListening)
+        {
+            try
+            {
+                var context = await _listener.GetContextAsync();
+                _client = (await context.AcceptWebSocketAsync(null)).WebSocket;
+                Connected.TrySetResult();
+                _ = ReadLoop(_client);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+        }
+    }
+
+    private async Task ReadLoop(WebSocket socket)
+    {
+        var buffer = new byte[65536];
+        while (socket.State == WebSocketState.Open)
+        {
+            try
+            {
+                var result = await socket.ReceiveAsync(buffer, CancellationToken.None);
+                if (result.MessageType == WebSocketMessageType.Close) return;
+                await Received.Writer.WriteAsync(Encoding.UTF8.GetString(buffer, 0, result.Count));
+            }
+            catch (Exception)
+            {
+                return;
+            }
+        }
+    }
+
+    public Task Send(string text) =>
+        _client.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None);
+
+    /// <summary>
+    /// The next text the client sent whose messageType is the given one.
+    /// </summary>
+    public async Task<string> Next(string messageType)
+    {
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+        while (true)
+        {
+            var text = await Received.Reader.ReadAsync(timeout.Token);
+            if (text.Contains($"\"messageType\":\"{messageType}\"")) return text;
+        }
+    }
+
+    public void Dispose() => _listener.Close();
+}
