@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Versioning;
 using Avalonia;
+using Avalonia.Dialogs;
 using WmsStationUI.Desktop.Service;
 
 namespace WmsStationUI.Desktop;

@@ -19,6 +19,9 @@ namespace Ursa.Controls
     public enum DialogMode { None, Info, Warning, Error, Question, Success }
 
     public enum DialogButton { None, OK, OKCancel, YesNo, YesNoCancel }
+
+    /// <summary>The footer button that closed a ShowModal dialog; None when it was closed otherwise.</summary>
+    public enum DialogResult { None, OK, Cancel, Yes, No }
 }
 
 namespace Irihi.Avalonia.Shared.Contracts

@@ -36,7 +36,18 @@ for (var i = 0; i < args.Length; i++)
 url = url.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)[0];
 seed = Path.GetFullPath(seed ?? StandInState.DefaultSeedPath);
 
-await using var server = await StandInServer.StartAsync(url, seed);
+StandInState state;
+try
+{
+    state = StandInState.Load(seed);
+}
+catch (Exception e) when (e is IOException or InvalidDataException or Newtonsoft.Json.JsonException)
+{
+    Console.Error.WriteLine($"Cannot load the seed {seed}: {e.Message}");
+    return 1;
+}
+
+await using var server = await StandInServer.StartAsync(url, state);
 Console.WriteLine($"WMS server stand-in: {server.StationUrl}?stationType=..&session=..  (seed {seed}; Ctrl+C stops)");
 await server.WaitForShutdownAsync();
 return 0;

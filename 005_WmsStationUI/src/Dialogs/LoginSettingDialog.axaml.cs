@@ -5,17 +5,8 @@ using Avalonia.Markup.Xaml;
 
 namespace WmsStationUI.Dialogs;
 
-public class LoginSettingDialog : UserControl
+public partial class LoginSettingDialog : UserControl
 {
     public LoginSettingDialog() => 
         this.InitializeComponent();
-
-    [ExcludeFromCodeCoverage]
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.0.2.0")]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-            AvaloniaXamlLoader.Load(this);
-        
-    }
 }

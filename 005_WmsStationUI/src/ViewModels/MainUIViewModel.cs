@@ -54,7 +54,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         MApp.RegisterUI<LicenseInvalid>(this, LicenseInvalid_handler);
         MApp.Register<AppClose>(this,CloseApplicationCommand_handler);
                 
-        NApp.Register(NEventType.OnConnectStatus, WmsWebSocket_ConnectStatus);
+        NApp.Register(NEventType.ConnectStatus, WmsWebSocket_ConnectStatus);
         NApp.Register<DeviceRoleMessage>(DeviceRoleMessage_handler);
         NApp.Register<SystemLicenseItemMessage>(SystemLicenseItemMessage_handler);
         NApp.Register<ConfigItemsMessage>(Config_ApiResultEvent);
@@ -81,6 +81,8 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                 UpdateInitLoading(@$"{ResLanguage.MqServerStatusWarning} [{msg.WarningCode}]");
             });
         }
+        // The consumer check is the last before the server configuration, whose reply ends start-up.
+        NApp.SendMessage(MessageType.SERVER_GET_CONFIG_REQUEST);
     }
 
     private void NavUserControl_handler(ObservableObject recipient, NavUserControl message)
@@ -114,7 +116,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
             WmsConfig.LoadConfig(configs);
             Dispatcher.UIThread.Post(() =>
             {
-                Control.LoadUserControl(UserControlView.Home);
+                Control.LoadUserControl(UserControlView.UserLogin);
             });
         }
     }
@@ -127,7 +129,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         var firstControl= Control.MainPanel.Children[0];
         if(firstControl is UserLogin) return;
         if (firstControl is LicenseInfo) return;
-        Control.LoadUserControl(UserControlView.LicenseExpired);
+        Control.LoadUserControl(UserControlView.LicenseInfo);
     }
 
     /// <summary>
@@ -158,13 +160,13 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
             if (Control.MainPanel.Children.Count == 0) return;
             var firstControl= Control.MainPanel.Children[0];
             if(firstControl is UserLogin) return;
-            // The startup path runs unless LoginResult.Result equals the LOGIN_OUT name. In that
+            // The startup path runs unless LoginResult.Result equals the LOGIN_SUCCESS name. In that
             // case connection changes go to the overlay dialog instead.
-            if (string.IsNullOrEmpty(UApp.LoginResult.Result)||!UApp.LoginResult.Result.Equals(StationTaskStatus.LOGIN_OUT.ToString()))
+            if (string.IsNullOrEmpty(UApp.LoginResult.Result)||!UApp.LoginResult.Result.Equals(StationTaskStatus.LOGIN_SUCCESS.ToString()))
             {
                 if (!(firstControl is InitLoading))
                 {
-                    Control.LoadUserControl(UserControlView.WmsServerDisconnect);
+                    Control.LoadUserControl(UserControlView.InitLoading);
                 }
                 // Read again because LoadUserControl may have replaced the first child.
                 firstControl=Control.MainPanel.Children[0];
@@ -173,25 +175,26 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                     (firstControl as InitLoading)!.UpdateConnectStateStart(e.State);
                     // On connect the device identifies itself, and the loading text moves on to
                     // the role check.
-                    if (e.State == ConnectState.CONNECT)
+                    if (e.State == ConnectState.Connected)
                     {
                         var deviceStartMessage =new DeviceStartRequest(SystemUtils.GetDeviceId(), SystemUtils.GetLocalIp(),
                             VersionUtils.GetMainVersion(), SystemUtils.GetOsLanguage(),
                             SystemUtils.GetOsName(),
                             SystemUtils.GetOsVersion());
-                        NApp.SendMessage(MessageType.DeviceLogin, deviceStartMessage);
+                        NApp.SendMessage(MessageType.USER_DEVICE_START, deviceStartMessage);
                         UpdateInitLoading(ResLanguage.CheckDeviceRoleTips);
                     }
                 }
             }
             else
             {
-                if (e.State != ConnectState.CONNECT)
+                if (e.State != ConnectState.Connected)
                 {
                     // One dialog per outage: the first failure opens it, and later states only
                     // update the existing view model.
                     if (_netStatusDialogViewModel ==null)
                     {
+                        _cancellationTokenSource = new CancellationTokenSource();
                         _netStatusDialogViewModel=new NetStatusDialogViewModel();
                         ShowConnectIsErrorDialog();
                     }
@@ -199,7 +202,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                     {
                         _netStatusDialogViewModel.UpdateConnectState(e.State);
                     }
-                }else if (e.State == ConnectState.CONNECT)
+                }else if (e.State == ConnectState.Connected)
                 {
                     if (_netStatusDialogViewModel!=null)
                     {
@@ -213,7 +216,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                     // reconnecting.
                     if (UApp.LoginRequest != null)
                     {
-                        NApp.SendMessage(MessageType.LOGIN_REQUEST, UApp.LoginRequest);
+                        NApp.SendMessage(MessageType.RE_LOGIN, UApp.LoginRequest);
                     }
                 }
             }
@@ -240,7 +243,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         // cancellation. Either way navigation then goes to Home.
         await OverlayDialog.ShowCustomModal<NetStatusDialog, NetStatusDialogViewModel, object>(_netStatusDialogViewModel!,
             options: modalOption,cancellationToken:_cancellationTokenSource.Token);
-        UApp.NavUserControl(UserControlView.Home);
+        UApp.NavUserControl(UserControlView.UserLogin);
     }
     
     private void DeviceNetworkState_handler(ObservableObject recipient, DeviceNetworkState message)
@@ -261,7 +264,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         {
             if (firstControl is DeviceNoNetwork)
             {
-                Control.LoadUserControl(UserControlView.WmsServerDisconnect);
+                Control.LoadUserControl(UserControlView.InitLoading);
             }
         }
     }
@@ -278,13 +281,13 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
             {
                 Dispatcher.UIThread.Post(() =>
                 {
-                    Control.LoadUserControl(UserControlView.LicenseExpired);
+                    Control.LoadUserControl(UserControlView.LicenseInfo);
                 });
             }
             else
             {
                 // A valid licence moves the chain on to the message-queue consumer check.
-                NApp.SendMessage(MessageType.GetMqConsumerConfig);
+                NApp.SendMessage(MessageType.MQ_SERVER_STATUS);
                 Dispatcher.UIThread.Post(() =>
                 {
                     UpdateInitLoading(ResLanguage.CheckConfigTips);
@@ -295,7 +298,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         {
             Dispatcher.UIThread.Post(() =>
             {
-                Control.LoadUserControl(UserControlView.LicenseExpired);
+                Control.LoadUserControl(UserControlView.LicenseInfo);
             });
         }
     }
@@ -312,7 +315,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
             {
                 Dispatcher.UIThread.Post(() =>
                 {
-                    Control.LoadUserControl(UserControlView.DeviceActive);
+                    Control.LoadUserControl(UserControlView.DeviceLock);
                 });
            
                 return;
@@ -340,12 +343,12 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                     {
                         Dispatcher.UIThread.Post(() =>
                         {
-                            Control.LoadUserControl(UserControlView.VersionError);
+                            Control.LoadUserControl(UserControlView.VersionUpdate);
                         });
                     }
                     else
                     {
-                        NApp.SendMessage(MessageType.SystemLicenseItem);
+                        NApp.SendMessage(MessageType.SERVER_SYSTEM_LICENSE);
                         Dispatcher.UIThread.Post(() =>
                         {
                             UpdateInitLoading(ResLanguage.CheckLicenseTips);
@@ -355,7 +358,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                 }
                 else
                 {
-                    NApp.SendMessage(MessageType.SystemLicenseItem);
+                    NApp.SendMessage(MessageType.SERVER_SYSTEM_LICENSE);
                     Dispatcher.UIThread.Post(() =>
                     {
                         UpdateInitLoading(ResLanguage.CheckLicenseTips);
@@ -368,7 +371,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         {
             Dispatcher.UIThread.Post(() =>
             {
-                Control.LoadUserControl(UserControlView.LicenseExpired);
+                Control.LoadUserControl(UserControlView.LicenseInfo);
             });
         }
     }

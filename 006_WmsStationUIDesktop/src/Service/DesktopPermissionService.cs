@@ -5,10 +5,10 @@ namespace WmsStationUI.Desktop.Service;
 public class DesktopPermissionService : IPermissionService
 {
   /// <summary>
-  /// Desktop has no runtime permission model, so every request reports Unknown without prompting.
+  /// Desktop has no runtime permission model, so every request reports Granted without prompting.
   /// </summary>
   public Task<PermissionStatus> RequestPermissionAsync(string permission)
   {
-    return Task.FromResult(PermissionStatus.Unknown);
+    return Task.FromResult(PermissionStatus.Granted);
   }
 }

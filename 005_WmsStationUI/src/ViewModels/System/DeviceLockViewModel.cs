@@ -51,14 +51,14 @@ public partial class DeviceLockViewModel : BaseUIViewModel<DeviceLock>
         if (requestResult.IsActive > 0)
         {
             // 向设备服务器发送激活指令
-            NApp.SendMessage(MessageType.ApplyLicenseRequest_4);
+            NApp.SendMessage(MessageType.SERVER_SYSTEM_LICENSE);
             // 提示激活成功
             Dispatcher.UIThread.Post(ToastUtils.ShowSuccess);
             // 发送设备信息到服务器
             DeviceStartRequest infoRequest = new DeviceStartRequest(SystemUtils.GetDeviceId(), SystemUtils.GetLocalIp());
             // Sent after the activation request, so the server learns the device's id and IP once
             // it is active.
-            NApp.SendMessage(MessageType.DeviceStart_0x9, infoRequest);
+            NApp.SendMessage(MessageType.USER_DEVICE_START, infoRequest);
         }
     }
 
@@ -85,18 +85,18 @@ public partial class DeviceLockViewModel : BaseUIViewModel<DeviceLock>
         {
             // Desktop and mobile use different loading controls; other platforms start none, but
             // the request is still sent.
-            if (WApp.CurrentPlatform == OsPlatform.Window || WApp.CurrentPlatform == OsPlatform.Linux)
+            if (WApp.CurrentPlatform == OsPlatform.Windows || WApp.CurrentPlatform == OsPlatform.Linux)
             {
                 ButtonLoading.StartTaskAfter10S(Control.ApplyDeviceRequest);
             }
-            else if (WApp.CurrentPlatform == OsPlatform.Android || WApp.CurrentPlatform == OsPlatform.IOS)
+            else if (WApp.CurrentPlatform == OsPlatform.Android || WApp.CurrentPlatform == OsPlatform.Ios)
             {
                 ButtonLoading.StartTaskAfter10S(Control.ApplyDeviceRequest2);
             }
 
             // Sends the same id and IP that OnLoaded shows on screen.
             DeviceApplyRequest request = new DeviceApplyRequest(SystemUtils.GetDeviceId(), SystemUtils.GetLocalIp(), 1);
-            NApp.SendMessage(MessageType.ApplyDeviceRequest_8, request);
+            NApp.SendMessage(MessageType.USER_DEVICE_APPLY, request);
         }
     }
 

@@ -2,6 +2,9 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using WmsCherry.BaseModel;
+using WmsCircle.DataPack;
+using WmsServer.Core;
+using WmsServer.Utils;
 using WmsStationUI.Pages.System;
 
 namespace WmsStationUI.ViewModels.System;
@@ -9,7 +12,7 @@ namespace WmsStationUI.ViewModels.System;
 public partial class LicenseInfoViewModel : BaseViewModel<LicenseInfo>
 {
     /// <summary>
-    /// Shown on the licence page; nothing in this class sets it.
+    /// This device's id, shown on the licence page.
     /// </summary>
     [ObservableProperty] private string _currentServerDeviceId;
     public ICommand CopyServerDeviceIdToClipboardCommand { get; }
@@ -17,21 +20,26 @@ public partial class LicenseInfoViewModel : BaseViewModel<LicenseInfo>
 
     public LicenseInfoViewModel()
     {
-        // Both commands are bound here, but their handlers currently do nothing.
         CopyServerDeviceIdToClipboardCommand = new RelayCommand<string>(CopyServerDeviceIdToClipboardCommand_Handler);
         RequestWmsDevicePermissionCommand = new RelayCommand(RequestWmsDevicePermissionCommand_Handler);
     }
 
+    /// <summary>
+    /// Asks the server for the licence again, as the activation page does.
+    /// </summary>
     private void RequestWmsDevicePermissionCommand_Handler()
     {
+        NApp.SendMessage(MessageType.SERVER_SYSTEM_LICENSE);
     }
 
     private void CopyServerDeviceIdToClipboardCommand_Handler(string obj)
     {
+        CopyToClipboard(obj);
     }
 
     public override void OnLoaded()
     {
         base.OnLoaded();
+        CurrentServerDeviceId = SystemUtils.GetDeviceId();
     }
 }

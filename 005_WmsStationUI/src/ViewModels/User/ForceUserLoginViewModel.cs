@@ -48,9 +48,9 @@ namespace WmsStationUI.ViewModels.User
             // The outer status decides success or warning. UApp.LoginResult is replaced only when
             // the inner result is also LoginSucceed. Other successful replies still show a success
             // toast.
-            if (e.result.Equals(ResultStatus.Succeed.ToString()))
+            if (e.result.Equals(ResultStatus.SUCCESS.ToString()))
             {
-                if (Result.Result.Equals(StationTaskStatus.LoginSucceed.ToString()))
+                if (Result.Result.Equals(StationTaskStatus.LOGIN_SUCCESS.ToString()))
                 {
                     UApp.LoginResult = Result;
                 }
@@ -75,7 +75,7 @@ namespace WmsStationUI.ViewModels.User
             // view.
             UApp.LoginRequest.Force = 1;
             IsRequestLoading = true;
-            UApp.NavUserControl(UserControlView.Login);
+            UApp.NavUserControl(UserControlView.UserLogin);
         }
 
         public override void OnLoaded()
