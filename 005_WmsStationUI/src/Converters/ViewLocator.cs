@@ -47,10 +47,11 @@ public class ViewLocator : IDataTemplate
     }
 
     /// <summary>
-    /// Accepts every data object, so any unmapped model shows the "Not Found" text.
+    /// Accepts view models only, so plain content such as text keeps its own template; an unmapped
+    /// view model shows the "Not Found" text.
     /// </summary>
     public bool Match(object? data)
     {
-        return true;
+        return data is ObservableObject;
     }
 }
