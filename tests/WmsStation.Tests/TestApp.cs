@@ -10,10 +10,11 @@ using Xunit;
 namespace WmsStation.Tests;
 
 /// <summary>
-/// Headless Avalonia for tests that need the UI thread.
+/// The program's App (themes, resources, view locator) on the headless platform. Its start sequence
+/// runs only under a desktop lifetime, so tests start what they need themselves.
 /// </summary>
 public class TestApp
 {
     public static AppBuilder BuildAvaloniaApp() =>
-        AppBuilder.Configure<Application>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        AppBuilder.Configure<WmsStationUI.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
 }
