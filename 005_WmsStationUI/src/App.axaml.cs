@@ -7,6 +7,7 @@ using WmsLocalization.Server;
 using WmsServer.Config;
 using WmsServer.Core;
 using WmsServer.Utils;
+using WmsStationUI.ViewModels;
 using WmsStationUI.Views;
 
 namespace WmsStationUI;
@@ -39,6 +40,12 @@ public partial class App : Application
             NApp.Init();
             NApp.ResetConnectUrl();
             desktop.MainWindow = new MainWindow();
+            var savedTheme = ((MainWindowViewModel)desktop.MainWindow.DataContext!).MainViewViewModel.Themes
+                .FirstOrDefault(t => t.Name == ConfigUtils.GetAppConfig().Theme);
+            if (savedTheme != null)
+            {
+                RequestedThemeVariant = savedTheme.Theme;
+            }
             desktop.Exit += (_, _) =>
             {
                 NApp.Destroy();

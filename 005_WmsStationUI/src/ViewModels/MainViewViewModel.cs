@@ -19,9 +19,6 @@ using WmsServer.Core.Station;
 using WmsServer.Localization;
 using WmsServer.Utils;
 using WmsStationUI.ViewModels.Home;
-using WmsStationUI.ViewModels.Operation;
-using WmsStationUI.ViewModels.Order;
-using WmsStationUI.ViewModels.OrderUnAssign;
 using WmsStationUI.ViewModels.System;
 using WmsStationUI.ViewModels.Transport;
 
@@ -39,8 +36,7 @@ public partial class MainViewViewModel : ViewModelBase
 
     public MenuViewModel Menus { get; set; } = new();
     /// <summary>
-    /// Keys are menu keys and must match MenuKey exactly, because a missing key throws in
-    /// OnNavigation.
+    /// Keys are menu keys and must match MenuKey exactly; OnNavigation ignores a missing key.
     /// </summary>
     private readonly Dictionary<string, object?> _navViewModelDictionary;
     [ObservableProperty] private ThemeItem? _selectedTheme;
@@ -74,15 +70,15 @@ public partial class MainViewViewModel : ViewModelBase
         }
         else
         {
-            // An unknown key throws rather than leaving Content unchanged.
-            throw new ArgumentOutOfRangeException(nameof(s), s, null);
+            // A key with no page leaves Content unchanged.
+            Logger.Warn("No page for menu key {0}", s);
         }
     }
 
     public override void OnLoaded()
     {
         base.OnLoaded();
-        // The dictionary must be filled before the first navigation, or the lookup throws.
+        // The dictionary must be filled before the first navigation, or the lookup finds nothing.
         AddNavViewModelDictionary();
         LoadOnNavigation();
     }
@@ -103,45 +99,8 @@ public partial class MainViewViewModel : ViewModelBase
         // groups sharing an ID also throw.
         _navViewModelDictionary.Clear();
         _navViewModelDictionary.Add("My Desktop", new StationGroupDesktopViewModel());
-        _navViewModelDictionary.Add("DeliveryList", new DeliveryListViewModel());
-        _navViewModelDictionary.Add("DeliveryItem", new DeliveryItemDetailsViewModel());
-        _navViewModelDictionary.Add("ReceiveList", new ReceiveListViewModel());
-        _navViewModelDictionary.Add("ReceiveItem", new ReceiveItemDetailsViewModel());
         _navViewModelDictionary.Add("System", new SystemAboutViewModel());
-        _navViewModelDictionary.Add("UnAssignDeliveryList", new DeliveryUnAssignListViewModel());
-        _navViewModelDictionary.Add("UnAssignDeliveryItem", new DeliveryUnAssignItemDetailsViewModel());
-        _navViewModelDictionary.Add("UnAssignReceieList", new ReceiveUnAssignListViewModel());
-        _navViewModelDictionary.Add("UnAssignReceiveItem", new ReceiveUnAssignItemDetailsViewModel());
         _navViewModelDictionary.Add("TransportModeOperation", new TransportModeOperationViewModel());
-        var deliveryGroups = UApp.GetStationGroups(OrderType.Delivery);
-        // With no groups a single unsuffixed key is used. Otherwise each group gets its own key,
-        // e.g. group 7 becomes "DeliveryOperation-7".
-        if (deliveryGroups.Count == 0)
-        {
-            _navViewModelDictionary.Add("DeliveryOperation", new DeliveryOperationViewModel());
-        }
-        else
-        {
-            foreach (var deliveryGroup in deliveryGroups)
-            {
-                _navViewModelDictionary.Add($"DeliveryOperation-{deliveryGroup.StationGroupID}",
-                    new DeliveryOperationViewModel(deliveryGroup.StationGroupID));
-            }
-        }
-        
-        var receiveGroups = UApp.GetStationGroups(OrderType.Receive);
-        if (receiveGroups.Count == 0)
-        {
-            _navViewModelDictionary.Add("ReceiveOperation", new ReceiveOperationViewModel());
-        }
-        else
-        {
-            foreach (var receiveGroup in receiveGroups)
-            {
-                _navViewModelDictionary.Add($"ReceiveOperation-{receiveGroup.StationGroupID}",
-                    new ReceiveOperationViewModel(receiveGroup.StationGroupID));
-            }
-        }
     }
     private static readonly ILogger Logger= LogManager.GetCurrentClassLogger();
 

@@ -114,10 +114,10 @@ namespace WmsStationUI.ViewModels
             {
                 if (item.Key == "DeliveryOperation")
                 {
-                    // Delivery station groups are the ones fetched with OrderType.UNK; receive
+                    // Delivery station groups are the ones fetched with OrderType.DELIVERY; receive
                     // groups use RECEIVE_IN_STORAGE.
-                    var projectList = UApp.GetStationGroups(OrderType.UNK);
-                    var receiveList = UApp.GetStationGroups(OrderType.RECEIVE_IN_STORAGE);
+                    var projectList = UApp.GetStationGroups(OrderType.DELIVERY);
+                    var receiveList = UApp.GetStationGroups(OrderType.RECEIVE);
 
                     MenuItemViewModel PMenu = null;
                     MenuItemViewModel TMenu = null;
@@ -144,8 +144,8 @@ namespace WmsStationUI.ViewModels
                             // The header and key share the StationGroupID suffix. For example,
                             // group 3 gives key "{DeliveryOperation}-3" and header
                             // "{StationGroup}-3".
-                            menuItemViewModel.MenuHeader = $"{LangKeys.StationGroup}-{project.StationGroupID}";
-                            menuItemViewModel.Key = $"{LangKeys.DeliveryOperation}-{project.StationGroupID}";
+                            menuItemViewModel.MenuHeader = $"{MenuKeys.StationGroup}-{project.StationGroupID}";
+                            menuItemViewModel.Key = $"{MenuKeys.MenuKeyDeliveryOperation}-{project.StationGroupID}";
                             // PMenu is non-null only in the both-lists case above.
                             if (PMenu != null)
                                 PMenu.Children.Add(menuItemViewModel);
@@ -157,8 +157,8 @@ namespace WmsStationUI.ViewModels
                         foreach (var receive in receiveList)
                         {
                             MenuItemViewModel receiveMenu = new();
-                            receiveMenu.MenuHeader = $"{LangKeys.StationGroup}-{receive.StationGroupID}";
-                            receiveMenu.Key = $"{LangKeys.ReceiveOperation}-{receive.StationGroupID}";
+                            receiveMenu.MenuHeader = $"{MenuKeys.StationGroup}-{receive.StationGroupID}";
+                            receiveMenu.Key = $"{MenuKeys.MenuKeyReceiveOperation}-{receive.StationGroupID}";
                             // TMenu is non-null only in the both-lists case above.
                             if (TMenu != null)
                                 TMenu.Children.Add(receiveMenu);
@@ -239,16 +239,16 @@ namespace WmsStationUI.ViewModels
                     {
                         root.Status = item.Status;
                     }
-                    // Only delivery station groups (OrderType.UNK) are appended in the role path.
+                    // Only delivery station groups (OrderType.DELIVERY) are appended in the role path.
                     // Receive groups are not added here, unlike the default set.
                     if (item.MenuKey == "DeliveryOperation")
                     {
-                        var op = UApp.GetStationGroups(OrderType.UNK);
+                        var op = UApp.GetStationGroups(OrderType.DELIVERY);
                         foreach (var link in op)
                         {
                             MenuItemViewModel menuItemViewModel = new();
-                            menuItemViewModel.MenuHeader = $"{LangKeys.StationGroup}-{link.StationGroupID}";
-                            menuItemViewModel.Key = $"{LangKeys.DeliveryOperation}-{link.StationGroupID}";
+                            menuItemViewModel.MenuHeader = $"{MenuKeys.StationGroup}-{link.StationGroupID}";
+                            menuItemViewModel.Key = $"{MenuKeys.MenuKeyDeliveryOperation}-{link.StationGroupID}";
                             root.Children.Add(menuItemViewModel);
                         }
                     }

@@ -39,8 +39,9 @@ public partial class MainUI : UserControlBase<MainUIViewModel>
         Show(page);
     }
 
-    private static Control CreatePage(UserControlView view) => view switch
+    private Control CreatePage(UserControlView view) => view switch
     {
+        UserControlView.MainView => new MainView { DataContext = NewMainViewViewModel() },
         UserControlView.UserLogin => new UserLogin(),
         UserControlView.DeviceLock => new DeviceLock(),
         UserControlView.VersionUpdate => new VersionUpdate(),
@@ -50,6 +51,16 @@ public partial class MainUI : UserControlBase<MainUIViewModel>
         UserControlView.ForceUserLogin => new ForceUserLogin(),
         _ => null
     };
+
+    /// <summary>
+    /// A fresh main view model, so its menu is built from the role menus of the login just made.
+    /// </summary>
+    private MainViewViewModel NewMainViewViewModel()
+    {
+        var window = (MainWindowViewModel)TopLevel.GetTopLevel(this)!.DataContext!;
+        window.MainViewViewModel = new MainViewViewModel();
+        return window.MainViewViewModel;
+    }
 
     private void Show(Control page)
     {

@@ -82,12 +82,12 @@ namespace WmsStationUI.ViewModels.Home
         [ObservableProperty]
         private ObservableCollection<AnnouncementItem> _announcements;
 
-        public System.Windows.Input.ICommand NavigateToReceiveCommand { get; }
-        public System.Windows.Input.ICommand NavigateToDeliveryCommand { get; }
-        public System.Windows.Input.ICommand NavigateToCycleCommand { get; }
-        public System.Windows.Input.ICommand NavigateToInventoryCommand { get; }
-        public System.Windows.Input.ICommand NavigateToOperationCommand { get; }
-        public System.Windows.Input.ICommand ViewAllRecordsCommand { get; }
+        public global::System.Windows.Input.ICommand NavigateToReceiveCommand { get; }
+        public global::System.Windows.Input.ICommand NavigateToDeliveryCommand { get; }
+        public global::System.Windows.Input.ICommand NavigateToCycleCommand { get; }
+        public global::System.Windows.Input.ICommand NavigateToInventoryCommand { get; }
+        public global::System.Windows.Input.ICommand NavigateToOperationCommand { get; }
+        public global::System.Windows.Input.ICommand ViewAllRecordsCommand { get; }
 
         /// <summary>
         /// Every property is filled synchronously before the view can bind, so bindings see values

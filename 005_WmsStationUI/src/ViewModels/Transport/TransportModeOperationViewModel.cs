@@ -139,7 +139,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
             TaskParams = new Dictionary<string, string>(),
             OrderName = Guid.NewGuid().ToString()
         };
-        NApp.SendMessage(MessageType.TransportOrderTordatra, transportOrderTordatra);
+        NApp.SendMessage(MessageType.TRANSPORT_MODE_TASK, transportOrderTordatra);
     }
 
     private void StationMessage_Handler(object sender, StationMessage e)
@@ -166,7 +166,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
     private void Timer_RequestOperation(object? state)
     {
         //获取站点组ID
-        NApp.SendMessage(MessageType.RequestStationGroupID, new StationGroupIdRequest());
+        NApp.SendMessage(MessageType.TRANSPORT_MODE_STATUS, new StationGroupIdRequest());
     }
 
     private IconButton CreateIconButton(string content, string resourceIcon)
@@ -377,10 +377,10 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
     {
         base.OnLoaded();
         Control.PodListPanel.Children.Clear();
-        NApp.SendMessage(MessageType.StationGroupID, new StationGroupIdRequest());
+        NApp.SendMessage(MessageType.GET_STATIONS, new StationGroupIdRequest());
 
         //获取接驳点
-        NApp.SendMessage(MessageType.RequestStationGroupID, new StationGroupIdRequest());
+        NApp.SendMessage(MessageType.TRANSPORT_MODE_STATUS, new StationGroupIdRequest());
         Control.StationListPanel.Children.Clear();
         Control.BotListPanel.Children.Clear();
         Control.CurrentTaskPodPanel.Children.Clear();
