@@ -48,9 +48,15 @@ public sealed class StandInState
     public List<DeliveryType> DeliveryTypes { get; set; } = new();
     public List<SeedDeliveryOrder> DeliveryOrders { get; set; } = new();
     public List<SeedReceiveOrder> ReceiveOrders { get; set; } = new();
+
+    // Transport mode (GET_STATIONS, TRANSPORT_MODE_STATUS, TRANSPORT_MODE_TASK) answers from these.
+    /// <summary>Every station of every group.</summary>
     public List<Station> Stations { get; set; } = new();
+    /// <summary>Pod layouts (PodId is a string here).</summary>
     public List<PodLayout> Pods { get; set; } = new();
+    /// <summary>Where each pod stands; StationId 0: in storage, at no station.</summary>
     public List<PodStation> PodStations { get; set; } = new();
+    /// <summary>The bots; TaskPodID 0: idle, else the pod of its current task.</summary>
     public List<BotTaskStatus> Bots { get; set; } = new();
 
     /// <summary>The seed.json copied beside the assembly.</summary>
@@ -255,6 +261,96 @@ public sealed class StandInState
                 ? ((OrderType)group.WorkTypeID).ToString()
                 : null
         };
+    }
+
+    // ---- transport mode ----
+
+    public Station FindStation(int id) => Stations.FirstOrDefault(s => s.StationID == id);
+
+    public BotTaskStatus FindBot(int id) => Bots.FirstOrDefault(b => b.BotId == id);
+
+    /// <summary>A pod is known when it has a position (PodStations) or a layout (Pods).</summary>
+    public bool PodExists(int podId) =>
+        PodStations.Any(p => p.PodId == podId) ||
+        Pods.Any(p => int.TryParse(p.PodId, out var id) && id == podId);
+
+    /// <summary>The bot whose current task moves <paramref name="podId"/>, or null.</summary>
+    public BotTaskStatus BotMoving(int podId) => Bots.FirstOrDefault(b => b.TaskPodID > 0 && b.TaskPodID == podId);
+
+    /// <summary>
+    /// The transport-mode snapshot of one station group: the pods standing at the group's stations,
+    /// every bot (bots belong to no group), and the group's maintenance flag.
+    /// </summary>
+    public TransportModeStationStatus TransportStatusOf(int stationGroupId)
+    {
+        var stationIds = Stations.Where(s => s.StationGroupId == stationGroupId).Select(s => s.StationID).ToHashSet();
+        return new TransportModeStationStatus
+        {
+            StationGroupId = stationGroupId.ToString(),
+            PodList = PodStations.Where(p => stationIds.Contains(p.StationId)).OrderBy(p => p.PodId).ToList(),
+            BotTaskStatus = Bots.OrderBy(b => b.BotId).ToList(),
+            Maintenance = StateOfStationGroup(stationGroupId).Maintenance,
+            UpdateTime = Now()
+        };
+    }
+
+    /// <summary>
+    /// Why <paramref name="order"/> cannot be taken, or null when it can: the pod, station and bot
+    /// must exist, the bot must be idle and usable, and the pod must not be moving already.
+    /// </summary>
+    public string RefuseTransport(TransportOrderTordatra order)
+    {
+        if (order == null)
+        {
+            return "No transport order";
+        }
+        if (!PodExists(order.PodId))
+        {
+            return $"Pod {order.PodId} does not exist";
+        }
+        if (FindStation(order.StationId) == null)
+        {
+            return $"Station {order.StationId} does not exist";
+        }
+        var bot = FindBot(order.BotId);
+        if (bot == null)
+        {
+            return $"Bot {order.BotId} does not exist";
+        }
+        if (bot.TaskPodID > 0)
+        {
+            return $"Bot {bot.BotId} is busy with pod {bot.TaskPodID}";
+        }
+        if (bot.IsDisabled || bot.IsShutdown)
+        {
+            return $"Bot {bot.BotId} is {(bot.IsDisabled ? "disabled" : "shut down")}";
+        }
+        var moving = BotMoving(order.PodId);
+        if (moving != null)
+        {
+            return $"Pod {order.PodId} is already being moved by bot {moving.BotId}";
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Gives the bot the task of taking the pod to the station (call after <see cref="RefuseTransport"/>
+    /// found nothing). The stand-in moves no robot: the bot stays busy with this pod from now on.
+    /// </summary>
+    public BotTaskStatus StartTransport(TransportOrderTordatra order)
+    {
+        var bot = FindBot(order.BotId);
+        var station = FindStation(order.StationId);
+        bot.TaskId = Bots.Select(b => b.TaskId).DefaultIfEmpty(0).Max() + 1;
+        bot.TaskPodID = order.PodId;
+        bot.TaskStationId = station.StationID;
+        bot.TaskDestX = station.X_Cord;
+        bot.TaskDestY = station.Y_Cord;
+        bot.TaskStatus = 1;
+        bot.IsWaitingForStation = false;
+        bot.Time = DateTimeOffset.Now.ToUnixTimeMilliseconds();
+        station.CurrentNumOfIncomingBots++;
+        return bot;
     }
 
     // ---- print templates ----

@@ -60,7 +60,7 @@ public sealed class Station : IAsyncDisposable
 
     public async Task<T> PageIs<T>() where T : Control
     {
-        await Until(() => Page is T, () => Page.GetType().Name);
+        await Until(() => Page is T { IsLoaded: true }, () => Page.GetType().Name);
         return (T)Page;
     }
 
@@ -96,14 +96,14 @@ public class StationTests
         Assert.Equal(1, station.Server.State.RoleOfDevice(SystemUtils.GetDeviceId()).IsActive);
     }
 
-    private static async Task<UserLogin> LoginPage(Station station)
+    public static async Task<UserLogin> LoginPage(Station station)
     {
         await station.PageIs<LicenseInfo>();
         station.MainUI.LoadUserControl(UserControlView.UserLogin);
         return await station.PageIs<UserLogin>();
     }
 
-    private static async Task Login(UserLogin page, string user, string password)
+    public static async Task Login(UserLogin page, string user, string password)
     {
         page.FindControl<AutoCompleteBox>("UserNameBox")!.Text = user;
         page.FindControl<TextBox>("PasswordBox")!.Text = password;
@@ -125,7 +125,7 @@ public class StationTests
         Assert.Null(UApp.Menus);
 
         await Login(page, "picker", "picker123");
-        await Station.Until(() => UApp.Menus != null && UApp.StationGroups != null && UApp.PrintTemplateMap.Count > 0);
+        await station.PageIs<MainView>();
         Assert.Equal("picker", UApp.LoginResult.UserName);
         Assert.Equal([-1, 0], UApp.StationGroups!.Keys.Order());
         Assert.True(UApp.PrintTemplateMap.ContainsKey(OrderType.DELIVERY));

@@ -1,0 +1,76 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Styling;
+using Avalonia.VisualTree;
+using WmsCircle.Enums;
+using WmsServer.Config;
+using WmsServer.Core;
+using WmsStationUI.Pages.System;
+using WmsStationUI.Pages.Transport;
+using WmsStationUI.ViewModels;
+using WmsStationUI.Views;
+using Xunit;
+
+namespace WmsStation.Tests;
+
+public class MainViewTests
+{
+    private static async Task<MainView> MainViewAfterLogin(Station station, string user, string password)
+    {
+        await StationTests.Login(await StationTests.LoginPage(station), user, password);
+        return await station.PageIs<MainView>();
+    }
+
+    private static MenuItemViewModel Entry(MainViewViewModel main, string key) =>
+        main.Menus.MenuItems.SelectMany(m => m.Children.Prepend(m)).First(m => m.Key == key);
+
+    private static T Shown<T>(MainView view) where T : Control =>
+        view.GetVisualDescendants().OfType<T>().FirstOrDefault();
+
+    [AvaloniaFact]
+    public async Task RoleMenuOpensItsFirstEntryAndNavigatesByKey()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        var view = await MainViewAfterLogin(station, "admin", "admin123");
+        var main = (MainViewViewModel)view.DataContext!;
+
+        Assert.Equal(["My Desktop", "DeliveryList", "ReceiveList", "DeliveryOperation", "ReceiveOperation",
+            "TransportModeOperation", "System"], main.Menus.MenuItems.Select(m => m.Key ?? m.Children[0].Key));
+        Entry(main, "TransportModeOperation").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
+        Entry(main, "System").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<SystemAbout>(view) != null);
+    }
+
+    [AvaloniaFact]
+    public async Task DefaultMenuWithoutRoleMenusAndUnknownKeysKeepThePage()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        await station.PageIs<LicenseInfo>();
+        UApp.Menus = null;
+        station.MainUI.LoadUserControl(UserControlView.MainView);
+        var view = await station.PageIs<MainView>();
+        var main = (MainViewViewModel)view.DataContext!;
+
+        Entry(main, "System").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<SystemAbout>(view) != null);
+        Entry(main, "Logs").ActivateCommand.Execute(null);
+        main.Menus.MenuItems.First(m => m.IsSeparator).ActivateCommand.Execute(null);
+        Assert.NotNull(Shown<SystemAbout>(view));
+    }
+
+    [AvaloniaFact]
+    public async Task ChosenThemeIsAppliedAndSaved()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        var main = ((MainWindowViewModel)station.Window.DataContext!).MainViewViewModel;
+
+        main.SelectedTheme = main.Themes.First(t => t.Name == "Dark");
+
+        Assert.Equal(ThemeVariant.Dark, Application.Current!.RequestedThemeVariant);
+        await Station.Until(() => File.ReadAllText(station.ConfigFile).Contains("\"Dark\""));
+        Assert.Equal("Dark", ConfigUtils.GetAppConfig().Theme);
+        Application.Current.RequestedThemeVariant = ThemeVariant.Default;
+    }
+}
