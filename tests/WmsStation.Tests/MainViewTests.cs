@@ -1,6 +1,8 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Media;
 using Avalonia.Styling;
 using Avalonia.VisualTree;
 using WmsCircle.Enums;
@@ -8,7 +10,9 @@ using WmsServer.Config;
 using WmsServer.Core;
 using WmsStationUI.Pages.System;
 using WmsStationUI.Pages.Transport;
+using Ursa.Controls;
 using WmsStationUI.ViewModels;
+using WmsStationUI.ViewModels.Transport;
 using WmsStationUI.Views;
 using Xunit;
 
@@ -72,5 +76,36 @@ public class MainViewTests
         await Station.Until(() => File.ReadAllText(station.ConfigFile).Contains("\"Dark\""));
         Assert.Equal("Dark", ConfigUtils.GetAppConfig().Theme);
         Application.Current.RequestedThemeVariant = ThemeVariant.Default;
+    }
+
+    [AvaloniaFact]
+    public async Task TransportModeShowsTheStandInsDataAndSendsAFullChoice()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        var view = await MainViewAfterLogin(station, "admin", "admin123");
+        Entry((MainViewViewModel)view.DataContext!, "TransportModeOperation").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
+        var page = Shown<TransportModeOperation>(view);
+        var viewModel = (TransportModeOperationViewModel)page.DataContext!;
+        IconButton Button(string panel, string content) => page.FindControl<WrapPanel>(panel)!.Children
+            .OfType<IconButton>().FirstOrDefault(b => Equals(b.Content, content));
+        await Station.Until(() => Button("PodListPanel", "105:1") != null && Button("StationListPanel", "4#5") != null
+                                  && Button("BotListPanel", "1") != null);
+        Assert.Null(Button("StationListPanel", "1#1"));
+
+        viewModel.StartTransportModeCommand.Execute(null);
+        await Station.Until(() => station.Window.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == "Please select a pod first"));
+
+        foreach (var (panel, content) in new[] { ("PodListPanel", "105:1"), ("StationListPanel", "4#5"), ("BotListPanel", "1") })
+        {
+            Button(panel, content)!.RaiseEvent(new RoutedEventArgs(Avalonia.Controls.Button.ClickEvent));
+        }
+        Assert.Equal((105, 5, 1), (viewModel.SelectPodId, viewModel.SelectStationId, viewModel.SelectBotId));
+        viewModel.StartTransportModeCommand.Execute(null);
+
+        await Station.Until(() => viewModel.SelectBotId == null);
+        Assert.Equal(105, station.Server.State.Bots.First(b => b.BotId == 1).TaskPodID);
+        // The bot list keeps its buttons while the bot count is unchanged; busy bots' pods show as current tasks.
+        await Station.Until(() => Equals(Button("CurrentTaskPodPanel", "105")?.Background, Brushes.Red));
     }
 }

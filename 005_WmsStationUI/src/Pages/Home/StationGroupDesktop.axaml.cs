@@ -291,7 +291,7 @@ public partial class StationGroupDesktop : UserControl
     {
         // The binding follows the resource key, so the brush updates when the theme or resource
         // dictionary changes instead of being read once at build time.
-        element.Bind(property, element.GetResourceObservable(key));
+        element.Bind(property, element.GetResourceObservable(key, ToBrush));
     }
 
     /// <summary>
