@@ -59,14 +59,20 @@ public sealed class ServerInfo
     public DeviceRoleLogin DefaultLoginType { get; set; }
 }
 
-/// <summary>A delivery (pick) order with its lines. Not answered yet; later handlers read it.</summary>
+/// <summary>
+/// A delivery (pick) order with its lines. The order's counts (Items, Products, TotalQty), status
+/// name and delivery type name are filled from its lines and the seed's lists at load.
+/// </summary>
 public sealed class SeedDeliveryOrder
 {
     public VDelivery Order { get; set; }
     public List<DeliveryItem> Items { get; set; } = new();
 }
 
-/// <summary>A receive (put-away) order with its lines. Not answered yet; later handlers read it.</summary>
+/// <summary>
+/// A receive (put-away) order with its lines. Items, Products, TotalQty and the status name are
+/// filled from its lines and the task statuses at load; RealQty is as seeded.
+/// </summary>
 public sealed class SeedReceiveOrder
 {
     public VReceive Order { get; set; }

@@ -20,7 +20,7 @@ namespace WmsServerStandIn;
 /// new seed list is a new property here. Handlers read and change the state only while holding
 /// <see cref="Sync"/> (the dispatcher takes it around each handler call).
 /// </summary>
-public sealed class StandInState
+public sealed partial class StandInState
 {
     [JsonIgnore] public object Sync { get; } = new();
 
@@ -44,9 +44,12 @@ public sealed class StandInState
     public List<ConfigItem> ConfigItems { get; set; } = new();
     public MqConsumerStatus MqConsumerStatus { get; set; }
 
-    // Held for later handlers; nothing answers from these yet.
+    // The order screens answer from these (StandInOrders.cs, Handlers/OrderHandlers.cs).
     public List<DeliveryType> DeliveryTypes { get; set; } = new();
+    /// <summary>Live delivery orders (DELIVERY_GET_DELIVERY_LIST_REQUEST).</summary>
     public List<SeedDeliveryOrder> DeliveryOrders { get; set; } = new();
+    /// <summary>Archived delivery orders (GET_DELIVERY_ARCHIVE_LIST_REQUEST), kept apart from the live ones.</summary>
+    public List<SeedDeliveryOrder> ArchivedDeliveryOrders { get; set; } = new();
     public List<SeedReceiveOrder> ReceiveOrders { get; set; } = new();
 
     // Transport mode (GET_STATIONS, TRANSPORT_MODE_STATUS, TRANSPORT_MODE_TASK) answers from these.
@@ -133,7 +136,9 @@ public sealed class StandInState
         MqConsumerStatus.ConsumerItems ??= new();
         DeliveryTypes ??= new();
         DeliveryOrders ??= new();
+        ArchivedDeliveryOrders ??= new();
         ReceiveOrders ??= new();
+        NormaliseOrders();
         Stations ??= new();
         Pods ??= new();
         PodStations ??= new();

@@ -40,7 +40,7 @@ public class MainViewTests
         var main = (MainViewViewModel)view.DataContext!;
 
         Assert.Equal(["My Desktop", "DeliveryList", "ReceiveList", "DeliveryOperation", "ReceiveOperation",
-            "TransportModeOperation", "System"], main.Menus.MenuItems.Select(m => m.Key ?? m.Children[0].Key));
+            "TransportModeOperation", "System", "SettingPrint"], main.Menus.MenuItems.Select(m => m.Key ?? m.Children[0].Key));
         Entry(main, "TransportModeOperation").ActivateCommand.Execute(null);
         await Station.Until(() => Shown<TransportModeOperation>(view) != null);
         Entry(main, "System").ActivateCommand.Execute(null);

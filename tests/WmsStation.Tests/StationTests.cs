@@ -39,7 +39,7 @@ public sealed class Station : IAsyncDisposable
         var configManager = new ConfigManager(station.ConfigFile, Path.Combine(dir, "license.json"), Path.Combine(dir, "appcache.json"));
         ConfigUtils.Register(configManager);
         UICacheUtils.Register(configManager);
-        DesktopUtils.Register();
+        DesktopManage.Register();
         // A fresh process has no session yet.
         UApp.LoginResult = new WmsCircle.DataPack.Login.LoginResult();
         UApp.LoginRequest = null;

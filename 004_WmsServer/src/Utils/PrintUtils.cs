@@ -26,11 +26,12 @@ public class PrintTemplateCanvasItem
 {
     public Canvas? Canvas { get; set; }
     public Dictionary<Control, PrintTemplateComponentData>? ComponentEntity { get; set; }
+    public TaskTypeDefaultPrintTemplate? Source { get; set; }
 }
 
 /// <summary>
 /// Builds a label layout once, fills it with order data and renders it to a PNG. The built canvas
-/// is cached per order type, so after the first build a changed stored template is not picked up.
+/// is cached per order type and built again when another default template is set.
 /// </summary>
 public static class PrintUtils
 {
@@ -66,22 +67,35 @@ public static class PrintUtils
     {
         if (UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out var printObj))
         {
-            CreatePrintDeliveryImage(new DeliveryOrderCompletePrintData()
-            {
-                OrderNo = "2023010100000001",
-                PrintUser = "testUser",
-                Status = "Full",
-                CompleteTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                PrintTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                AccountNumber = "123456789",
-                StationGroupId = "1",
-                Products = "20",
-                TotalOfQty = "100",
-                BinId = "1",
-                BinBarcode = "123456789",
-                PrintFlag = "1"
-            });
+            CreatePrintDeliveryImage(SamplePrintData());
         }
+    }
+
+    /// <summary>
+    /// Prints the sample label on the station printer.
+    /// </summary>
+    public static void PrintTest()
+    {
+        PrintDelivery(SamplePrintData());
+    }
+
+    private static DeliveryOrderCompletePrintData SamplePrintData()
+    {
+        return new DeliveryOrderCompletePrintData()
+        {
+            OrderNo = "2023010100000001",
+            PrintUser = "testUser",
+            Status = "Full",
+            CompleteTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+            PrintTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+            AccountNumber = "123456789",
+            StationGroupId = "1",
+            Products = "20",
+            TotalOfQty = "100",
+            BinId = "1",
+            BinBarcode = "123456789",
+            PrintFlag = "1"
+        };
     }
 
     /// <summary>
@@ -109,7 +123,7 @@ public static class PrintUtils
         renderBitmap.Render(canvas);
         try
         {
-            if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+            if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX) || RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
             {
                 using (var fs = File.Create(filePath))
                 {
@@ -133,9 +147,6 @@ public static class PrintUtils
                         skData.SaveTo(fs);
                     }
                 }
-            }
-            else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
-            {
             }
 
             return filePath;
@@ -161,10 +172,12 @@ public static class PrintUtils
             // block.
             if (File.Exists(filePath))
             {
-                var image = new Bitmap(File.OpenRead(filePath));
+                using var stream = File.OpenRead(filePath);
+                var image = new Bitmap(stream);
                 if (ConfigUtils.GetPrinterItem() != null)
                 {
                     var printName = ConfigUtils.GetPrinterItem().PrinterName;
+                    WApp.GetPrintService()?.PrintBitmap(image, printName);
                 }
             }
         }
@@ -286,12 +299,12 @@ public static class PrintUtils
     }
 
     /// <summary>
-    /// Parses the stored JSON component list once and builds the canvas. Later calls do nothing
-    /// while a cached canvas exists.
+    /// Parses the stored JSON component list and builds the canvas. Later calls do nothing while
+    /// the cached canvas was built from the same default template.
     /// </summary>
     private static void LoadDeliveryPrintTemplateFromData(TaskTypeDefaultPrintTemplate templateData)
     {
-        if (!canvasPanelTemplates.ContainsKey(OrderType.DELIVERY))
+        if (!canvasPanelTemplates.TryGetValue(OrderType.DELIVERY, out var built) || built.Source != templateData)
         {
             var dataTemplate = new PrintTemplateData
             {
@@ -319,6 +332,7 @@ public static class PrintUtils
 
 
             LoadDeliveryPrintTemplateData(dataTemplate);
+            canvasPanelTemplates[OrderType.DELIVERY].Source = templateData;
         }
     }
 
@@ -437,8 +451,7 @@ public static class PrintUtils
         }
 
         canvas.UpdateLayout();
-        // Add throws if the key already exists. The ContainsKey check in the caller prevents that
-        // on repeat calls.
-        canvasPanelTemplates.Add(OrderType.DELIVERY, templateCanvasItem);
+        // A canvas built from another template replaces the cached one.
+        canvasPanelTemplates[OrderType.DELIVERY] = templateCanvasItem;
     }
 }

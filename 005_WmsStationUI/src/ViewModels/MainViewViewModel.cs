@@ -19,6 +19,7 @@ using WmsServer.Core.Station;
 using WmsServer.Localization;
 using WmsServer.Utils;
 using WmsStationUI.ViewModels.Home;
+using WmsStationUI.ViewModels.Setting;
 using WmsStationUI.ViewModels.System;
 using WmsStationUI.ViewModels.Transport;
 
@@ -101,6 +102,7 @@ public partial class MainViewViewModel : ViewModelBase
         _navViewModelDictionary.Add("My Desktop", new StationGroupDesktopViewModel());
         _navViewModelDictionary.Add("System", new SystemAboutViewModel());
         _navViewModelDictionary.Add("TransportModeOperation", new TransportModeOperationViewModel());
+        _navViewModelDictionary.Add("SettingPrint", new SettingPrintViewModel());
     }
     private static readonly ILogger Logger= LogManager.GetCurrentClassLogger();
 

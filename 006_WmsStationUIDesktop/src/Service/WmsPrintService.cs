@@ -39,6 +39,11 @@ public class WmsPrintService : AlpacaPrintService
         list.Add(printer);
       }
     }
+    else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
+    {
+      // The print spooler's destinations, one name a line.
+      list.AddRange(Spooler("lpstat", "-e").Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+    }
     else
     {
       foreach (string printer in PrinterSettings.InstalledPrinters)
@@ -57,6 +62,37 @@ public class WmsPrintService : AlpacaPrintService
   {
     if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
       PrintBitmapMox((Bitmap)bitmap, printerName);
+    else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
+      PrintBitmapLinux((Bitmap)bitmap, printerName);
+  }
+
+  /// <summary>
+  /// Linux: the label is saved as a PNG and handed to the print spooler's chosen destination.
+  /// </summary>
+  private void PrintBitmapLinux(Bitmap bitmap, string printerName)
+  {
+    var tempPath = Path.Combine(PrinterServer.GetPrintTempPath(), Guid.NewGuid() + ".png");
+    bitmap.Save(tempPath);
+    Spooler("lp", "-d", printerName, tempPath);
+  }
+
+  /// <summary>
+  /// Runs a print spooler command and returns what it printed; a missing spooler gives nothing.
+  /// </summary>
+  private static string Spooler(string command, params string[] arguments)
+  {
+    try
+    {
+      using var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(command, arguments)
+        { RedirectStandardOutput = true, UseShellExecute = false });
+      var output = process!.StandardOutput.ReadToEnd();
+      process.WaitForExit();
+      return output;
+    }
+    catch (System.ComponentModel.Win32Exception)
+    {
+      return "";
+    }
   }
 
   /// <summary>

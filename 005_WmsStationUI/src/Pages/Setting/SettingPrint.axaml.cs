@@ -34,7 +34,7 @@ public partial class SettingPrint : UserControl
         var printerItem = ConfigUtils.GetPrinterItem();
         if (printerItem == null)
         {
-            LocalPrinter_OnClick(WmsCircle.Enums.PrinterType.USB);
+            LocalPrinter_OnClick(WmsCircle.Enums.PrinterType.Local);
             return;
         }
         LocalPrinter_OnClick(printerItem.PrinterType);
@@ -66,14 +66,14 @@ public partial class SettingPrint : UserControl
     {
         switch (type)
         {
-            case PrinterType.Tcp:
+            case PrinterType.Network:
                 DataGridPrinterList.Columns[1].IsVisible = true;
                 DataGridPrinterList.Columns[2].IsVisible = true;
                 DataGridPrinterList.Columns[3].IsVisible = false;
                 DataGridPrinterList.Columns[5].IsVisible = false;
                 SelectStackPanelPrinterFlag.IsVisible = true;
                 SelectPrinterFlag.Text = WmsLocalization.Assets.ResLanguage.PrinterIp;
-                ViewModel.PrinterTypeSelectCommand_handler(PrinterType.Tcp);
+                ViewModel.PrinterTypeSelectCommand_handler(PrinterType.Network);
                 // Setting IsChecked here keeps the radio buttons in step when this runs from load
                 // rather than from a click, since the XAML checks USB by default.
                 RadioButtonNetworkPrinter.IsChecked = true;
@@ -108,7 +108,7 @@ public partial class SettingPrint : UserControl
                 DataGridPrinterList.Columns[3].IsVisible = false;
                 DataGridPrinterList.Columns[5].IsVisible = false;
                 SelectStackPanelPrinterFlag.IsVisible = false;
-                ViewModel.PrinterTypeSelectCommand_handler(PrinterType.USB);
+                ViewModel.PrinterTypeSelectCommand_handler(PrinterType.Local);
                 RadioButtonLocalPrinter.IsChecked = true;
                 break;
         }
@@ -119,7 +119,7 @@ public partial class SettingPrint : UserControl
 
     private void RadioButtonLocalPrinter_OnClick(object? sender, RoutedEventArgs e)
     {
-        LocalPrinter_OnClick(PrinterType.USB);
+        LocalPrinter_OnClick(PrinterType.Local);
     }
 
     private void RadioButtonMiddlewarePrinter_OnClick(object? sender, RoutedEventArgs e)
@@ -129,7 +129,7 @@ public partial class SettingPrint : UserControl
 
     private void RadioButtonNetworkPrinter_OnClick(object? sender, RoutedEventArgs e)
     {
-        LocalPrinter_OnClick(PrinterType.Tcp);
+        LocalPrinter_OnClick(PrinterType.Network);
     }
 
     private void RadioButtonBluetooth_OnClick(object? sender, RoutedEventArgs e)
