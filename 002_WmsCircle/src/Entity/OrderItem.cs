@@ -1,3 +1,5 @@
+using WmsCircle.DataPack.Delivery;
+
 namespace WmsCircle.Entity;
 
 /// <summary>
@@ -20,4 +22,12 @@ public class OrderItem
     public string UpdateTime { get; set; } 
     
     public string OrderStatus { get; set; }
+
+    public string Label { get; set; }
+
+    public string RequestDate { get; set; }
+
+    public string Description { get; set; }
+
+    public DeliveryReceiptStatus BizState { get; set; }
 }

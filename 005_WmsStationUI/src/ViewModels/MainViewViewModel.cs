@@ -19,6 +19,7 @@ using WmsServer.Core.Station;
 using WmsServer.Localization;
 using WmsServer.Utils;
 using WmsStationUI.ViewModels.Home;
+using WmsStationUI.ViewModels.Order;
 using WmsStationUI.ViewModels.Setting;
 using WmsStationUI.ViewModels.System;
 using WmsStationUI.ViewModels.Transport;
@@ -103,6 +104,8 @@ public partial class MainViewViewModel : ViewModelBase
         _navViewModelDictionary.Add("System", new SystemAboutViewModel());
         _navViewModelDictionary.Add("TransportModeOperation", new TransportModeOperationViewModel());
         _navViewModelDictionary.Add("SettingPrint", new SettingPrintViewModel());
+        _navViewModelDictionary.Add("DeliveryList", new DeliveryListViewModel());
+        _navViewModelDictionary.Add("DeliveryItem", new DeliveryItemDetailsViewModel());
     }
     private static readonly ILogger Logger= LogManager.GetCurrentClassLogger();
 

@@ -60,5 +60,22 @@ namespace WmsCircle.DataPack.Delivery
         public string ImageUrl { get; set; }
 
         public String UpdateTime { get; set; }
+
+        /// <summary>
+        /// 实发
+        /// </summary>
+        public int OutQuantity { get; set; }
+
+        /// <summary>
+        /// 异常
+        /// </summary>
+        public int ExpQty { get; set; }
+
+        /// <summary>
+        /// Set on a line whose product has been scanned; local to the client.
+        /// </summary>
+        public bool IsChecked { get; set; }
+
+        public int ProductBarcodeScanQuantity { get; set; }
     }
 }

@@ -11,9 +11,9 @@ namespace WmsCircle.DataPack.Delivery
         public int StationGroupId { get; set; }
 
         /// <summary>
-        /// 状态ID
+        /// 状态ID; null asks for orders of any status.
         /// </summary>
-        public int OrderStatusId { get; set; }
+        public int? OrderStatusId { get; set; }
 
         public String StartTime { get; set; }
 

@@ -3,10 +3,19 @@ using Avalonia;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using NLog;
+using Ursa.Controls;
+using Ursa.Controls.Options;
+using WmsCircle;
+using WmsCircle.Config;
+using WmsCircle.DataPack;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.Entity;
+using WmsCircle.Enums;
+using WmsCircle.Messaging;
+using WmsLocalization.Assets;
+using WmsServer.Core;
 using WmsStationUI.Controls;
-using WmsStationUI.Views.Order;
+using WmsStationUI.Pages.Order.Drawer;
 
 namespace WmsStationUI.ViewModels.Order;
 
@@ -61,6 +70,222 @@ public partial class DeliveryListViewModel : ViewModelBase
     [ObservableProperty] private int _archiveDeliveryPageButtonCount = WindowHelper.DEFAULT_PAGE_BUTTON_COUNT;
     [ObservableProperty] private int _archiveDeliveryPageSize = WindowHelper.DEFAULT_PAGE_SIZE;
     [ObservableProperty] private int? _archiveDeliveryPageTotalCount;
+    [ObservableProperty] private string? _orderSearchNumber;
+    [ObservableProperty] private string? _deliveryDividerContent1;
+    [ObservableProperty] private string? _deliveryDividerContent2;
+    [ObservableProperty] private bool _isBusy;
+
+    /// <summary>
+    /// Set while Ctrl is held, for a choice of several orders.
+    /// </summary>
+    private bool _isCtrlDown;
+
+    /// <summary>
+    /// Orders ticked for a batch.
+    /// </summary>
+    private List<VDelivery>? _deliverySelectedItemList;
+
+    /// <summary>
+    /// Paging direction: true selects the last order of the new page, false the first, null none.
+    /// </summary>
+    private bool? _isReverseOrderDetails = false;
+
+    /// <summary>
+    /// Filters of the last live search (the toolbar's number or the drawer's filters); the pager
+    /// changes only its page.
+    /// </summary>
+    private DeliveryPageRequest? _deliveryPageRequest;
+
+    /// <summary>
+    /// Completed by the reply to the list request that is awaited; null while none is.
+    /// </summary>
+    private TaskCompletionSource<DeliveryPageResult>? _pageResultSource;
+
+    private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
+
+    public DeliveryListViewModel()
+    {
+        MApp.RegisterUI<DeliveryPageSearch>(this, DeliveryPageSearchHandler);
+    }
+
+    /// <summary>
+    /// Live and archive lists share GridData2: a switch empties it, and back in live mode the live
+    /// page is loaded again; the archive list fills on its search.
+    /// </summary>
+    partial void OnIsArchiveChanged(bool? value)
+    {
+        GridData2 = new ObservableCollection<VDelivery>();
+        if (value != true)
+            LoadPageCommand.Execute(null);
+    }
+
+    public override void OnLoaded()
+    {
+        base.OnLoaded();
+        NApp.UnRegister(this);
+        NApp.Register<DeliveryPageResultMessage>(this, (_, e) => PageResult(e.GetData(), false));
+        NApp.Register<ArchiveDeliveryPageResultMessage>(this, (_, e) => PageResult(e.GetData(), true));
+        ArchiveStationGroupList = new ObservableCollection<StationGroup>(UApp.GetStationGroups(OrderType.DELIVERY) ?? new List<StationGroup>());
+        // The first visit shows the first page.
+        if (GridData2 == null)
+            LoadPageCommand.Execute(null);
+    }
+
+    public override void OnUnLoaded()
+    {
+        base.OnUnLoaded();
+        NApp.UnRegister(this);
+    }
+
+    /// <summary>
+    /// Opens the filter drawer; its search comes back through DeliveryPageSearch.
+    /// </summary>
+    [RelayCommand]
+    async Task More()
+    {
+        var drawerOptions = new DrawerOptions()
+        {
+            Position = Ursa.Common.Position.Right,
+            Buttons = DialogButton.None,
+            CanLightDismiss = false,
+            IsCloseButtonVisible = true,
+            Title = ResLanguage.Search,
+            CanResize = false,
+        };
+        var key = "DeliveryListHost";
+        await Drawer.ShowCustomModal<DeliveryListDrawer, DeliveryListDrawerViewModel, object>(
+            new DeliveryListDrawerViewModel(key), key, drawerOptions);
+    }
+
+    /// <summary>
+    /// Searches by the typed request number from the first page; an empty number lists every order.
+    /// </summary>
+    [RelayCommand]
+    async Task Search()
+    {
+        _deliveryPageRequest = new DeliveryPageRequest
+        {
+            StationGroupId = SystemConfig.GroupId,
+            RequestNo = OrderSearchNumber
+        };
+        DeliveryPageIndex = 1;
+        await LoadPageCommand.ExecuteAsync(null);
+    }
+
+    private void DeliveryPageSearchHandler(ObservableObject recipient, DeliveryPageSearch message)
+    {
+        if (!message.HostId.Equals("DeliveryListHost")) return;
+        _deliveryPageRequest = message.RequestPage;
+        DeliveryPageIndex = 1;
+        LoadPageCommand.Execute(null);
+    }
+
+    /// <summary>
+    /// The live request: the last search's filters at the pager's page.
+    /// </summary>
+    private DeliveryPageRequest GetDeliveryPageRequest()
+    {
+        _deliveryPageRequest ??= new DeliveryPageRequest { StationGroupId = SystemConfig.GroupId };
+        _deliveryPageRequest.CurrentPage = DeliveryPageIndex ?? 1;
+        // The configured page size may be missing (0); the pager's size stands in then.
+        if (_deliveryPageRequest.EveryPageCount <= 0)
+            _deliveryPageRequest.EveryPageCount = WmsConfig.GetDeliveryListPage() > 0 ? WmsConfig.GetDeliveryListPage() : DeliveryPageSize;
+        return _deliveryPageRequest;
+    }
+
+    /// <summary>
+    /// The archive request, built from the archive popup's filters.
+    /// </summary>
+    private DeliveryPageRequest GetArchiveDeliveryPageRequest()
+    {
+        var request = new DeliveryPageRequest
+        {
+            StationGroupId = ArchiveStationGroupListSelectItem?.StationGroupID ?? SystemConfig.GroupId,
+            StartTime = ArchiveStartDate?.ToString("yyyy-MM-dd 00:00:00"),
+            EndTime = ArchiveEndDate?.ToString("yyyy-MM-dd 23:59:59"),
+            AccountNumber = ArchiveAccountNumber,
+            RequestNo = ArchiveRequestNo,
+            ProductCode = ArchiveProductCode,
+            CurrentPage = ArchiveDeliveryPageIndex,
+            EveryPageCount = ArchiveDeliveryPageSize
+        };
+        if (ArchiveOrderStateListSelectItem != null &&
+            ArchiveOrderStates.TryGetValue(ArchiveOrderStateListSelectItem, out var status))
+            request.OrderStatusId = (int)status;
+        return request;
+    }
+
+    /// <summary>
+    /// Status of each archive state text (新建 new, 取消 cancelled, 移除 removed).
+    /// </summary>
+    private static readonly Dictionary<string, TaskV2Status> ArchiveOrderStates = new()
+    {
+        { "新建", TaskV2Status.UN_ASSIGN },
+        { "取消", TaskV2Status.CANCEL },
+        { "移除", TaskV2Status.COMPLETE }
+    };
+
+    /// <summary>
+    /// Sends the live or archive list request and waits for its reply, at most 10 seconds.
+    /// </summary>
+    private async Task LoadOrderGridDataAsync()
+    {
+        var archive = IsArchive == true;
+        var source = new TaskCompletionSource<DeliveryPageResult>();
+        _pageResultSource = source;
+        if (archive)
+        {
+            ArchiveIsLoadingOrder = true;
+            NApp.SendMessage(MessageType.GET_DELIVERY_ARCHIVE_LIST_REQUEST, GetArchiveDeliveryPageRequest());
+        }
+        else
+        {
+            IsLoadingOrder = true;
+            NApp.SendMessage(MessageType.DELIVERY_GET_DELIVERY_LIST_REQUEST, GetDeliveryPageRequest());
+        }
+        try
+        {
+            await source.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        }
+        catch (TimeoutException)
+        {
+            Logger.Warn("No reply to the delivery list request");
+        }
+        if (_pageResultSource == source)
+            _pageResultSource = null;
+        IsLoadingOrder = false;
+        ArchiveIsLoadingOrder = false;
+    }
+
+    /// <summary>
+    /// Shows a list reply, only while this list waits for one of its kind.
+    /// </summary>
+    private void PageResult(DeliveryPageResult? result, bool archive)
+    {
+        if (_pageResultSource == null || result == null || archive != (IsArchive == true)) return;
+        GridData2 = new ObservableCollection<VDelivery>(result.Items ?? new List<VDelivery>());
+        var text = string.Format(ResLanguage.PaginationDividerContest, result.Total, result.CurrentPage);
+        if (archive)
+        {
+            ArchiveDeliveryPageTotalCount = result.TotalPage;
+            ArchiveDeliveryDividerContent = text;
+        }
+        else
+        {
+            DeliveryPageTotalCount = result.TotalPage;
+            DeliveryDividerContent = text;
+        }
+        _pageResultSource.TrySetResult(result);
+    }
+
+    /// <summary>
+    /// Records the paging direction of a pager button: Previous selects the last order of the new
+    /// page, any other button the first.
+    /// </summary>
+    private void SetClassesInternalDeliveryLoadPageCommand(string param)
+    {
+        _isReverseOrderDetails = param == "Previous";
+    }
 
     /// <summary>
     /// Shows the chosen order in the details pane. It also resets the Ctrl flag, so a new selection
@@ -76,15 +301,16 @@ public partial class DeliveryListViewModel : ViewModelBase
         var rs = new WmsCircle.Entity.OrderItem
         {
             Id = item.RequestNo,
-            Status = item.OrderStatus,
+            Status = item.Status,
             Label = item.Label,
             RequestNo = item.RequestNo,
-            RequestDate = item.RequestDate,
-            Description = item.RequestDate,
+            RequestDate = item.OrderDate,
+            Description = item.OrderDate,
             BizState = item.ReceiptStatus
         };
-        WindowHelper.tabItemDetailsViewModel.RequestNo = item.RequestNo;
-        WindowHelper.tabItemDetailsViewModel.OrderDeliveryItem = rs;
+        WindowHelper.tabItemDetailsViewModel.OrderDeliveryItemTitle = rs;
+        WindowHelper.tabItemDetailsViewModel.UpdateParameter(item.RequestNo,
+            IsArchive == true ? DeliveryArchiveType.ArchiveDelivery : DeliveryArchiveType.Delivery);
     }
     
     /// <summary>
@@ -104,8 +330,8 @@ public partial class DeliveryListViewModel : ViewModelBase
             {
                 if (_set != null && _set.Contains(item.RequestNo!))
                 {
-                    // BizState is taken to be non-null for every selected order.
-                    item.BizState!.IsChecked = false;
+                    // ReceiptStatus is taken to be non-null for every selected order.
+                    item.ReceiptStatus!.IsChecked = false;
                     item.IsSelect = false;
                 }
             }
@@ -160,9 +386,8 @@ public partial class DeliveryListViewModel : ViewModelBase
     [RelayCommand]
     void ArchiveMore()
     {
-        // Archive filters are only offered in archive mode. An explicit false throws, while null
-        // passes.
-        if (_isArchive == false) throw new Exception();        
+        // Archive filters are only offered in archive mode; outside it nothing is done.
+        if (IsArchive != true) return;
         ArchiveOrderStateList = new ObservableCollection<string> { "新建", "取消", "移除" };
         // Defaults the state filter to the cancelled state when it is in the list.
         ArchiveOrderStateListSelectItem = ArchiveOrderStateList.Contains("取消")?"取消": ArchiveOrderStateList[0];
@@ -171,15 +396,24 @@ public partial class DeliveryListViewModel : ViewModelBase
     [RelayCommand]
     async Task ArchiveSearch()
     {
-        if (_isArchive == false) throw new Exception();  
-        
+        if (IsArchive != true) return;
+        // A new search starts from the first page.
+        ArchiveDeliveryPageIndex = 1;
+        await LoadArchivePage();
+        DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());        
+    }
+
+    /// <summary>
+    /// Loads the archive page ArchiveDeliveryPageIndex.
+    /// </summary>
+    async Task LoadArchivePage()
+    {
         IsBusy = true;
         if (GridData2 != null)
             GridData2?.Clear();
         if (WindowHelper.tabItemDetailsViewModel.GridData1 != null)
             WindowHelper.tabItemDetailsViewModel.GridData1?.Clear();
         await LoadOrderGridDataAsync();
-        DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());        
         IsBusy = false;
     }
 
@@ -195,20 +429,17 @@ public partial class DeliveryListViewModel : ViewModelBase
     [RelayCommand]
     async Task DeliveryLoadPage(string param)
     {
-        // A parameter ending in "clear" only resets the paging direction. For the archive prefix
-        // it throws.
+        // A parameter ending in "clear" only resets the paging direction.
         if (param.EndsWith("clear"))
         {
-            if (param.StartsWith("Archive")) throw new Exception();
             _isReverseOrderDetails = null;
             return;
         }
 
         if (param.StartsWith("Archive"))
         {
-            // A null total compares false here, so paging still goes ahead before any count is
-            // known.
-            if (0 >= ArchiveDeliveryPageTotalCount) return;
+            // No paging before a search has given a page count.
+            if (!(ArchiveDeliveryPageTotalCount > 0)) return;
             var pageIndex = ArchiveDeliveryPageIndex;
             switch (param)
             {
@@ -219,13 +450,15 @@ public partial class DeliveryListViewModel : ViewModelBase
                     ArchiveDeliveryPageIndex = ArchiveDeliveryPageTotalCount!.Value;
                     break;
                 case "ArchivePrevious":
-                    ArchiveDeliveryPageIndex -= 1;
+                    if (ArchiveDeliveryPageIndex > 1)
+                        ArchiveDeliveryPageIndex -= 1;
                     break;
                 case "ArchiveNext":
-                    ArchiveDeliveryPageIndex += 1;
+                    if (ArchiveDeliveryPageIndex < ArchiveDeliveryPageTotalCount)
+                        ArchiveDeliveryPageIndex += 1;
                     break;
                 default:
-                    Ex.Log();
+                    Logger.Warn("Unknown archive page command {0}", param);
                     break;
             }
 
@@ -240,7 +473,7 @@ public partial class DeliveryListViewModel : ViewModelBase
             ArchiveIsLoadingOrder = true;
             // Substring(7) strips the "Archive" prefix, so "ArchiveNext" becomes "Next".
             SetClassesInternalDeliveryLoadPageCommand(param.Substring(7));
-            await ExecuteArchiveSearchCommand();
+            await LoadArchivePage();
             if (_isReverseOrderDetails != null)
                 if ((bool)_isReverseOrderDetails)
                     DeliverySelectionChangedCommand.Execute(GridData2?.LastOrDefault());
@@ -265,14 +498,15 @@ public partial class DeliveryListViewModel : ViewModelBase
     {
         // Nothing to do with no pages or when already on the last page; the spinner is cleared
         // either way.
-        if (0 >= DeliveryPageTotalCount || MaxPage == DeliveryPageIndex)
+        if (0 >= DeliveryPageTotalCount || DeliveryPageTotalCount == DeliveryPageIndex)
         {
             IsLoadingOrder = false;
             return;
         }
 
         DeliveryPageIndex = DeliveryPageTotalCount;
-        await LoadPageCommand.ExecuteAsync(WindowHelper.Button4);
+        SetClassesInternalDeliveryLoadPageCommand("Last");
+        await LoadPageCommand.ExecuteAsync(null);
     }
 
     [RelayCommand]
@@ -285,13 +519,14 @@ public partial class DeliveryListViewModel : ViewModelBase
         }
 
         DeliveryPageIndex = 1;
-        await LoadPageCommand.ExecuteAsync(WindowHelper.Button1);
+        SetClassesInternalDeliveryLoadPageCommand("First");
+        await LoadPageCommand.ExecuteAsync(null);
     }
 
     [RelayCommand]
     async Task ArchiveDeliveryPageLast()
     {
-        if (0 >= ArchiveDeliveryPageTotalCount || ArchiveMaxPage == ArchiveDeliveryPageIndex)
+        if (0 >= ArchiveDeliveryPageTotalCount || ArchiveDeliveryPageTotalCount == ArchiveDeliveryPageIndex)
         {
             ArchiveIsLoadingOrder = false;
             return;
@@ -309,8 +544,7 @@ public partial class DeliveryListViewModel : ViewModelBase
             return;
         }
 
-        // Not awaited, unlike the Last counterpart, so the method returns before the page loads.
-        ArchiveDeliveryLoadPageCommand.Execute("ArchiveFirst");
+        await ArchiveDeliveryLoadPageCommand.ExecuteAsync("ArchiveFirst");
     }
 
     #endregion

@@ -2,7 +2,6 @@ using Avalonia.Controls;
 using CommunityToolkit.Mvvm.Input;
 using Ursa.Common;
 using Ursa.Controls;
-using WmsStationUI.ViewModels.Order.Drawer;
 
 namespace WmsStationUI.Pages.Order.Drawer;
 

@@ -84,7 +84,7 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
 
         if (UApp.DeliveryTypes == null)
         {
-            NApp.SendMessage(MessageType.GetDeliveryType);
+            NApp.SendMessage(MessageType.DELIVERY_GET_TYPE);
         }
         else
         {
@@ -120,15 +120,12 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
             return null;
         }
 
-        DateTime startTimeUtc = StartDate.Value.ToUniversalTime();
-        // The date is converted to UTC first and then its time is forced to midnight. A date
-        // picked at local midnight in UTC+8 becomes 16:00 on the previous day in UTC, so it is
-        // sent as the previous date at 00:00:00.
-        string startTimeUtcStr= startTimeUtc.ToString("yyyy-MM-dd 00:00:00");
+        // The picked dates are sent as they are shown: from the start of the first day to the end
+        // of the last day.
+        string startTimeUtcStr= StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
         
         
-        var endTimeUtc =EndDate.Value.ToUniversalTime();
-        string endTimeUtcStr= endTimeUtc.ToString("yyyy-MM-dd 00:00:00");
+        string endTimeUtcStr= EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
 
 
         DeliveryPageRequest searchReq = new DeliveryPageRequest();
@@ -171,7 +168,7 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
 
     private void CheckRole()
     {
-        var stationGroupList = UApp.GetStationGroups(OrderType.None);
+        var stationGroupList = UApp.GetStationGroups(OrderType.DELIVERY);
         if (stationGroupList == null || stationGroupList.Count == 0)
         {
             // Backing fields are set directly because this runs from the constructor, before any
@@ -201,8 +198,9 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
     {
         DeliveryTypeList.Clear();
         UApp.DeliveryTypes.ForEach(a=> DeliveryTypeList.Add(a));
-        // This expects at least one delivery type. An empty list throws here.
-        DeliveryTypeListSelectItem = DeliveryTypeList[0];
+        // With no delivery types nothing is preselected.
+        if (DeliveryTypeList.Count > 0)
+            DeliveryTypeListSelectItem = DeliveryTypeList[0];
     }
     
     private void DeliveryTypeResult_Handler(object sender, DeliveryTypesMessage e)

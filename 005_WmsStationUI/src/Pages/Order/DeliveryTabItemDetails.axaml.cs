@@ -4,25 +4,43 @@ using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Media.Imaging;
+using Avalonia.VisualTree;
 using CommunityToolkit.Mvvm.Input;
 using NLog;
+using WmsCherry.BaseControl;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.Entity;
+using WmsCircle.Enums;
 using WmsStationUI.Controls;
 using WmsStationUI.ViewModels.Order;
 
-namespace WmsStationUI.Views.Order
+namespace WmsStationUI.Pages.Order
 {
-    public partial class DeliveryTabItemDetailsView : UserControl
+    public partial class DeliveryTabItemDetails : UserControlBase<DeliveryTabItemDetailsViewModel>
     {
-        public DeliveryTabItemDetailsView()
+        public DeliveryTabItemDetails()
         {
             InitializeComponent();
+            // Each instance has its own view model; a page may set a shared one instead.
+            DataContext = new DeliveryTabItemDetailsViewModel();
 
             // AddHandler sees key presses inside the grid cells, where the scanner's keystrokes
             // arrive.
             this.AddHandler(InputElement.KeyDownEvent, KeyDown);
         }
+
+        /// <summary>
+        /// Shows the lines of one order. Callers pass flag 0; no other value is used.
+        /// </summary>
+        public void UpdateParameter(string requestNo, DeliveryArchiveType archiveType, int flag)
+        {
+            (DataContext as DeliveryTabItemDetailsViewModel)?.UpdateParameter(requestNo, archiveType);
+        }
+
+        /// <summary>
+        /// The open order's lines; null while none are shown.
+        /// </summary>
+        private IList<DeliveryItem>? Item => (DataContext as DeliveryTabItemDetailsViewModel)?.GridData1;
 
         /// <summary>
         /// Static, so one scan session is shared across all instances of this view.
@@ -31,19 +49,17 @@ namespace WmsStationUI.Views.Order
         private static ScanGunHelper? _scanGunHelper;
 
         /// <summary>
-        /// Treats keys typed into a grid cell as scanner input. The first key starts a session with
+        /// Treats keys typed into the grid as scanner input. The first key starts a session with
         /// an 800 interval; later keys are fed to it until it ends. Enter stops and clears the
         /// session.
         /// </summary>
         private void KeyDown(object? sender, KeyEventArgs e)
         {
-            if (e.Source is not DataGridCell) return;
+            if (e.Source is not Visual source || source.FindAncestorOfType<DataGrid>(true) != DataGrid1) return;
             if (Item == null) return;
             
-            var tabItemDetailsViewModel = WindowHelper.tabItemDetailsViewModel;
+            var tabItemDetailsViewModel = (DeliveryTabItemDetailsViewModel)DataContext!;
             var key = e.Key;
-            // Any keystroke cancels the previous session's pending callback.
-            _cancelTokenSource?.Cancel();
             if (key == Key.Enter)
             {
                 _scanGunHelper?.Stop();
@@ -52,7 +68,8 @@ namespace WmsStationUI.Views.Order
             }
             if (_scanGunHelper is { IsEnd: false })
             {
-                _scanGunHelper?.InputKey((char)KeyInterop.VirtualKeyFromKey(key));
+                if (string.IsNullOrEmpty(e.KeySymbol)) return;
+                _scanGunHelper?.InputKey(e.KeySymbol[0]);
                 e.Handled = true;
                 // Clearing Source and setting Handled keeps the grid from acting on scanned
                 // characters.
@@ -60,6 +77,9 @@ namespace WmsStationUI.Views.Order
             }
             else
             {
+                if (string.IsNullOrEmpty(e.KeySymbol)) return;
+                // A new session cancels the previous session's pending callback.
+                _cancelTokenSource?.Cancel();
                 _cancelTokenSource = new CancellationTokenSource();
                 var cancelToken = _cancelTokenSource.Token;
                 _scanGunHelper?.Stop();
@@ -69,14 +89,16 @@ namespace WmsStationUI.Views.Order
                         WindowHelper.SetProcessCount();
                         // Matches barcode or product code without regard to case and selects the
                         // first hit. An unmatched scan does nothing.
-                        tabItemDetailsViewModel.GridData1?.FirstOrDefault(x =>
+                        var line = tabItemDetailsViewModel.GridData1?.FirstOrDefault(x =>
                                 string.Equals(x.ProductBarcode, res.Item2,
                                     StringComparison.InvariantCultureIgnoreCase) || string.Equals(x.ProductCode, res.Item2,
-                                    StringComparison.InvariantCultureIgnoreCase))?
-                            .Select(tabItemDetailsViewModel.GridData1);
+                                    StringComparison.InvariantCultureIgnoreCase));
+                        if (line == null) return;
+                        tabItemDetailsViewModel.SelectedItem = line;
+                        DataGrid1.ScrollIntoView(line, null);
                     }
                 }, cancelToken);
-                _scanGunHelper.InputKey((char)KeyInterop.VirtualKeyFromKey(key));
+                _scanGunHelper.InputKey(e.KeySymbol[0]);
                 e.Handled = true;
                 e.Source = null;
             }
