@@ -104,6 +104,7 @@ public partial class MainViewViewModel : ViewModelBase
         _navViewModelDictionary.Add("System", new SystemAboutViewModel());
         _navViewModelDictionary.Add("TransportModeOperation", new TransportModeOperationViewModel());
         _navViewModelDictionary.Add("SettingPrint", new SettingPrintViewModel());
+        _navViewModelDictionary.Add("PrinterTemplate", new PrinterTemplateViewModel());
         _navViewModelDictionary.Add("DeliveryList", new DeliveryListViewModel());
         _navViewModelDictionary.Add("DeliveryItem", new DeliveryItemDetailsViewModel());
     }

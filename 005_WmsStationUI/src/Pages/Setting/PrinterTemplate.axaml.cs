@@ -14,12 +14,51 @@ using WmsCircle.Controller;
 using System;
 using Avalonia.Platform.Storage;
 using System.Collections.Generic;
-using WmsStationUI.VO;
 using WmsStationUI.ViewModels;
 using WmsStationUI.ViewModels.Setting;
+using WmsLocalization.Assets;
+using WmsCircle;
+using MouseButton = Avalonia.Input.MouseButton;
+using TextBox = Avalonia.Controls.TextBox;
+using Avalonia.Controls.Documents;
+using Avalonia.Platform;
+using Avalonia.Threading;
+using NLog;
+using WmsCircle.DataPack;
+using WmsCircle.DataPack.System;
+using WmsCircle.Entity.QueryPack;
+using WmsCircle.Utils;
+using WmsServer;
+using WmsServer.Utils;
+using WmsStationUI.Views;
+using Ursa.Common;
+using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Shapes;
+using Avalonia.Data;
+using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Media.Imaging;
+using Avalonia.Media.TextFormatting;
+using CommunityToolkit.Mvvm.Collections;
+using System.Net.Mime;
+using Ursa.Controls;
+using WmsCherry.Const;
+using WmsCherry.Enum;
+using WmsCherry.Extension;
+using WmsCherry.Helper;
+using WmsCherry.Utils;
+using WmsCherry.Events;
+using WmsCherry.Model;
+using WmsCircle.Interface;
+using WmsCircle.Manager;
+using WmsCircle.Model;
+using WmsCircle.Printer;
+using static Avalonia.Controls.Grid;
 
 namespace WmsStationUI.Pages.Setting;
 
+/// <summary>
+/// 打印模板
+/// </summary>
 public partial class PrinterTemplate : UserControl
 {
     public PrinterTemplate()
@@ -27,6 +66,7 @@ public partial class PrinterTemplate : UserControl
         InitializeComponent();
         DataContext = new PrinterTemplateViewModel(){Control = this};
         this.Loaded += OnLoadedHandler;
+        this.Unloaded += (_, _) => ViewModel.OnUnLoaded();
         this.SizeChanged += OnSizeChangedHandler;
     }
     
@@ -56,6 +96,7 @@ public partial class PrinterTemplate : UserControl
         // handler is the one place that enables the add button.
         IconButtonEditTemplate.IsEnabled = false;
         IconButtonAddTemplate.IsEnabled = false;
+        ViewModel.OnLoaded();
     }
     
     private object _currentClickObj;
@@ -276,7 +317,6 @@ public partial class PrinterTemplate : UserControl
             CanvasPanelTemplate.Children.Remove(item);
     }
 
-    private static Action<object>? lv;
         PrinterTemplateViewModel ViewModel => (PrinterTemplateViewModel)DataContext!;
         /// <summary>
         /// 加载打印机模板
@@ -292,15 +332,16 @@ public partial class PrinterTemplate : UserControl
             foreach (var valueObj in templateData.Components.Values)
             {
                 PrintTemplateComponentData componentData = (PrintTemplateComponentData)valueObj;
-                // The "PanelCherry" entry does not create a control. It sizes, colours and names
-                // the existing label background, and stores the data as its Tag.
+                // The "PanelCherry" entry does not create a control. It sizes and colours the
+                // existing label background (the panel and the canvas it holds, which the colour
+                // picker changes), and stores the data as its Tag.
                 if (componentData.ComponentName.Equals("PanelCherry"))
                 {
                     PanelTemplate.Width = componentData.Width;
                     PanelTemplate.Height = componentData.Height;
                     PanelTemplate.Background = new ImmutableSolidColorBrush(Color.Parse(componentData.Color)); 
+                    PanelTemplate.GetInnerPanel().Background = PanelTemplate.Background;
                     PanelTemplate.Tag = componentData;
-                    PanelTemplate.Name = componentData.Name;
                 }
                 else if (componentData.ComponentName.Equals("Panel"))
                 {
@@ -395,6 +436,28 @@ public partial class PrinterTemplate : UserControl
 
         private void TextBlock_PointerPressed(object? sender, MouseDownEventArgs e)
         {
+            Border control;
+            if (sender is TextBlockCherry)
+            {
+                control = (TextBlockCherry)sender;
+            }
+            else if (sender is BarcodeCherry)
+            {
+                control = (BarcodeCherry)sender;
+            }
+            else if (sender is QrcodeCherry)
+            {
+                control = (QrcodeCherry)sender;
+            }
+            else if (sender is ImageCherry)
+            {
+                control = (ImageCherry)sender;
+            }
+            else
+            {
+                return;
+            }
+
             // Only the left button starts a drag.
             if (!(e.Button == MouseButton.Left)) return;
             // Positions are taken relative to the canvas. This keeps the delta correct while the
@@ -406,13 +469,36 @@ public partial class PrinterTemplate : UserControl
         private void TextBlock_PointerMoved(object? sender, MouseMoveEventArgs e)
         {
             if (!_isDragging) return;
+            Border control;
+            if (sender is TextBlockCherry)
+            {
+                control = (TextBlockCherry)sender;
+            }
+            else if (sender is BarcodeCherry)
+            {
+                control = (BarcodeCherry)sender;
+            }
+            else if (sender is QrcodeCherry)
+            {
+                control = (QrcodeCherry)sender;
+            }
+            else if (sender is ImageCherry)
+            {
+                control = (ImageCherry)sender;
+            }
+            else
+            {
+                return;
+            }
+
             var currentPosition = e.GetPosition(CanvasPanelTemplate);
             var deltaX = currentPosition.X - _startPoint.X;
             var deltaY = currentPosition.Y - _startPoint.Y;
             var textBlock = sender as Control;
             if (textBlock == null) return;
             // GetLeft and GetTop return the positions set at load time. Each move adds only the
-            // change since the last event.
+            // change since the last event. Canvas.GetLeft returns NaN when Left has never been
+            // set. Every element added here is given Left and Top first.
             var left = Canvas.GetLeft(textBlock);
             var top = Canvas.GetTop(textBlock);
             var setLeft = left + deltaX;
@@ -432,176 +518,1107 @@ public partial class PrinterTemplate : UserControl
             _startPoint = currentPosition;
         }
 
-        private void TextBlock_PointerReleased(object? sender, MouseUpEventArgs e)
+
+    /// <summary>
+    /// Creates or refreshes the template entry for an element, keyed by the element's Name. On
+    /// first sight it adds a default entry and keeps the same object in border.Tag, so later edits
+    /// through Tag change the entry stored in Components. Position and size are cut to whole
+    /// numbers, so a Left of 100.7 is stored as 100.
+    /// </summary>
+    public void PrintTemplateComponentData(Border border)
+    {
+        var printTemplateData = this.ViewModel.PrintTemplateData;
+        // An element already in Components is never re-added, so calling this again for the same
+        // Name only refreshes the stored values below.
+        if (!printTemplateData.Components.ContainsKey(border.Name))
+        {
+            PrintTemplateComponentData printTemplateComponent = new PrintTemplateComponentData
+            {
+                ComponentName = border.GetType().Name,
+                Name = border.Name,
+                Text = "",
+                Bind = "",
+                Width = (int)border.Width,
+                Height = (int)border.Height,
+                X = (int)Canvas.GetLeft(border),
+                Y = (int)Canvas.GetTop(border),
+                Color = "#000000",
+                FontSize = 12,
+            };
+            border.Tag = printTemplateComponent;
+            printTemplateData.Components.Add(border.Name, printTemplateComponent);
+        }
+
+        // Runs for both new and existing entries, copying the element's current size, position and
+        // content into the stored data.
+        if (printTemplateData.Components.TryGetValue(border.Name, out var printTemplateComponentData))
+        {
+            printTemplateComponentData.Width = (int)border.Width;
+            printTemplateComponentData.Height = (int)border.Height;
+            printTemplateComponentData.X = (int)Canvas.GetLeft(border);
+            printTemplateComponentData.Y = (int)Canvas.GetTop(border);
+
+            if (border is TextBlockCherry textBlockCherry)
+            {
+                var textBlockCherry1 = border as TextBlockCherry;
+                printTemplateComponentData.Text = textBlockCherry1.Text;
+                // The colour is stored as the brush's ToString() text, so its format depends on
+                // the brush type the inner text block holds.
+                printTemplateComponentData.Color = textBlockCherry1.GetInnerTextBlock().Foreground.ToString();
+                printTemplateComponentData.FontSize = (int)textBlockCherry1.GetInnerTextBlock().FontSize;
+            }
+            else if (border is BarcodeCherry barcodeCherry)
+            {
+                var barcodeCherry1 = border as BarcodeCherry;
+                printTemplateComponentData.Text = barcodeCherry1.Barcode;
+            }
+            else if (border is ImageCherry imageCherry)
+            {
+                var imageCherry1 = border as ImageCherry;
+                printTemplateComponentData.Text = imageCherry1.ImageUrl;
+            }
+            else if (border is QrcodeCherry qrcodeCherry)
+            {
+                var qrcodeCherry1 = border as QrcodeCherry;
+                printTemplateComponentData.Text = qrcodeCherry1.Barcode;
+            }
+        }
+    }
+
+    private void ButtonTemplateComponent_OnClick(object sender, RoutedEventArgs e)
+    {
+        var btn = (Ursa.Controls.IconButton)sender;
+        // Buttons are told apart by their localized caption, so each branch only matches when the
+        // button content equals the current language's resource text.
+        if (btn.Content.Equals(ResLanguage.Text))
+        {
+            // Every new element starts at (100, 100) with the same pointer handlers. It has to be
+            // on the canvas and positioned before PrintTemplateComponentData reads its Left, Top,
+            // Width and Height.
+            var textBlock = new TextBlockCherry
+            {
+                Text = "Un bind data",
+                Width = 100,
+                Height = 30,
+            };
+            textBlock.Click += PanelTemplate_OnClick;
+            textBlock.MouseDown += TextBlock_PointerPressed;
+            textBlock.MouseMove += TextBlock_PointerMoved;
+            textBlock.MouseUp += TextBlock_PointerReleased;
+            CanvasPanelTemplate.Children.Add(textBlock);
+            Canvas.SetLeft(textBlock, 100);
+            Canvas.SetTop(textBlock, 100);
+            PrintTemplateComponentData(textBlock);
+        }
+        else if (btn.Content.Equals(ResLanguage.Image))
+        {
+            var imageCherry = new ImageCherry();
+            imageCherry.Click += PanelTemplate_OnClick;
+            imageCherry.MouseDown += TextBlock_PointerPressed;
+            imageCherry.MouseMove += TextBlock_PointerMoved;
+            imageCherry.MouseUp += TextBlock_PointerReleased;
+            imageCherry.ImageUrl = "avares://WmsStationUI/Assets/welletra_logo.png";
+            CanvasPanelTemplate.Children.Add(imageCherry);
+            Canvas.SetLeft(imageCherry, 100);
+            Canvas.SetTop(imageCherry, 100);
+            PrintTemplateComponentData(imageCherry);
+        }
+        else if (btn.Content.Equals(ResLanguage.Barcode))
+        {
+            var barcodeCherry = new BarcodeCherry();
+            barcodeCherry.Barcode = "1234567890";
+            barcodeCherry.Click += PanelTemplate_OnClick;
+            barcodeCherry.MouseDown += TextBlock_PointerPressed;
+            barcodeCherry.MouseMove += TextBlock_PointerMoved;
+            barcodeCherry.MouseUp += TextBlock_PointerReleased;
+            CanvasPanelTemplate.Children.Add(barcodeCherry);
+            Canvas.SetLeft(barcodeCherry, 100);
+            Canvas.SetTop(barcodeCherry, 100);
+            PrintTemplateComponentData(barcodeCherry);
+        }
+        else if (btn.Content.Equals(ResLanguage.Qrcode))
+        {
+            var qrcodeCherry = new QrcodeCherry();
+            qrcodeCherry.Barcode = "1234567890";
+            qrcodeCherry.Click += PanelTemplate_OnClick;
+            qrcodeCherry.MouseDown += TextBlock_PointerPressed;
+            qrcodeCherry.MouseMove += TextBlock_PointerMoved;
+            qrcodeCherry.MouseUp += TextBlock_PointerReleased;
+            CanvasPanelTemplate.Children.Add(qrcodeCherry);
+            Canvas.SetLeft(qrcodeCherry, 100);
+            Canvas.SetTop(qrcodeCherry, 100);
+            PrintTemplateComponentData(qrcodeCherry);
+        }
+        else if (btn.Content.Equals(ResLanguage.Delete))
+        {
+            // Delete does nothing while no element has been selected.
+            if (_currentClickObj == null)
+            {
+                return;
+            }
+            // Any element selected through PanelTemplate_OnClick is a Border-derived element, so
+            // the cast holds for every type added on this page.
+            Border obj = (Border)_currentClickObj;
+            CanvasPanelTemplate.Children.Remove(obj);
+            
+            // 从 ViewModel 中移除组件数据
+            var printTemplateData = this.ViewModel.PrintTemplateData;
+            printTemplateData.Components.Remove(obj.Name);
+        }
+    }
+
+    private void TextBlock_PointerReleased(object sender, MouseUpEventArgs e)
+    {
+        // Dragging stops only when the left button is released.
+        if (e.Args.InitialPressMouseButton == MouseButton.Left)
         {
             _isDragging = false;
         }
-        // 拖动
+    }
 
-        private void PanelTemplate_OnClick(object? sender, RoutedEventArgs e)
+    /// <summary>
+    /// Selects the clicked element and fills the property panel from it. The fields are reset to
+    /// zero first so no values from the last selection remain for types that do not set them.
+    /// </summary>
+    private void PanelTemplate_OnClick(object sender, RoutedEventArgs e)
+    {
+        _currentClickObj = sender;
+        
+        TextBoxPanelWidth.Text = "0";
+        TextBoxPanelHeight.Text = "0";
+        TextBoxPanelX.Text = "0";
+        TextBoxPanelY.Text = "0";
+        // Font size 2 stays below the threshold of 10 checked in
+        // FontChangedNumericByteUpDown_OnValueChanged, so a non-text selection does not trigger
+        // the width and font change.
+        FontChangedNumericByteUpDown.Value = 2;
+        
+        if (sender is PanelCherry)
         {
-            // Clicking the selected component again returns early, so fields the user has edited
-            // are not overwritten.
-            if (_currentClickObj == sender) return;
-            _currentClickObj = sender;
-            var color = SetPanelAttributeValue();
-            // Setting the picker raises ColorChanged, which runs UpdateSelectObjColor against the
-            // newly selected component.
-            ColorPickerTemplate.Color = color!.Color;
+            var panel = (PanelCherry)sender;
+            TextBoxPanelWidth.Text = panel.Width.ToString();
+            TextBoxPanelHeight.Text = panel.Height.ToString();
+            TextBoxPanelX.Text = Canvas.GetLeft(panel).ToString();
+            TextBoxPanelY.Text = Canvas.GetTop(panel).ToString();
+            // Only a solid immutable brush can be shown in the colour picker. For a panel with any
+            // other background the picker keeps its previous colour, while a text element falls
+            // back to black.
+            var brush = panel.GetInnerPanel().Background as ImmutableSolidColorBrush;
+            if (brush != null)
+            {
+                this.ColorPickerTemplate.Color = brush.Color;
+            }
+            TextBlockCherryId.Text = panel.Name;
         }
-
-        /// <summary>
-        /// 根据组件设置面板属性
-        /// </summary>
-        /// <returns></returns>
-        private ISolidColorBrush? SetPanelAttributeValue()
+        else if (sender is TextBlockCherry)
         {
-            if (_currentClickObj is PanelCherry panel)
+            var textBlockCherry = (TextBlockCherry)sender;
+            TextBoxPanelWidth.Text = textBlockCherry.Width.ToString();
+            TextBoxPanelHeight.Text = textBlockCherry.Height.ToString();
+            TextBoxPanelX.Text = Canvas.GetLeft(textBlockCherry).ToString();
+            TextBoxPanelY.Text = Canvas.GetTop(textBlockCherry).ToString();
+            var brush = textBlockCherry.GetInnerTextBlock().Foreground as ImmutableSolidColorBrush;
+            if (brush != null)
             {
-                var color = panel.GetInnerPanel().Background;
-                TextBoxPanelX.Text = ((PrintTemplateComponentData)panel.Tag).X + "";
-                TextBoxPanelY.Text = ((PrintTemplateComponentData)panel.Tag).Y + "";
-                TextBoxPanelWidth.Text = ((PrintTemplateComponentData)panel.Tag).Width + "";
-                TextBoxPanelHeight.Text = ((PrintTemplateComponentData)panel.Tag).Height + "";
-                // The label background panel has no text or binding, so these inputs are disabled.
-                TextLabelText.IsEnabled = false;
-                TextLabelBind.IsEnabled = false;
-                RadioButtonText.IsEnabled = false;
-                RadioButtonBind.IsEnabled = false;
-                return (ISolidColorBrush?)color;
+                this.ColorPickerTemplate.Color = brush.Color;
             }
-
-            if (_currentClickObj is TextBlockCherry textBlock)
+            else
             {
-                var color = textBlock.GetInnerTextBlock().Foreground;
-                TextBoxPanelX.Text = ((PrintTemplateComponentData)textBlock.Tag).X + "";
-                TextBoxPanelY.Text = ((PrintTemplateComponentData)textBlock.Tag).Y + "";
-                TextBoxPanelWidth.Text = ((PrintTemplateComponentData)textBlock.Tag).Width + "";
-                TextBoxPanelHeight.Text = ((PrintTemplateComponentData)textBlock.Tag).Height + "";
-                TextLabelText.IsEnabled = true;
-                TextLabelBind.IsEnabled = true;
-                RadioButtonText.IsEnabled = true;
-                RadioButtonBind.IsEnabled = true;
-                TextLabelText.Text = ((PrintTemplateComponentData)textBlock.Tag).Text;
-                TextLabelBind.SelectedItem = ((PrintTemplateComponentData)textBlock.Tag).BindPropertyName;
-                // Property = true means fixed text and false means a bound field. Exactly one of
-                // the two radio buttons ends up checked.
-                RadioButtonText.IsChecked = ((PrintTemplateComponentData)textBlock.Tag).Property;
-                RadioButtonBind.IsChecked = !RadioButtonText.IsChecked;
-                return (ISolidColorBrush?)color;
+                this.ColorPickerTemplate.Color = Avalonia.Media.Colors.Black;
             }
-
-            if (_currentClickObj is BarcodeCherry barcodeCherry)
+            // The font size is cut to a byte for the numeric control, so a size of 12.6 is shown
+            // as 12.
+            FontChangedNumericByteUpDown.Value = (byte)textBlockCherry.GetInnerTextBlock().FontSize;
+            TextBlockCherryId.Text = textBlockCherry.Name;
+            var printTemplateComponentData = textBlockCherry.Tag as PrintTemplateComponentData;
+            if (printTemplateComponentData != null)
             {
-                // Barcode, QR and image colours cannot be edited, so the picker shows black for
-                // them.
-                var color = Colors.Black;
-                TextBoxPanelX.Text = ((PrintTemplateComponentData)barcodeCherry.Tag).X + "";
-                TextBoxPanelY.Text = ((PrintTemplateComponentData)barcodeCherry.Tag).Y + "";
-                TextBoxPanelWidth.Text = ((PrintTemplateComponentData)barcodeCherry.Tag).Width + "";
-                TextBoxPanelHeight.Text = ((PrintTemplateComponentData)barcodeCherry.Tag).Height + "";
-                TextLabelText.IsEnabled = true;
-                TextLabelBind.IsEnabled = true;
-                RadioButtonText.IsEnabled = true;
-                RadioButtonBind.IsEnabled = true;
-                TextLabelText.Text = ((PrintTemplateComponentData)barcodeCherry.Tag).Text;
-                TextLabelBind.SelectedItem = ((PrintTemplateComponentData)barcodeCherry.Tag).BindPropertyName;
-                RadioButtonText.IsChecked = ((PrintTemplateComponentData)barcodeCherry.Tag).Property;
-                RadioButtonBind.IsChecked = !RadioButtonText.IsChecked;
-                return new ImmutableSolidColorBrush(color);
-            }
-            if (_currentClickObj is QrcodeCherry qrcodeCherry)
-            {
-                var color = Colors.Black;
-                TextBoxPanelX.Text = ((PrintTemplateComponentData)qrcodeCherry.Tag).X + "";
-                TextBoxPanelY.Text = ((PrintTemplateComponentData)qrcodeCherry.Tag).Y + "";
-                TextBoxPanelWidth.Text = ((PrintTemplateComponentData)qrcodeCherry.Tag).Width + "";
-                TextBoxPanelHeight.Text = ((PrintTemplateComponentData)qrcodeCherry.Tag).Height + "";
-                TextLabelText.IsEnabled = true;
-                TextLabelBind.IsEnabled = true;
-                RadioButtonText.IsEnabled = true;
-                RadioButtonBind.IsEnabled = true;
-                TextLabelText.Text = ((PrintTemplateComponentData)qrcodeCherry.Tag).Text;
-                TextLabelBind.SelectedItem = ((PrintTemplateComponentData)qrcodeCherry.Tag).BindPropertyName;
-                RadioButtonText.IsChecked = ((PrintTemplateComponentData)qrcodeCherry.Tag).Property;
-                RadioButtonBind.IsChecked = !RadioButtonText.IsChecked;
-                return new ImmutableSolidColorBrush(color);
+                // A non-empty Bind means the element is bound to a data field, so the field
+                // chooser is shown. Otherwise the fixed text is shown for editing.
+                if (!string.IsNullOrEmpty(printTemplateComponentData.Bind))
+                {
+                    this.RadioButtonBind.IsChecked = true;
+                    this.TextLabelBind.SelectedItem = printTemplateComponentData.Bind;
+                    this.TextLabelBind.IsVisible = true;
+                    this.TextLabelText.IsVisible = false;
+                }
+                else
+                {
+                    this.RadioButtonText.IsChecked = true;
+                    this.TextLabelText.Text = textBlockCherry.Text;
+                    this.TextLabelText.IsVisible = true;
+                    this.TextLabelBind.IsVisible = false;
+                }
             }
             
-            if (_currentClickObj is ImageCherry imageCherry)
+        }
+        else if (sender is BarcodeCherry)
+        {
+            var barcodeCherry = (BarcodeCherry)sender;
+            TextBoxPanelWidth.Text = barcodeCherry.Width.ToString();
+            TextBoxPanelHeight.Text = barcodeCherry.Height.ToString();
+            TextBoxPanelX.Text = Canvas.GetLeft(barcodeCherry).ToString();
+            TextBoxPanelY.Text = Canvas.GetTop(barcodeCherry).ToString();
+            TextBlockCherryId.Text = barcodeCherry.Name;
+            var printTemplateComponentData = barcodeCherry.Tag as PrintTemplateComponentData;
+            if (printTemplateComponentData != null)
             {
-                var color = Colors.Black;
-                TextBoxPanelX.Text = ((PrintTemplateComponentData)imageCherry.Tag).X + "";
-                TextBoxPanelY.Text = ((PrintTemplateComponentData)imageCherry.Tag).Y + "";
-                TextBoxPanelWidth.Text = ((PrintTemplateComponentData)imageCherry.Tag).Width + "";
-                TextBoxPanelHeight.Text = ((PrintTemplateComponentData)imageCherry.Tag).Height + "";
-                // Images still load their Text and binding values into the inputs, but those
-                // inputs stay disabled.
-                TextLabelText.IsEnabled = false;
-                TextLabelBind.IsEnabled = false;
-                RadioButtonText.IsEnabled = false;
-                RadioButtonBind.IsEnabled = false;
-                TextLabelText.Text = ((PrintTemplateComponentData)imageCherry.Tag).Text;
-                TextLabelBind.SelectedItem = ((PrintTemplateComponentData)imageCherry.Tag).BindPropertyName;
-                RadioButtonText.IsChecked = ((PrintTemplateComponentData)imageCherry.Tag).Property;
-                RadioButtonBind.IsChecked = !RadioButtonText.IsChecked;
-                return new ImmutableSolidColorBrush(color);
+                if (!string.IsNullOrEmpty(printTemplateComponentData.Bind))
+                {
+                    this.RadioButtonBind.IsChecked = true;
+                    this.TextLabelBind.SelectedItem = printTemplateComponentData.Bind;
+                    this.TextLabelBind.IsVisible = true;
+                    this.TextLabelText.IsVisible = false;
+                }
+                else
+                {
+                    this.RadioButtonText.IsChecked = true;
+                    this.TextLabelText.Text = barcodeCherry.Barcode;
+                    this.TextLabelText.IsVisible = true;
+                    this.TextLabelBind.IsVisible = false;
+                }
             }
-
-            return null;
         }
-
-        private void IconButtonText_OnClick(object? sender, RoutedEventArgs e)
+        else if (sender is QrcodeCherry)
         {
-            // New components are added under the selected label panel by its name. When the
-            // selection is not a PanelCherry, null is passed.
-            ViewModel.IconButtonText_OnClick((_currentClickObj as PanelCherry)?.Name);
+            var qrcodeCherry = (QrcodeCherry)sender;
+            TextBoxPanelWidth.Text = qrcodeCherry.Width.ToString();
+            TextBoxPanelHeight.Text = qrcodeCherry.Height.ToString();
+            TextBoxPanelX.Text = Canvas.GetLeft(qrcodeCherry).ToString();
+            TextBoxPanelY.Text = Canvas.GetTop(qrcodeCherry).ToString();
+            TextBlockCherryId.Text = qrcodeCherry.Name;
+            var printTemplateComponentData = qrcodeCherry.Tag as PrintTemplateComponentData;
+            if (printTemplateComponentData != null)
+            {
+                if (!string.IsNullOrEmpty(printTemplateComponentData.Bind))
+                {
+                    this.RadioButtonBind.IsChecked = true;
+                    this.TextLabelBind.SelectedItem = printTemplateComponentData.Bind;
+                    this.TextLabelBind.IsVisible = true;
+                    this.TextLabelText.IsVisible = false;
+                }
+                else
+                {
+                    this.RadioButtonText.IsChecked = true;
+                    this.TextLabelText.Text = qrcodeCherry.Barcode;
+                    this.TextLabelText.IsVisible = true;
+                    this.TextLabelBind.IsVisible = false;
+                }
+            }
         }
-
-        private void IconButtonBarcode_OnClick(object? sender, RoutedEventArgs e)
+        else if (sender is ImageCherry)
         {
-            ViewModel.IconButtonBarcode_OnClick((_currentClickObj as PanelCherry)?.Name);
-        }
-
-        private void IconButtonQrcode_OnClick(object? sender, RoutedEventArgs e)
-        {
-            ViewModel.IconButtonQrcode_OnClick((_currentClickObj as PanelCherry)?.Name);
-        }
-        
-        private void IconButtonImage_OnClick(object? sender, RoutedEventArgs e)
-        {
-            ViewModel.IconButtonImage_OnClick((_currentClickObj as PanelCherry)?.Name!);
-        }
-
-        private void IconButtonDelete_OnClick(object? sender, RoutedEventArgs e)
-        {
-            ViewModel.IconButtonDelete_OnClick(_currentClickObj);
-        }
-
-        private void IconButtonSaveTemplate_OnClick(object? sender, RoutedEventArgs e)
-        {
-            ViewModel.IconButtonSaveTemplate_OnClick(CreatePrintModuleDataObject());
-        }
-
-        private void IconButtonDeleteTemplate_OnClick(object? sender, RoutedEventArgs e)
-        {
-            ViewModel.IconButtonDeleteTemplate_OnClick(CreatePrintModuleDataObject());
-        }
-        
-        /*
-         * 将窗口数据封装到vo对象
-         */
-        public PrintModuleDataVO? CreatePrintModuleDataObject()
-        {
-            PrintModuleDataVO printModuleDataVo = new PrintModuleDataVO();
-            printModuleDataVo.Color = ColorPickerTemplate.Color.ToString();
-            printModuleDataVo.TemplateName = TextBoxTemplateName.Text;
-            printModuleDataVo.Description = "";
-            printModuleDataVo.TemplateType = ((OrderTypeItemVO)ComboBoxOrderTypeList.SelectedItem)?.OrderType;
-            printModuleDataVo.X = int.Parse(TextBoxPanelX.Text);
-            printModuleDataVo.Y = int.Parse(TextBoxPanelY.Text);
-            printModuleDataVo.Width = int.Parse(TextBoxPanelWidth.Text);
-            printModuleDataVo.Height = int.Parse(TextBoxPanelHeight.Text);
-            return printModuleDataVo;
+            var imageCherry = (ImageCherry)sender;
+            TextBoxPanelWidth.Text = imageCherry.Width.ToString();
+            TextBoxPanelHeight.Text = imageCherry.Height.ToString();
+            TextBoxPanelX.Text = Canvas.GetLeft(imageCherry).ToString();
+            TextBoxPanelY.Text = Canvas.GetTop(imageCherry).ToString();
+            TextBlockCherryId.Text = imageCherry.Name;
+            var printTemplateComponentData = imageCherry.Tag as PrintTemplateComponentData;
+            if (printTemplateComponentData != null)
+            {
+                if (!string.IsNullOrEmpty(printTemplateComponentData.Bind))
+                {
+                    this.RadioButtonBind.IsChecked = true;
+                    this.TextLabelBind.SelectedItem = printTemplateComponentData.Bind;
+                    this.TextLabelBind.IsVisible = true;
+                    this.TextLabelText.IsVisible = false;
+                }
+                else
+                {
+                    this.RadioButtonText.IsChecked = true;
+                    this.TextLabelText.Text = imageCherry.ImageUrl;
+                    this.TextLabelText.IsVisible = true;
+                    this.TextLabelBind.IsVisible = false;
+                }
+            }
         }
     }
+
+    private void BorderPanelTemplate_OnPointerReleased(object sender, PointerReleasedEventArgs e)
+    {
+        if (e.InitialPressMouseButton == MouseButton.Left)
+        {
+            // 在空白页，隐藏Panel参数内容
+            PanelTemplate.OnLostFocus();
+        }
+    }
+
+    private void TextBoxPanelX_OnTextChanged(object sender, TextChangedEventArgs e)
+    {
+        // Only user edits in a focused box apply. Text set by PanelTemplate_OnClick while filling
+        // the panel is ignored.
+        if (!((TextBox)sender).IsFocused)
+        {
+            return;
+        }
+        if (string.IsNullOrEmpty(TextBoxPanelX.Text))
+        {
+            return;
+        }
+        // Nothing moves while no element is selected, or while the text is not yet a number, such
+        // as "-" or "1a" while the user is still typing.
+        var control = (Border)_currentClickObj;
+        if (control == null || !double.TryParse(TextBoxPanelX.Text, out var x))
+        {
+            return;
+        }
+        Canvas.SetLeft(control, x);
+        
+        // 更新对应的 TemplateComponent 属性
+        if (_currentClickObj is TextBlockCherry textBlockCherry)
+        {
+            var componentData = textBlockCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.X = x;
+            }
+        }
+        else if (_currentClickObj is BarcodeCherry barcodeCherry)
+        {
+            var componentData = barcodeCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.X = x;
+            }
+        }
+        else if (_currentClickObj is QrcodeCherry qrcodeCherry)
+        {
+            var componentData = qrcodeCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.X = x;
+            }
+        }
+        else if (_currentClickObj is ImageCherry imageCherry)
+        {
+            var componentData = imageCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.X = x;
+            }
+        }
+    }
+
+    private void TextBoxPanelY_OnTextChanged(object sender, TextChangedEventArgs e)
+    {
+        if (!((TextBox)sender).IsFocused)
+        {
+            return;
+        }
+
+        if (string.IsNullOrEmpty(TextBoxPanelY.Text))
+        {
+            return;
+        }
+        var control = (Border)_currentClickObj;
+        if (control == null || !double.TryParse(TextBoxPanelY.Text, out var y))
+        {
+            return;
+        }
+        Canvas.SetTop(control, y);
+        
+        // 更新对应的 TemplateComponent 属性
+        if (_currentClickObj is TextBlockCherry textBlockCherry)
+        {
+            var componentData = textBlockCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.Y = y;
+            }
+        }
+        else if (_currentClickObj is BarcodeCherry barcodeCherry)
+        {
+            var componentData = barcodeCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.Y = y;
+            }
+        }
+        else if (_currentClickObj is QrcodeCherry qrcodeCherry)
+        {
+            var componentData = qrcodeCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.Y = y;
+            }
+        }
+        else if (_currentClickObj is ImageCherry imageCherry)
+        {
+            var componentData = imageCherry.Tag as PrintTemplateComponentData;
+            if (componentData != null)
+            {
+                componentData.Y = y;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Only changes made through the focused control apply, not the value set while filling the
+    /// panel on selection.
+    /// </summary>
+    private void FontChangedNumericByteUpDown_OnValueChanged(object sender, Ursa.Controls.ValueChangedEventArgs<byte> e)
+    {
+        if (!FontChangedNumericByteUpDown.IsFocused && !FontChangedNumericByteUpDown.IsKeyboardFocusWithin)
+        {
+            return;
+        }
+        // Values below 10 on either side are skipped. That covers the reset value 2 set on
+        // selection, so the first change away from it is ignored.
+        if (e.NewValue < 10 || e.OldValue < 10)
+        {
+            return;
+        }
+        if (_currentClickObj is TextBlockCherry)
+        {
+            var textBlockCherry = (TextBlockCherry)_currentClickObj;
+            if (e.NewValue != null && e.OldValue != null)
+            {
+                // Each step in font size changes the element's width by 10. Going from 12 to 15
+                // widens it by 30, and going from 15 to 12 narrows it by 30.
+                var temp = e.NewValue - e.OldValue;
+                if (temp > 0)
+                {
+                    textBlockCherry.Width += temp.Value * 10;
+                }
+                else if (temp < 0)
+                {
+                    temp = -temp;
+                    textBlockCherry.Width -= temp.Value * 10;
+                }
+
+                TextBoxPanelWidth.Text = textBlockCherry.Width.ToString();
+                textBlockCherry.GetInnerTextBlock().FontSize = (double)e.NewValue;
+                
+                // A direct cast is used here, so this expects every text element to carry its
+                // template data in Tag.
+                var templateComponentData = (PrintTemplateComponentData)textBlockCherry.Tag;
+                templateComponentData.FontSize = (int)e.NewValue;
+            }
+        }
+    }
+
+    private void RadioButtonText_OnClick(object sender, RoutedEventArgs e)
+    {
+        this.TextLabelText.IsVisible = true;
+        this.TextLabelBind.IsVisible = false;
+    }
+
+    private void RadioButtonBind_OnClick(object sender, RoutedEventArgs e)
+    {
+        this.TextLabelText.IsVisible = false;
+        this.TextLabelBind.IsVisible = true;
+    }
+
+    /// <summary>
+    /// Writes the typed text both to the stored template data and to the element's shown content.
+    /// For images it is used as the image URL, and for barcodes and QR codes as the encoded value.
+    /// </summary>
+    private void TextLabelText_OnTextChanged(object sender, TextChangedEventArgs e)
+    {
+        var textBox = (TextBox)sender;
+        if (!textBox.IsFocused)
+        {
+            return;
+        }
+        // An empty box is not applied, so clearing the box leaves the last non-empty text in
+        // place.
+        if (string.IsNullOrEmpty(textBox.Text))
+        {
+            return;
+        }
+        if (_currentClickObj is TextBlockCherry)
+        {
+            TextBlockCherry textBlockCherry = (TextBlockCherry)_currentClickObj;
+            var printTemplateComponentData = textBlockCherry.Tag as PrintTemplateComponentData;
+            // Tag is read with 'as' but used without a null check, so this expects the element to
+            // have been through PrintTemplateComponentData.
+            printTemplateComponentData.Text = textBox.Text;
+            textBlockCherry.Text = textBox.Text;
+        }
+        else if (_currentClickObj is BarcodeCherry)
+        {
+            BarcodeCherry barcodeCherry = (BarcodeCherry)_currentClickObj;
+            var printTemplateComponentData = barcodeCherry.Tag as PrintTemplateComponentData;
+            printTemplateComponentData.Text = textBox.Text;
+            barcodeCherry.Barcode = textBox.Text;
+        }
+        else if (_currentClickObj is QrcodeCherry)
+        {
+            QrcodeCherry qrcodeCherry = (QrcodeCherry)_currentClickObj;
+            var printTemplateComponentData = qrcodeCherry.Tag as PrintTemplateComponentData;
+            printTemplateComponentData.Text = textBox.Text;
+            qrcodeCherry.Barcode = textBox.Text;
+        }
+        else if (_currentClickObj is ImageCherry)
+        {
+            ImageCherry imageCherry = (ImageCherry)_currentClickObj;
+            var printTemplateComponentData = imageCherry.Tag as PrintTemplateComponentData;
+            printTemplateComponentData.Text = textBox.Text;
+            imageCherry.ImageUrl = textBox.Text;
+        }
+    }
+
+    private void TextLabelBind_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+        if (e.AddedItems.Count > 0 && _currentClickObj != null)
+        {
+            // Only elements carrying component data in Tag can be bound; others ignore the
+            // selection.
+            if ((_currentClickObj as Border)!.Tag != null)
+            {
+                var comData = ((Border)_currentClickObj).Tag as PrintTemplateComponentData;
+                comData!.Bind = e.AddedItems[0].ToString();
+                if (_currentClickObj is TextBlockCherry tc)
+                {
+                    // A bound text element shows its binding name in brackets, e.g. "[OrderNo]",
+                    // and that text is stored back into the template.
+                    tc.Text = "[" + comData.Bind + "]";
+                    comData.Text = tc.Text;
+                }
+            }
+        }
+    }
+
+    private void SelectingItemsControl_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+        if (e.AddedItems.Count > 0)
+        {
+            ViewModel.SelectingItemsControlChanged(e.AddedItems[0] as PrintTemplateItem);
+        }
+    }
+
+    /// <summary>
+    /// 点击保存模板按钮
+    /// </summary>
+    /// <param name="sender"></param>
+    /// <param name="e"></param>
+    private void IconButtonSaveTemplate_OnClick(object? sender, RoutedEventArgs e)
+    {
+        // With an empty canvas nothing is written, including the panel size.
+        if (CanvasPanelTemplate.Children.Count > 0)
+        {
+            var printTemplateData = ViewModel.PrintTemplateData;
+            foreach (Control item in CanvasPanelTemplate.Children)
+            {
+                if (item is not ScrollViewer)
+                {
+                    // Every canvas child except the ScrollViewer is cast to Border directly, so
+                    // any other control type added to the canvas would throw here.
+                    var borderItem = (Border)item;
+                    // Children are matched to template components by control Name; a Border whose
+                    // name has no component entry keeps no saved position.
+                    if (printTemplateData.Components.TryGetValue(borderItem.Name, out var templateComponent))
+                    {
+                        // Position comes from the Canvas attached properties, so it is relative to
+                        // the template canvas, not the window.
+                        templateComponent.X = Canvas.GetLeft(borderItem);
+                        templateComponent.Y = Canvas.GetTop(borderItem);
+                        templateComponent.Width = borderItem.Width;
+                        templateComponent.Height = borderItem.Height;
+                    }
+                }
+            }
+
+            // The "Panel" entry holds the canvas size rather than an element; if it is missing, a
+            // default 300 x 400 entry with font size 12 is added instead of the current size.
+            if (printTemplateData.Components.TryGetValue("Panel", out var panelTemplateComponent))
+            {
+                panelTemplateComponent.Width = CanvasPanelTemplate.Width;
+                panelTemplateComponent.Height = CanvasPanelTemplate.Height;
+                
+            }
+            else
+            {
+                printTemplateData.Components.Add("Panel",new PrintTemplateComponentData()
+                {
+                    ComponentName = "Panel",
+                    Name = "PanelCanvas",
+                    Width = 300,
+                    Height = 400,
+                    FontSize = 12,
+                });
+            }
+        }
+    }
+
+    private void IconButtonPrinterTest_OnClick(object? sender, RoutedEventArgs e)
+    {
+        // Fixed sample values let the printer be tested without a real order.
+        var printData = new DeliveryOrderCompletePrintData()
+        {
+            OrderNo = "2023010100000001",
+            PrintUser = "testUser",
+            Status = "Full",
+            CompleteTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+            PrintTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+            AccountNumber = "123456789",
+            StationGroupId = "1",
+            Products = "20",
+            TotalOfQty = "100",
+            BinId = "1",
+            BinBarcode = "123456789",
+            PrintFlag = "1"
+        };
+        PrintUtils.PrintDelivery(printData);
+    }
+    
+    private ComboBox ComboBoxOrderTypeList;
+    private IconButton IconButtonPrinterTest;
+    private IconButton IconButtonAddTemplate;
+    private IconButton IconButtonEditTemplate;
+    private IconButton IconButtonSetAsDefaultPrinter;
+    private Border BorderPanel;
+    private IconButton IconButtonText;
+    private IconButton IconButtonImage;
+    private IconButton IconButtonBarcode;
+    private IconButton IconButtonQrcode;
+    private IconButton IconButtonDelete;
+    private StackPanel StackPanelTemplate;
+    private Border BorderPanelTemplate;
+    private ScrollViewer ScrollViewerTemplate;
+    private PanelCherry PanelTemplate;
+    private Canvas CanvasPanelTemplate;
+    private Run TextBlockCherryId;
+    private TextBox TextBoxTemplateName;
+    private ColorPicker ColorPickerTemplate;
+    private NumericByteUpDown FontChangedNumericByteUpDown;
+    private TextBox TextBoxPanelWidth;
+    private TextBox TextBoxPanelHeight;
+    private TextBox TextBoxPanelX;
+    private TextBox TextBoxPanelY;
+    private RadioButton RadioButtonText;
+    private RadioButton RadioButtonBind;
+    private TextBox TextLabelText;
+    private ComboBox TextLabelBind;
+    private IconButton IconButtonSaveTemplate;
+    private IconButton IconButtonDeleteTemplate;
+
+    /// <summary>
+    /// Builds the page in code instead of loading markup; every named control is registered in a
+    /// local name scope so lookups by name resolve, and the scope is completed only after the whole
+    /// tree is built.
+    /// </summary>
+    private void InitializeComponent()
+    {
+        var nameScope = new NameScope();
+
+        T Named<T>(T element, string name) where T : StyledElement
+        {
+            element.Name = name;
+            nameScope.Register(name, element);
+            return element;
+        }
+
+        TextBox PanelTextBox(string name, object label, string bindingPath, EventHandler<TextChangedEventArgs> onTextChanged)
+        {
+            var textBox = Named(new TextBox { Width = 80 }, name);
+            FormItem.SetLabel(textBox, label);
+            textBox.TextChanged += onTextChanged;
+            textBox.Bind(TextBox.TextProperty, new Binding(bindingPath));
+            return textBox;
+        }
+
+        // 第一行：订单类型、打印机、打印测试
+        ComboBoxOrderTypeList = Named(new ComboBox { Width = 120 }, nameof(ComboBoxOrderTypeList));
+        ComboBoxOrderTypeList.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedOrderType"));
+        ComboBoxOrderTypeList.Bind(ComboBox.ItemsSourceProperty, new Binding("OrderTypeList"));
+        ComboBoxOrderTypeList.SelectionChanged += ComboBoxOrderTypeList_OnSelectionChanged;
+
+        var printerNameRun = new Run { FontSize = 30, Foreground = Brushes.Green };
+        printerNameRun.Bind(Run.TextProperty, new Binding("PrinterName"));
+
+        IconButtonPrinterTest = Named(CreateIconButton(ResLanguage.PrintTest, 18, "PrintIcon", 32), nameof(IconButtonPrinterTest));
+        IconButtonPrinterTest.Margin = new Thickness(10);
+        IconButtonPrinterTest.Bind(IsVisibleProperty, new Binding("IsPrintTestVisible"));
+        IconButtonPrinterTest.Click += IconButtonPrinterTest_OnClick;
+
+        var headerRow = CreateFrame(new Thickness(0, 0, 0, 1), new StackPanel
+        {
+            Orientation = Orientation.Horizontal,
+            Children =
+            {
+                Centered(new TextBlock
+                {
+                    HorizontalAlignment = HorizontalAlignment.Left,
+                    VerticalAlignment = VerticalAlignment.Center,
+                    Inlines = { new Run { FontSize = 30, Text = ResLanguage.Template } },
+                }, new Thickness(10, 0, 0, 0)),
+                Centered(ComboBoxOrderTypeList, new Thickness(10, 0, 0, 0)),
+                Centered(new TextBlock
+                {
+                    HorizontalAlignment = HorizontalAlignment.Left,
+                    VerticalAlignment = VerticalAlignment.Center,
+                    Inlines = { printerNameRun },
+                }, new Thickness(10, 0, 0, 0)),
+                IconButtonPrinterTest,
+            },
+        });
+        Grid.SetRow(headerRow, 0);
+
+        // 第二行：模板选择
+        var templateComboBox = new ComboBox { Width = 200 };
+        templateComboBox.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedTemplate"));
+        templateComboBox.SelectionChanged += SelectingItemsControl_OnSelectionChanged;
+        templateComboBox.Bind(ComboBox.ItemsSourceProperty, new Binding("TemplateList"));
+
+        IconButtonAddTemplate = Named(CreateIconButton(ResLanguage.New, 16, "TemplateIcon"), nameof(IconButtonAddTemplate));
+        IconButtonAddTemplate.Bind(Button.CommandProperty, new Binding("AddTemplateCommand"));
+
+        IconButtonEditTemplate = Named(CreateIconButton(ResLanguage.Edit, 16, "TemplateIcon"), nameof(IconButtonEditTemplate));
+        IconButtonEditTemplate.Bind(Button.CommandProperty, new Binding("EditTemplateCommand"));
+        IconButtonEditTemplate.Bind(IsEnabledProperty, new Binding("IsTemplateSelected"));
+
+        var templateSelector = CreateFrame(new Thickness(0, 0, 1, 1), new StackPanel
+        {
+            Orientation = Orientation.Horizontal,
+            Children =
+            {
+                Centered(new TextBlock
+                {
+                    HorizontalAlignment = HorizontalAlignment.Left,
+                    Inlines = { new Run { FontSize = 16, Text = ResLanguage.Template } },
+                }, new Thickness(10, 0, 0, 0)),
+                Centered(templateComboBox, new Thickness(10, 0, 0, 0)),
+                Centered(IconButtonAddTemplate, new Thickness(10, 0, 0, 0)),
+                Centered(IconButtonEditTemplate, new Thickness(10, 0, 0, 0)),
+            },
+        });
+        Grid.SetRow(templateSelector, 0);
+        Grid.SetColumn(templateSelector, 0);
+
+        IconButtonSetAsDefaultPrinter = Named(CreateIconButton(ResLanguage.Set_as_default_printer, 16, "PrintIcon"), nameof(IconButtonSetAsDefaultPrinter));
+        IconButtonSetAsDefaultPrinter.Bind(Button.CommandProperty, new Binding("SetAsDefaultPrinterCommand"));
+        IconButtonSetAsDefaultPrinter.Bind(IsEnabledProperty, new Binding("IsTemplateSelected"));
+
+        var defaultPrinterCell = CreateFrame(new Thickness(0, 0, 1, 1), new StackPanel
+        {
+            Orientation = Orientation.Horizontal,
+            Children = { Centered(IconButtonSetAsDefaultPrinter, new Thickness(10, 0, 0, 0)) },
+        });
+        Grid.SetRow(defaultPrinterCell, 0);
+        Grid.SetColumn(defaultPrinterCell, 1);
+
+        var topRightCell = CreateFrame(new Thickness(0, 0, 0, 1));
+        Grid.SetRow(topRightCell, 0);
+        Grid.SetColumn(topRightCell, 2);
+
+        // 组件工具栏
+        IconButtonText = Named(CreateIconButton(ResLanguage.Text, 12, "TemplateIcon"), nameof(IconButtonText));
+        IconButtonImage = Named(CreateIconButton(ResLanguage.Image, 12, "ImageIcon"), nameof(IconButtonImage));
+        IconButtonBarcode = Named(CreateIconButton(ResLanguage.Barcode, 12, "BarcodeIcon"), nameof(IconButtonBarcode));
+        IconButtonQrcode = Named(CreateIconButton(ResLanguage.Qrcode, 12, "QrcodeIcon"), nameof(IconButtonQrcode));
+        IconButtonDelete = Named(CreateIconButton(ResLanguage.Delete, 12, "DeleteIcon"), nameof(IconButtonDelete));
+        foreach (var componentButton in new[] { IconButtonText, IconButtonImage, IconButtonBarcode, IconButtonQrcode, IconButtonDelete })
+        {
+            componentButton.Click += ButtonTemplateComponent_OnClick;
+        }
+
+        var componentBar = new StackPanel
+        {
+            Orientation = Orientation.Horizontal,
+            VerticalAlignment = VerticalAlignment.Top,
+            Children =
+            {
+                new ColorView { ColorSpectrumShape = ColorSpectrumShape.Box, IsVisible = false },
+                Centered(IconButtonText, new Thickness(0, 10, 0, 0)),
+                Centered(IconButtonImage, new Thickness(10, 10, 0, 0)),
+                Centered(IconButtonBarcode, new Thickness(10, 10, 0, 0)),
+                Centered(IconButtonQrcode, new Thickness(10, 10, 0, 0)),
+                Centered(IconButtonDelete, new Thickness(10, 10, 0, 0)),
+            },
+        };
+        Grid.SetRow(componentBar, 0);
+        Grid.SetColumn(componentBar, 0);
+
+        // 模板画布
+        CanvasPanelTemplate = Named(new Canvas { UseLayoutRounding = true }, nameof(CanvasPanelTemplate));
+
+        PanelTemplate = Named(new PanelCherry
+        {
+            Height = 400,
+            Width = 300,
+            Margin = new Thickness(10),
+            HorizontalAlignment = HorizontalAlignment.Left,
+            Background = Brushes.Maroon,
+            Child = CanvasPanelTemplate,
+        }, nameof(PanelTemplate));
+        PanelTemplate.AddHandler(PanelCherry.ClickEvent, new EventHandler<RoutedEventArgs>(PanelTemplate_OnClick));
+        ScrollViewer.SetVerticalScrollBarVisibility(PanelTemplate, ScrollBarVisibility.Visible);
+
+        ScrollViewerTemplate = Named(new ScrollViewer
+        {
+            VerticalScrollBarVisibility = ScrollBarVisibility.Visible,
+            Content = PanelTemplate,
+        }, nameof(ScrollViewerTemplate));
+
+        BorderPanelTemplate = Named(new Border
+        {
+            Background = Brushes.AliceBlue,
+            HorizontalAlignment = HorizontalAlignment.Left,
+            VerticalAlignment = VerticalAlignment.Top,
+            Child = ScrollViewerTemplate,
+        }, nameof(BorderPanelTemplate));
+        BorderPanelTemplate.PointerReleased += BorderPanelTemplate_OnPointerReleased;
+
+        StackPanelTemplate = Named(new StackPanel
+        {
+            Margin = new Thickness(0, 10, 0, 0),
+            Children = { BorderPanelTemplate },
+        }, nameof(StackPanelTemplate));
+        Grid.SetRow(StackPanelTemplate, 1);
+        Grid.SetColumn(StackPanelTemplate, 0);
+
+        // 属性面板
+        TextBlockCherryId = Named(new Run { FontSize = 12, Foreground = Brushes.Maroon }, nameof(TextBlockCherryId));
+
+        TextBoxTemplateName = Named(new TextBox { Width = 220 }, nameof(TextBoxTemplateName));
+        FormItem.SetLabel(TextBoxTemplateName, ResLanguage.Name);
+        TextBoxTemplateName.Bind(TextBox.TextProperty, new Binding("TemplateName"));
+
+        ColorPickerTemplate = Named(new ColorPicker { ColorSpectrumShape = ColorSpectrumShape.Box, Width = 220 }, nameof(ColorPickerTemplate));
+        FormItem.SetLabel(ColorPickerTemplate, ResLanguage.Color);
+        ColorPickerTemplate.ColorChanged += ColorPickerTemplate_OnColorChanged;
+        ColorPickerTemplate.Palette = new FluentColorPalette();
+
+        FontChangedNumericByteUpDown = Named(new NumericByteUpDown { EmptyInputValue = 1 }, nameof(FontChangedNumericByteUpDown));
+        FormItem.SetLabel(FontChangedNumericByteUpDown, ResLanguage.Font);
+        FontChangedNumericByteUpDown.AddHandler(NumericUpDownBase<byte>.ValueChangedEvent, FontChangedNumericByteUpDown_OnValueChanged);
+        FontChangedNumericByteUpDown.Step = 1;
+        FontChangedNumericByteUpDown.Width = 220;
+        FontChangedNumericByteUpDown.Value = 12;
+
+        TextBoxPanelWidth = PanelTextBox(nameof(TextBoxPanelWidth), ResLanguage.Width, "PanelWidth", TextBoxPanelWidth_OnTextChanged);
+        TextBoxPanelHeight = PanelTextBox(nameof(TextBoxPanelHeight), ResLanguage.Height, "PanelHeight", TextBoxPanelHeight_OnTextChanged);
+        TextBoxPanelX = PanelTextBox(nameof(TextBoxPanelX), "X", "PanelX", TextBoxPanelX_OnTextChanged);
+        TextBoxPanelY = PanelTextBox(nameof(TextBoxPanelY), "Y", "PanelY", TextBoxPanelY_OnTextChanged);
+
+        RadioButtonText = Named(new RadioButton
+        {
+            GroupName = "TextLabelRadioButton",
+            Content = ResLanguage.TextLabel,
+            IsChecked = true,
+        }, nameof(RadioButtonText));
+        RadioButtonText.Click += RadioButtonText_OnClick;
+
+        RadioButtonBind = Named(new RadioButton
+        {
+            GroupName = "TextLabelRadioButton",
+            Content = ResLanguage.Bind,
+        }, nameof(RadioButtonBind));
+        RadioButtonBind.Click += RadioButtonBind_OnClick;
+
+        TextLabelText = Named(new TextBox { Width = 280 }, nameof(TextLabelText));
+        FormItem.SetLabel(TextLabelText, "Y");
+        TextLabelText.TextChanged += TextLabelText_OnTextChanged;
+        TextLabelText.IsVisible = true;
+        TextLabelText.Margin = new Thickness(0, 10, 0, 0);
+        TextLabelText.Bind(TextBox.TextProperty, new Binding("LabelText"));
+
+        TextLabelBind = Named(new ComboBox
+        {
+            IsVisible = false,
+            Width = 280,
+            Margin = new Thickness(0, 10, 0, 0),
+        }, nameof(TextLabelBind));
+        TextLabelBind.SelectionChanged += TextLabelBind_OnSelectionChanged;
+        TextLabelBind.Bind(ComboBox.ItemsSourceProperty, new Binding("BindFieldList"));
+
+        IconButtonSaveTemplate = Named(CreateIconButton(ResLanguage.Save, 12, "SaveIcon"), nameof(IconButtonSaveTemplate));
+        IconButtonSaveTemplate.Width = 170;
+        IconButtonSaveTemplate.Click += IconButtonSaveTemplate_OnClick;
+        IconButtonSaveTemplate.Bind(Button.CommandProperty, new Binding("SaveTemplateCommand"));
+
+        IconButtonDeleteTemplate = Named(CreateIconButton(ResLanguage.Delete, 12, "DeleteIcon"), nameof(IconButtonDeleteTemplate));
+        IconButtonDeleteTemplate.Margin = new Thickness(10, 0, 0, 0);
+        IconButtonDeleteTemplate.Width = 100;
+        IconButtonDeleteTemplate.Bind(Button.CommandProperty, new Binding("DeleteTemplateCommand"));
+
+        var propertyPanel = new StackPanel
+        {
+            Orientation = Orientation.Vertical,
+            HorizontalAlignment = HorizontalAlignment.Center,
+            VerticalAlignment = VerticalAlignment.Top,
+            Children =
+            {
+                Centered(new TextBlock
+                {
+                    HorizontalAlignment = HorizontalAlignment.Left,
+                    Inlines = { TextBlockCherryId },
+                }, new Thickness(0, 10, 0, 0)),
+                new Form
+                {
+                    LabelPosition = Position.Left,
+                    LabelWidth = new GridLength(60, GridUnitType.Pixel),
+                    HorizontalAlignment = HorizontalAlignment.Left,
+                    Items = { TextBoxTemplateName },
+                },
+                new StackPanel
+                {
+                    Orientation = Orientation.Horizontal,
+                    VerticalAlignment = VerticalAlignment.Center,
+                    Margin = new Thickness(0, 10, 0, 0),
+                    Children = { CreateForm(ColorPickerTemplate, 60) },
+                },
+                new StackPanel
+                {
+                    Orientation = Orientation.Horizontal,
+                    VerticalAlignment = VerticalAlignment.Center,
+                    Margin = new Thickness(0, 10, 0, 0),
+                    Children = { CreateForm(FontChangedNumericByteUpDown, 60) },
+                },
+                new StackPanel
+                {
+                    Orientation = Orientation.Horizontal,
+                    Children =
+                    {
+                        CreateForm(TextBoxPanelWidth, 60),
+                        CreateForm(TextBoxPanelHeight, 50, new Thickness(10, 0, 0, 0)),
+                    },
+                },
+                new StackPanel
+                {
+                    Orientation = Orientation.Horizontal,
+                    Children =
+                    {
+                        CreateForm(TextBoxPanelX, 60),
+                        CreateForm(TextBoxPanelY, 50, new Thickness(10, 0, 0, 0)),
+                    },
+                },
+                new StackPanel
+                {
+                    Orientation = Orientation.Vertical,
+                    VerticalAlignment = VerticalAlignment.Center,
+                    Margin = new Thickness(0, 10, 0, 0),
+                    Children =
+                    {
+                        new StackPanel
+                        {
+                            Orientation = Orientation.Horizontal,
+                            Children = { RadioButtonText, RadioButtonBind },
+                        },
+                        TextLabelText,
+                        TextLabelBind,
+                    },
+                },
+                new StackPanel
+                {
+                    Orientation = Orientation.Horizontal,
+                    HorizontalAlignment = HorizontalAlignment.Left,
+                    Margin = new Thickness(0, 10, 0, 0),
+                    Children = { IconButtonSaveTemplate, IconButtonDeleteTemplate },
+                },
+            },
+        };
+        Grid.SetRow(propertyPanel, 0);
+        Grid.SetColumn(propertyPanel, 1);
+        Grid.SetRowSpan(propertyPanel, 2);
+
+        var designerGrid = new Grid
+        {
+            RowDefinitions = new RowDefinitions("1*,8*"),
+            ColumnDefinitions = new ColumnDefinitions("6*,4*"),
+            VerticalAlignment = VerticalAlignment.Top,
+            Children = { componentBar, StackPanelTemplate, propertyPanel },
+        };
+
+        BorderPanel = Named(CreateFrame(new Thickness(0, 0, 1, 0), new StackPanel
+        {
+            Orientation = Orientation.Vertical,
+            Margin = new Thickness(20, 0, 0, 0),
+            Children = { designerGrid },
+        }), nameof(BorderPanel));
+        Grid.SetRow(BorderPanel, 1);
+        Grid.SetColumn(BorderPanel, 0);
+        Grid.SetColumnSpan(BorderPanel, 2);
+
+        var bottomRightCell = CreateFrame(new Thickness(0));
+        Grid.SetRow(bottomRightCell, 1);
+        Grid.SetColumn(bottomRightCell, 2);
+
+        var templateRow = CreateFrame(new Thickness(0, 0, 0, 1), new Grid
+        {
+            RowDefinitions = new RowDefinitions("1*,5*"),
+            ColumnDefinitions = new ColumnDefinitions("3*,2*,1*"),
+            Children = { templateSelector, defaultPrinterCell, topRightCell, BorderPanel, bottomRightCell },
+        });
+        Grid.SetRow(templateRow, 1);
+
+        // 第三行
+        var footerRow = CreateFrame(new Thickness(0));
+        Grid.SetRow(footerRow, 2);
+
+        Content = CreateFrame(new Thickness(1, 0, 1, 1), new Grid
+        {
+            RowDefinitions = new RowDefinitions("1*,8*,1*"),
+            Children = { headerRow, templateRow, footerRow },
+        });
+
+        NameScope.SetNameScope(this, nameScope);
+        nameScope.Complete();
+    }
+
+    /// <summary>
+    /// Shared cell wrapper; clipping keeps children inside the 1-pixel rounded corner, and the
+    /// brush follows theme changes because it is a dynamic resource.
+    /// </summary>
+    private static Border CreateFrame(Thickness borderThickness, Control child = null)
+    {
+        var border = new Border
+        {
+            BorderThickness = borderThickness,
+            ClipToBounds = true,
+            CornerRadius = new CornerRadius(1),
+            Child = child,
+        };
+        // A dynamic resource is bound rather than read once, so switching the Semi theme repaints
+        // every frame border.
+        border.Bind(Border.BorderBrushProperty, new DynamicResourceExtension("SemiGrey1"));
+        return border;
+    }
+
+    /// <summary>
+    /// Wraps a control so it centres vertically inside horizontal rows; the margin sits on the
+    /// wrapper, not on the child.
+    /// </summary>
+    private static StackPanel Centered(Control child, Thickness margin) =>
+        new StackPanel
+        {
+            VerticalAlignment = VerticalAlignment.Center,
+            Margin = margin,
+            Children = { child },
+        };
+
+    /// <summary>
+    /// Each field gets its own form so label widths can differ per row, such as 60 for the first
+    /// column and 50 for the second.
+    /// </summary>
+    private static Form CreateForm(Control item, double labelWidth, Thickness margin = default) =>
+        new Form
+        {
+            LabelPosition = Position.Left,
+            LabelWidth = new GridLength(labelWidth, GridUnitType.Pixel),
+            Margin = margin,
+            VerticalAlignment = VerticalAlignment.Center,
+            Items = { item },
+        };
+
+    /// <summary>
+    /// The icon size defaults to 16; the header print-test button passes 32. The icon geometry is
+    /// resolved by resource key, so a missing key leaves the icon empty.
+    /// </summary>
+    private static IconButton CreateIconButton(string content, double fontSize, string iconKey, double iconSize = 16)
+    {
+        var icon = new PathIcon { Width = iconSize, Height = iconSize };
+        icon.Bind(PathIcon.DataProperty, new DynamicResourceExtension(iconKey));
+        return new IconButton
+        {
+            Content = content,
+            FontSize = fontSize,
+            HorizontalAlignment = HorizontalAlignment.Stretch,
+            IconPlacement = Position.Left,
+            IsLoading = false,
+            Icon = icon,
+        };
+    }
+}
