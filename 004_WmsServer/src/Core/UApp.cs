@@ -64,6 +64,21 @@ public static class UApp
     }
 
     
+    /// <summary>
+    /// Keys each default template by the order type its task type names.
+    /// </summary>
+    public static void SetPrintTemplates(List<TaskTypeDefaultPrintTemplate> templates)
+    {
+        PrintTemplateMap = new Dictionary<OrderType, TaskTypeDefaultPrintTemplate>();
+        foreach (var template in templates)
+        {
+            if (Enum.TryParse<OrderType>(template.TaskType, out var orderType))
+            {
+                PrintTemplateMap[orderType] = template;
+            }
+        }
+    }
+
     public static void NavUserControl(UserControlView userControlView,object? obj =null)
     {
         MApp.Send(new NavUserControl(userControlView,obj));

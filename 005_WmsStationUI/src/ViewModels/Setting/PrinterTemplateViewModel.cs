@@ -300,21 +300,9 @@ public partial class PrinterTemplateViewModel : ViewModelBase
         }
     }
 
-    /// <summary>
-    /// Keys each default template by the order type its task type names.
-    /// </summary>
     private void TaskTypeDefaultPrintTemplateMessage_Handler(object sender, TaskTypeDefaultPrintTemplateMessage e)
     {
-        var map = new Dictionary<OrderType, TaskTypeDefaultPrintTemplate>();
-        foreach (var template in e.GetData() ?? new List<TaskTypeDefaultPrintTemplate>())
-        {
-            if (Enum.TryParse<OrderType>(template.TaskType, out var orderType))
-            {
-                map[orderType] = template;
-            }
-        }
-
-        UApp.PrintTemplateMap = map;
+        UApp.SetPrintTemplates(e.GetData() ?? new List<TaskTypeDefaultPrintTemplate>());
     }
 
     /// <summary>

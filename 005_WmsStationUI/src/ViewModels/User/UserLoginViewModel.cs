@@ -58,7 +58,7 @@ public partial class UserLoginViewModel : BaseUIViewModel<UserLogin>
         NApp.Register<StationGroupResult>(this, (_, e) => ListArrived(() => UApp.StationGroups = (e.GetData() ?? [])
             .GroupBy(g => g.WorkTypeID).ToDictionary(g => g.Key, g => (List<StationGroup>?)g.ToList())));
         NApp.Register<TaskStatusResult>(this, (_, e) => ListArrived(() => UApp.TaskStatusMap = (e.GetData() ?? []).ToDictionary(t => t.TaskStatusID)));
-        NApp.Register<TaskTypeDefaultPrintTemplateMessage>(this, (_, e) => ListArrived(() => FillPrintTemplates(e.GetData() ?? [])));
+        NApp.Register<TaskTypeDefaultPrintTemplateMessage>(this, (_, e) => ListArrived(() => UApp.SetPrintTemplates(e.GetData() ?? [])));
         // Coming back from ForceUserLogin with the force flag set: the stored request goes out again.
         if (UApp.LoginRequest is { Force: 1 })
         {
@@ -134,21 +134,6 @@ public partial class UserLoginViewModel : BaseUIViewModel<UserLogin>
         {
             MApp.Send(new LoginSuccessState(UApp.LoginResult));
             UApp.NavUserControl(UserControlView.MainView);
-        }
-    }
-
-    /// <summary>
-    /// Keys each default template by the order type its task type names.
-    /// </summary>
-    private static void FillPrintTemplates(List<TaskTypeDefaultPrintTemplate> templates)
-    {
-        UApp.PrintTemplateMap = new Dictionary<OrderType, TaskTypeDefaultPrintTemplate>();
-        foreach (var template in templates)
-        {
-            if (Enum.TryParse<OrderType>(template.TaskType, out var orderType))
-            {
-                UApp.PrintTemplateMap[orderType] = template;
-            }
         }
     }
 
