@@ -72,7 +72,7 @@ public static class PrintUtils
     }
 
     /// <summary>
-    /// Prints the sample label on the station printer.
+    /// Prints the sample label on the station printer, so it can be tested without a real order.
     /// </summary>
     public static void PrintTest()
     {

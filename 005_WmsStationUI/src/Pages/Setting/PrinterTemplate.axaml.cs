@@ -1145,22 +1145,7 @@ public partial class PrinterTemplate : UserControl
     private void IconButtonPrinterTest_OnClick(object? sender, RoutedEventArgs e)
     {
         // Fixed sample values let the printer be tested without a real order.
-        var printData = new DeliveryOrderCompletePrintData()
-        {
-            OrderNo = "2023010100000001",
-            PrintUser = "testUser",
-            Status = "Full",
-            CompleteTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-            PrintTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-            AccountNumber = "123456789",
-            StationGroupId = "1",
-            Products = "20",
-            TotalOfQty = "100",
-            BinId = "1",
-            BinBarcode = "123456789",
-            PrintFlag = "1"
-        };
-        PrintUtils.PrintDelivery(printData);
+        PrintUtils.PrintTest();
     }
     
     private ComboBox ComboBoxOrderTypeList;
