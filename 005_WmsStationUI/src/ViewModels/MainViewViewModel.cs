@@ -20,6 +20,7 @@ using WmsServer.Localization;
 using WmsServer.Utils;
 using WmsStationUI.ViewModels.Home;
 using WmsStationUI.ViewModels.Order;
+using WmsStationUI.ViewModels.OrderUnAssign;
 using WmsStationUI.ViewModels.Setting;
 using WmsStationUI.ViewModels.System;
 using WmsStationUI.ViewModels.Transport;
@@ -107,6 +108,12 @@ public partial class MainViewViewModel : ViewModelBase
         _navViewModelDictionary.Add("PrinterTemplate", new PrinterTemplateViewModel());
         _navViewModelDictionary.Add("DeliveryList", new DeliveryListViewModel());
         _navViewModelDictionary.Add("DeliveryItem", new DeliveryItemDetailsViewModel());
+        _navViewModelDictionary.Add("ReceiveList", new ReceiveListViewModel());
+        _navViewModelDictionary.Add("ReceiveItem", new ReceiveItemDetailsViewModel());
+        _navViewModelDictionary.Add("UnAssignDeliveryList", new DeliveryUnAssignListViewModel());
+        _navViewModelDictionary.Add("UnAssignDeliveryItem", new DeliveryUnAssignItemDetailsViewModel());
+        _navViewModelDictionary.Add("UnAssignReceieList", new ReceiveUnAssignListViewModel());
+        _navViewModelDictionary.Add("UnAssignReceiveItem", new ReceiveUnAssignItemDetailsViewModel());
     }
     private static readonly ILogger Logger= LogManager.GetCurrentClassLogger();
 

@@ -50,6 +50,11 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
 
     [ObservableProperty] private string? _receiveDividerContent;
 
+    [ObservableProperty] private int _receivePageIndex;
+
+    // The last request sent, so paging keeps the filters of the search (toolbar or drawer) it pages.
+    private ReceivePageRequest? _lastRequest;
+
     #region ???tab
 
     private TabControl? _tabControl;
@@ -57,7 +62,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     [ObservableProperty] private int _selectedTabIndex;
 
 
-    private ReceiveUnAssignTabItemDetails? itemDetails;
+    private ReceiveTabItemDetails? itemDetails;
 
 
     #endregion
@@ -79,7 +84,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         ReceiveLoadPageCommand = new RelayCommand<int?>(ReceiveLoadPage);
         ReceiveDividerContent = ResLanguage.None;
 
-        if (OrderStateList.Count > 0)
+        if (OrderStateList.Count > 1)
         {
             OrderStateListSelectItem = OrderStateList[1];
         }
@@ -106,7 +111,15 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     {
         // A missing page index means the first page.
         pageIndex ??= 1;
-        SearchCommandTask(pageIndex.Value);
+        if (_lastRequest == null)
+        {
+            SearchCommandTask(pageIndex.Value);
+            return;
+        }
+
+        _lastRequest.CurrentPage = pageIndex.Value;
+        NApp.SendMessage(MessageType.RECEIVE_GET_RECEIVE_LIST_REQUEST, _lastRequest);
+        IsLoadingOrder = true;
     }
 
     private void ReceivePageResult_Handler(object sender, ReceivePageResultMessage message)
@@ -117,6 +130,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         page.Items.ForEach(a => { GridData1.Add(a); });
         IsLoadingOrder = false;
         ReceivePageTotalCount = page.TotalPage;
+        ReceivePageIndex = page.CurrentPage;
         ReceiveDividerContent = string.Format(ResLanguage.PaginationDividerContest, page.Total, page.CurrentPage);
     }
 
@@ -140,7 +154,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
                 if (tabHeader.Header is StackPanel && (tabHeader.Header as StackPanel)!.Name == item.RequestNo)
                 {
                     visibleTabItem = i;
-                    itemDetails = tabHeader.Content as ReceiveUnAssignTabItemDetails;
+                    itemDetails = tabHeader.Content as ReceiveTabItemDetails;
                     break;
                 }
             }
@@ -157,7 +171,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         }
 
 
-        ReceiveUnAssignTabItemDetails tabItemDetails = new ReceiveUnAssignTabItemDetails();
+        ReceiveTabItemDetails tabItemDetails = new ReceiveTabItemDetails();
 
         TabItem itemDetailsViewModel = new TabItem();
         itemDetailsViewModel.Content = tabItemDetails;
@@ -229,7 +243,8 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
 
         // The reply arrives later through ReceivePageResult_Handler, which clears the loading
         // flag.
-        NApp.SendMessage(MessageType.WEB2_RECEIVE_PAGE, request);
+        _lastRequest = request;
+        NApp.SendMessage(MessageType.RECEIVE_GET_RECEIVE_LIST_REQUEST, request);
         IsLoadingOrder = true;
     }
 
@@ -247,9 +262,17 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         // The grid takes 70% of the control height, truncated. For example, 801 gives 560.
         DataGridHeight = (int)(Control.Bounds.Height * 0.7);
         // SelectItemCommand dereferences this field, so detail tabs can open only after OnLoaded
-        // has run.
-        _tabControl = Control.ReceiveUnAssignTabControl;
+        // has run. Each visit builds a new page whose only tab is the list.
+        SelectedTabIndex = 0;
+        _tabControl = Control.ReceiveTabControl;
         CheckRole();
+    }
+
+    public override void OnUnLoaded()
+    {
+        // The view model outlives its page; the next visit registers again in OnLoaded.
+        NApp.UnRegister(this);
+        WeakReferenceMessenger.Default.UnregisterAll(this);
     }
 
     private void ReceivePageSearchHandler(ObservableObject recipient, ReceivePageSearch message)
@@ -258,14 +281,15 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         // name passed in MoreCommandTask.
         if (message.HostId.Equals("ReceiveListHost"))
         {
-            NApp.SendMessage(MessageType.WEB2_RECEIVE_PAGE, message.RequestPage);
+            _lastRequest = message.RequestPage;
+            NApp.SendMessage(MessageType.RECEIVE_GET_RECEIVE_LIST_REQUEST, message.RequestPage);
             IsLoadingOrder = true;
         }
     }
 
     private void CheckRole()
     {
-        var data = UApp.GetStationGroups(OrderType.Receive);
+        var data = UApp.GetStationGroups(OrderType.RECEIVE);
         // With no groups, the selector is hidden and the selection cleared, so searches fall back
         // to SystemConfig.GroupId.
         if (data == null || data.Count == 0)

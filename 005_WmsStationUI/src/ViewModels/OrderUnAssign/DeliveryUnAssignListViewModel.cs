@@ -57,6 +57,11 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
 
     [ObservableProperty] private string _deliveryDividerContent;
 
+    [ObservableProperty] private int _deliveryPageIndex;
+
+    // The last request sent, so paging keeps the filters of the search (toolbar or drawer) it pages.
+    private DeliveryPageRequest? _lastRequest;
+
     public ICommand SearchCommand { get; }
     
     public ICommand MoreCommand { get; }
@@ -91,11 +96,19 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
             pageIndex = 1;
         }
 
-        SearchCommandTask(pageIndex.Value);
+        if (_lastRequest == null)
+        {
+            SearchCommandTask(pageIndex.Value);
+            return;
+        }
+
+        _lastRequest.CurrentPage = pageIndex.Value;
+        NApp.SendMessage(MessageType.DELIVERY_GET_DELIVERY_LIST_REQUEST, _lastRequest);
+        IsLoadingOrder = true;
     }
 
     /// <summary>
-    /// Replies to Delivery_Page_Request arrive here. The grid is replaced, not appended, so only
+    /// Replies to DELIVERY_GET_DELIVERY_LIST_REQUEST arrive here. The grid is replaced, not appended, so only
     /// the current page is shown.
     /// </summary>
     private void DeliveryPageResult_Handler(object sender, DeliveryPageResultMessage e)
@@ -109,6 +122,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         IsLoadingOrder = false;
         // The pager gets the number of pages, not the number of items.
         DeliveryPageTotalCount = deliveryPageResult.TotalPage;
+        DeliveryPageIndex = deliveryPageResult.CurrentPage;
         // For example, a Total of 250 on page 3 fills the divider text with 250 and 3.
         DeliveryDividerContent = string.Format(ResLanguage.PaginationDividerContest, deliveryPageResult.Total, deliveryPageResult.CurrentPage);
     }
@@ -209,7 +223,8 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         request.EveryPageCount = WmsConfig.GetDeliveryListPage();
         request.CurrentPage = page;
 
-        NApp.SendMessage(MessageType.Delivery_Page_Request, request);
+        _lastRequest = request;
+        NApp.SendMessage(MessageType.DELIVERY_GET_DELIVERY_LIST_REQUEST, request);
         
         // This flag is cleared again in DeliveryPageResult_Handler when the reply comes.
         IsLoadingOrder = true;
@@ -233,10 +248,19 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         // The grid takes 70% of the control height, truncated: 815 px gives 570.
         DataGridHeight = (int)(this.Control.Bounds.Height * 0.7);
         
-        // SelectItemCommand depends on this lookup.
+        // SelectItemCommand depends on this lookup. Each visit builds a new page whose only tab is
+        // the list.
+        SelectedTabIndex = 0;
         _tabControl = (TabControl)FindControl<TabControl>("DeliveryTabControl");
 
         CheckRole();
+    }
+
+    public override void OnUnLoaded()
+    {
+        // The view model outlives its page; the next visit registers again in OnLoaded.
+        NApp.UnRegister(this);
+        WeakReferenceMessenger.Default.UnregisterAll(this);
     }
 
     private void DeliveryPageSearchHandler(ObservableObject recipient, DeliveryPageSearch message)
@@ -244,7 +268,8 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         if (message.HostId.Equals("DeliveryUnAssignListHost"))
         {
             // The drawer builds its own request, so this list's filter fields are not applied.
-            NApp.SendMessage(MessageType.Delivery_Page_Request, message.RequestPage);
+            _lastRequest = message.RequestPage;
+            NApp.SendMessage(MessageType.DELIVERY_GET_DELIVERY_LIST_REQUEST, message.RequestPage);
 
             IsLoadingOrder = true;
         }

@@ -26,13 +26,17 @@ namespace WmsStationUI.ViewModels.OrderUnAssign;
 public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseViewModel<Pages.OrderUnAssign.ReceiveUnAssignList>
 {
     [ObservableProperty] private ObservableCollection<VReceive> _gridData1;
-    [ObservableProperty] private string? _accountNumber;
+    [ObservableProperty] private string? _productBarcode;
     [ObservableProperty] private string? _productCode;
     [ObservableProperty] private string? _requestNo;
     [ObservableProperty] private bool? _isLoadingOrder;
     [ObservableProperty] private int? _dataGridHeight;
     [ObservableProperty] private int? _receivePageTotalCount;
     [ObservableProperty] private string? _receiveDividerContent;
+    [ObservableProperty] private int _receivePageIndex;
+
+    // The last request sent, so paging keeps the filters of the search (toolbar or drawer) it pages.
+    private ReceivePageRequest? _lastRequest;
 
     private TabControl _tabControl;
     [ObservableProperty] private int _selectedTabIndex;
@@ -76,7 +80,15 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
     {
         // A null page index falls back to the first page.
         pageIndex ??= 1;
-        SearchCommandTask(pageIndex.Value);
+        if (_lastRequest == null)
+        {
+            SearchCommandTask(pageIndex.Value);
+            return;
+        }
+
+        _lastRequest.CurrentPage = pageIndex.Value;
+        NApp.SendMessage(MessageType.RECEIVE_GET_RECEIVE_LIST_REQUEST, _lastRequest);
+        IsLoadingOrder = true;
     }
 
     private void ReceivePageResult_Handler(object sender, ReceivePageResultMessage e)
@@ -87,6 +99,7 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
         response.Items.ForEach(a => GridData1.Add(a));
         IsLoadingOrder = false;
         ReceivePageTotalCount = response.TotalPage;
+        ReceivePageIndex = response.CurrentPage;
         ReceiveDividerContent =
             string.Format(ResLanguage.PaginationDividerContest, response.Total, response.CurrentPage);
     }
@@ -167,13 +180,14 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
         {
             StationGroupId = -1,
             OrderStatusId = 0,
-            ProductBarcode = AccountNumber,
+            ProductBarcode = ProductBarcode,
             RequestNo = RequestNo,
             ProductCode = ProductCode,
-            EveryPageCount = WmsConfig.GetDeliveryListPage(),
+            EveryPageCount = WmsConfig.GetReceiveListPage(),
             CurrentPage = page
         };
-        NApp.SendMessage(MessageType.ReceivePageRequest, requestPage);
+        _lastRequest = requestPage;
+        NApp.SendMessage(MessageType.RECEIVE_GET_RECEIVE_LIST_REQUEST, requestPage);
         // The result arrives later through ReceivePageResult_Handler, which clears this flag.
         IsLoadingOrder = true;
     }
@@ -190,9 +204,18 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
         MApp.RegisterUI<ReceivePageSearch>(this, ReceivePageSearchHandler);
         // The grid takes 70% of the control height, e.g. 800 gives 560.
         DataGridHeight = (int)(Control.Bounds.Height * 0.7);
-        // SelectItemCommand relies on this, so it must not run before OnLoaded.
+        // SelectItemCommand relies on this, so it must not run before OnLoaded. Each visit builds
+        // a new page whose only tab is the list.
+        SelectedTabIndex = 0;
         _tabControl = Control.ReceiveUnAssignTabControl;
         CheckRole();
+    }
+
+    public override void OnUnLoaded()
+    {
+        // The view model outlives its page; the next visit registers again in OnLoaded.
+        NApp.UnRegister(this);
+        WeakReferenceMessenger.Default.UnregisterAll(this);
     }
 
     private void ReceivePageSearchHandler(ObservableObject recipient, ReceivePageSearch message)
@@ -201,7 +224,8 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
         // MoreCommandTask triggers a request here.
         if (message.HostId.Equals("ReceiveUnAssignListHost"))
         {
-            NApp.SendMessage(MessageType.ReceivePageRequest, message.RequestPage);
+            _lastRequest = message.RequestPage;
+            NApp.SendMessage(MessageType.RECEIVE_GET_RECEIVE_LIST_REQUEST, message.RequestPage);
             IsLoadingOrder = true;
         }
     }

@@ -77,12 +77,12 @@ namespace WmsStationUI.Pages.Order.Drawer
                 return null;
             }
             //time
-            DateTime dateTimeStart = StartDate.Value.ToUniversalTime();
-            // The format string keeps the UTC date but writes a fixed midnight, so the time of day
-            // is dropped; a local 2024-05-10 00:00 east of UTC becomes the previous day's date.
+            DateTime dateTimeStart = StartDate.Value;
+            // The picked local dates are sent as whole days: from the start day's midnight to the
+            // end of the end day, so the end day's orders are included.
             string date1 = dateTimeStart.ToString("yyyy-MM-dd 00:00:00");
-            DateTime dateTimeEnd = EndDate.Value.ToUniversalTime();
-            string date2 = dateTimeEnd.ToString("yyyy-MM-dd 00:00:00");
+            DateTime dateTimeEnd = EndDate.Value;
+            string date2 = dateTimeEnd.ToString("yyyy-MM-dd 23:59:59");
             ReceivePageRequest page = new ReceivePageRequest();
             StationGroup stationGroup = StationGroupListSelectItem;
             // With no group chosen (no groups offered for receive orders), the configured station
@@ -116,7 +116,7 @@ namespace WmsStationUI.Pages.Order.Drawer
 
         private void CheckRole()
         {
-            List<StationGroup> groups = UApp.GetStationGroups(OrderType.ReceiveOrder);
+            List<StationGroup> groups = UApp.GetStationGroups(OrderType.RECEIVE);
             if (groups == null || groups.Count == 0)
             {
                 // Assigned to the backing fields because this runs from the constructor, before

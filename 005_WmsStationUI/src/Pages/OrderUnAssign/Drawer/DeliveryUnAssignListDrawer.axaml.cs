@@ -7,7 +7,7 @@ public partial class DeliveryUnAssignListDrawer : UserControl
 {
     public DeliveryUnAssignListDrawer()
     {
-        // Loads the axaml layout; its bindings resolve by name at runtime.
+        // Loads the axaml layout; its bindings are compiled against the drawer view model.
         InitializeComponent();
     }
 }

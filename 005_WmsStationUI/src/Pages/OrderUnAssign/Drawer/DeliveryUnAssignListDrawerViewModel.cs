@@ -64,7 +64,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
         // Types are fetched only when the shared cache is empty; otherwise the list fills at once.
         if (UApp.DeliveryTypes == null)
         {
-            NApp.SendMessage(MessageType.BaseDataTypeRequest);
+            NApp.SendMessage(MessageType.DELIVERY_GET_TYPE);
         }
         else
         {
@@ -99,14 +99,13 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
             return null;
         }
 
-        // Each date is converted to UTC and then formatted with a fixed midnight time, so the time
-        // of day is discarded. In a zone ahead of UTC, local midnight falls on the previous UTC
-        // day and the date string moves back a day.
-        var startTime = StartDate.Value.ToUniversalTime();
+        // The picked local dates are sent as whole days: from the start day's midnight to the end
+        // of the end day, so the end day's orders are included.
+        var startTime = StartDate.Value;
         var startDateStr = startTime.ToString("yyyy-MM-dd 00:00:00");
 
-        var endTime = EndDate.Value.ToUniversalTime();
-        var endDateStr = endTime.ToString("yyyy-MM-dd 00:00:00");
+        var endTime = EndDate.Value;
+        var endDateStr = endTime.ToString("yyyy-MM-dd 23:59:59");
         var deliveryPageRequest = new DeliveryPageRequest();
         // Fixed values: every station group (-1), order status 0, and always the first page.
         deliveryPageRequest.StationGroupId = -1;

@@ -15,7 +15,7 @@ public partial class ReceiveUnAssignListDrawer : UserControl
     /// </summary>
     public ReceiveUnAssignListDrawer()
     {
-        // Loads the markup; its reflection bindings resolve against whatever DataContext is set.
+        // Loads the markup; its bindings are compiled against the drawer view model.
         InitializeComponent(true);
     }
 

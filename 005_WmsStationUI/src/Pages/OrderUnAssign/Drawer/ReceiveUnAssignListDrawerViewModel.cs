@@ -70,14 +70,13 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
             return null;
         }
 
-        // Both dates are converted to UTC before formatting. The format string writes literal
-        // zeros for the time, so only the UTC calendar date is kept.
-        DateTime? start = StartDate.Value.ToUniversalTime();
+        // The picked local dates are sent as whole days, starting at the start day's midnight.
+        DateTime? start = StartDate.Value;
         var startStr = start.Value.ToString("yyyy-MM-dd 00:00:00");
         
-        // The end date is also formatted at midnight, so it carries no time-of-day part.
-        DateTime? end = EndDate.Value.ToUniversalTime();
-        var endStr = end.Value.ToString("yyyy-MM-dd 00:00:00");
+        // The end date is sent as the end of that day, so the end day's orders are included.
+        DateTime? end = EndDate.Value;
+        var endStr = end.Value.ToString("yyyy-MM-dd 23:59:59");
 
         // Always requests the first page. StationGroupId -1 and OrderStatusId 0 are fixed here,
         // not taken from the drawer.

@@ -1,0 +1,48 @@
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using WmsCherry.BaseControl;
+using WmsCircle.DataPack.Delivery;
+using WmsStationUI.ViewModels.OrderUnAssign;
+
+namespace WmsStationUI.Pages.OrderUnAssign;
+
+/// <summary>
+/// Unassigned delivery orders page by page; a click in the request number column opens the order's lines in
+/// its own tab.
+/// </summary>
+public partial class DeliveryUnAssignList : UserControlBase<DeliveryUnAssignListViewModel>
+{
+    public DeliveryUnAssignList()
+    {
+        InitializeComponent();
+    }
+
+    private void DeliveryGrid_OnSelectionChanged(object? sender, SelectionChangedEventArgs e)
+    {
+        // The view model opens a tab only for the request number column.
+        if (sender is DataGrid { SelectedItem: VDelivery item, CurrentColumn: not null } grid &&
+            DataContext is DeliveryUnAssignListViewModel viewModel)
+        {
+            viewModel.SelectItemCommand(item, grid.CurrentColumn.Header?.ToString());
+        }
+    }
+
+    private void Pager_OnClick(object? sender, RoutedEventArgs e)
+    {
+        if (sender is not Button button || DataContext is not DeliveryUnAssignListViewModel viewModel)
+        {
+            return;
+        }
+
+        // Pages run from 1 to the last page of the last reply.
+        int last = Math.Max(1, viewModel.DeliveryPageTotalCount ?? 1);
+        int page = button.Tag switch
+        {
+            "First" => 1,
+            "Previous" => Math.Max(1, viewModel.DeliveryPageIndex - 1),
+            "Next" => Math.Min(last, viewModel.DeliveryPageIndex + 1),
+            _ => last
+        };
+        viewModel.DeliveryLoadPageCommand.Execute(page);
+    }
+}
