@@ -6,7 +6,6 @@ using System;
 using System.Windows.Input;
 using WmsCircle.DataPack.Operation;
 using WmsCircle.Messaging;
-using static WmsCircle.AppConst.AppColor;
 
 namespace WmsStationUI.Dialogs
 {

@@ -30,7 +30,7 @@ public partial class DeliveryOperation : UserControl
     {
         if (DataContext is DeliveryOperationViewModel viewModel)
         {
-            NApp.SendMessage(MessageType.StationGroupLoginGet, new StationGroupIdRequest(viewModel.StationGroupId));
+            NApp.SendMessage(MessageType.DELIVERY_REMOVE_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(viewModel.StationGroupId));
         }
     }
     private void DeliveryPickingItemDesc_handler(UserControl recipient, DeliveryPickingItemDesc message)
@@ -98,7 +98,7 @@ public partial class DeliveryOperation : UserControl
         // DataContext when the control loads.
         if (DataContext is DeliveryOperationViewModel viewModel)
         {
-            NApp.SendMessage(MessageType.StationGroupLoginQuery, new StationGroupIdRequest(viewModel.StationGroupId));
+            NApp.SendMessage(MessageType.DELIVERY_ADD_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(viewModel.StationGroupId));
             viewModel.Register(this);
             DeliveryOperationStationStatus.SetCurrentStationGroup(viewModel.StationGroupId);
             DeliveryPalletOperation.SetCurrentStationGroup(viewModel.StationGroupId);

@@ -7,7 +7,6 @@ using Avalonia.Interactivity;
 using Avalonia.Media;
 using Avalonia.Threading;
 using Ursa.Controls;
-using WmsCircle.Cherry;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.DataPack.System;
 using WmsCircle.Enums;

@@ -1,8 +1,6 @@
 using Ursa.Controls;
 using WmsCherry.BaseControl;
-using WmsStationUI.Common.Router;
 using WmsStationUI.ViewModels.Operation;
-using WmsStationUI.ViewModels.Setting;
 
 namespace WmsStationUI.Pages.Operation
 {

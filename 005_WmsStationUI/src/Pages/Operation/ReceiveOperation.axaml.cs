@@ -8,12 +8,10 @@ using Avalonia.Media;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Messaging;
 using Irihi.Avalonia.Shared.Contracts;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.VisualBasic;
 using System.Collections.Generic;
 using WmsCircle.DataPack;
 using WmsCircle.Messaging;
-using WmsClient.Pages.Operation;
 using WmsServer.Core;
 using WmsStationUI.Pages.Order;
 using WmsStationUI.ViewModels;
@@ -43,7 +41,7 @@ namespace WmsStationUI.Pages.Operation
             var Vm = this.DataContext as ReceiveOperationViewModel;
             if (Vm is not null)
             {
-                NApp.SendMessage(MessageType.StationUI_UnLoad_StationGroupId, new StationGroupIdRequest(Vm.StationGroupId));
+                NApp.SendMessage(MessageType.DELIVERY_REMOVE_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(Vm.StationGroupId));
             }
         }
         /// <summary>
@@ -113,7 +111,7 @@ namespace WmsStationUI.Pages.Operation
             var Vm = this.DataContext as ReceiveOperationViewModel;
             if (Vm is not null)
             {
-                NApp.SendMessage(MessageType.StationUI_Load_StationGroupId, new StationGroupIdRequest(Vm.StationGroupId));
+                NApp.SendMessage(MessageType.DELIVERY_ADD_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(Vm.StationGroupId));
                 Vm.Register(this);
                 ReceiveOperationStationStatus.SetCurrentStationGroup(Vm.StationGroupId);
                 this.ReceivePalletOperation.SetCurrentStationGroup(Vm.StationGroupId);

@@ -6,6 +6,7 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Irihi.Avalonia.Shared.Contracts;
 using WmsCherry.BaseModel;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Delivery;
@@ -21,7 +22,7 @@ using WmsStationUI.ViewModels.Operation.Print;
 
 namespace WmsStationUI.ViewModels.Operation;
 
-public partial class PickCompletionPromptPrintingViewModel : ViewModelBase
+public partial class PickCompletionPromptPrintingViewModel : ViewModelBase, IDialogContext
 {
     [ObservableProperty] private string? _pickCompleteOrderNo;
     [ObservableProperty] private string? _pickCompleteBinId;
@@ -39,12 +40,16 @@ public partial class PickCompletionPromptPrintingViewModel : ViewModelBase
     public ICommand CopyRequestNoToClipboardCommand { get; }
     public ICommand PrintPickCompleteCommand { get; }
     public ICommand PrintPickAllNewCommand { get; }
+    public ICommand SkipPrintingCommand { get; }
+
+    public event EventHandler<object?>? RequestClose;
 
     public PickCompletionPromptPrintingViewModel()
     {
         CopyRequestNoToClipboardCommand = new RelayCommand(CopyRequestNoToClipboardCommand_Handler);
         PrintPickCompleteCommand = new RelayCommand(PrintPickCompleteCommand_Handler);
         PrintPickAllNewCommand = new RelayCommand(PrintPickAllNewCommand_Handler);
+        SkipPrintingCommand = new RelayCommand(Close);
         _isLoadingPrint = false;
     }
 
@@ -78,7 +83,7 @@ public partial class PickCompletionPromptPrintingViewModel : ViewModelBase
                 });
                 // Each printed slip is reported to the server by station group and
                 // DeliveryPrintID, one message per basket.
-                NApp.SendMessage(MessageType.OnFinishDelivery,new DeliveryPrintRequest(item.StationGroupId,item.DeliveryPrintID));
+                NApp.SendMessage(MessageType.DELIVERY_COMPLETE_PRINT,new DeliveryPrintRequest(item.StationGroupId,item.DeliveryPrintID));
             }
            
         }
@@ -105,7 +110,7 @@ public partial class PickCompletionPromptPrintingViewModel : ViewModelBase
                 BinBarcode = item.BinBarcode,
                 PrintFlag=item.PrintFlag.ToString()
             });
-            NApp.SendMessage(MessageType.OnFinishDelivery,new DeliveryPrintRequest(item.StationGroupId,item.DeliveryPrintID));
+            NApp.SendMessage(MessageType.DELIVERY_COMPLETE_PRINT,new DeliveryPrintRequest(item.StationGroupId,item.DeliveryPrintID));
         }
         ToastUtils.ShowSuccess();
     }
@@ -197,5 +202,11 @@ public partial class PickCompletionPromptPrintingViewModel : ViewModelBase
     private void DeliveryPrintResultMessage_Handler(object sender, DeliveryPrintResultMessage e)
     {
         IsLoadingPrint = false;
+    }
+
+    public void Close()
+    {
+        NApp.UnRegister(this);
+        RequestClose?.Invoke(this, null);
     }
 }

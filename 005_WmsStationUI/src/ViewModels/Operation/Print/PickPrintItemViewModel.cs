@@ -117,7 +117,7 @@ public partial class PickPrintItemViewModel : ViewModelBase
         });
         // The server is notified after the local print call returns, so its answer can end the
         // busy state.
-        NApp.SendMessage<DeliveryPrintRequest>(MessageType.Delivery_Print_Request,
+        NApp.SendMessage<DeliveryPrintRequest>(MessageType.DELIVERY_COMPLETE_PRINT,
              new DeliveryPrintRequest(deliveryPrint.StationGroupId, deliveryPrint.DeliveryPrintID));
     }
 }
