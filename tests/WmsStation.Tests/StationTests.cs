@@ -77,6 +77,8 @@ public sealed class Station : IAsyncDisposable
     public async ValueTask DisposeAsync()
     {
         Window.Close();
+        // A closed window's view models stay registered with the messenger; a new process has none.
+        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         await Server.DisposeAsync();
     }
 }
