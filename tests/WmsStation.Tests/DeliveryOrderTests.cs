@@ -78,6 +78,8 @@ public class DeliveryOrderTests
         Assert.Equal((orders.Count + 9) / 10, viewModel.DeliveryPageTotalCount);
         Assert.Equal(string.Format(ResLanguage.PaginationDividerContest, orders.Count, 1), viewModel.DeliveryDividerContent);
         Assert.NotNull(page.FindControl<DeliveryTabItemDetails>("DeliveryTabItemDetails"));
+        // Only the live list shows until archive mode is switched on.
+        Assert.Equal((true, false), (page.FindControl<ListBox>("DeliveryListBox")!.IsVisible, page.FindControl<ListBox>("ArchiveListBox")!.IsVisible));
     }
 
     [AvaloniaFact]

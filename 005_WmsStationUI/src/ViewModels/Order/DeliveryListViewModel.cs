@@ -45,7 +45,7 @@ public partial class DeliveryListViewModel : ViewModelBase
     /// Text shown beside the archive toggle and above the archive list.
     /// </summary>
     [ObservableProperty] private string _deliveryDividerContent;
-    [ObservableProperty] private bool? _isArchive;
+    [ObservableProperty] private bool? _isArchive = false;
     [ObservableProperty] private bool _isVisibleBatchReceiving;
     /// <summary>
     /// Nullable because the pager binds it two-way, and a zero count is checked separately through
