@@ -19,6 +19,7 @@ using WmsServer.Core.Station;
 using WmsServer.Localization;
 using WmsServer.Utils;
 using WmsStationUI.ViewModels.Home;
+using WmsStationUI.ViewModels.Operation;
 using WmsStationUI.ViewModels.Order;
 using WmsStationUI.ViewModels.OrderUnAssign;
 using WmsStationUI.ViewModels.Setting;
@@ -104,6 +105,35 @@ public partial class MainViewViewModel : ViewModelBase
         _navViewModelDictionary.Add("My Desktop", new StationGroupDesktopViewModel());
         _navViewModelDictionary.Add("System", new SystemAboutViewModel());
         _navViewModelDictionary.Add("TransportModeOperation", new TransportModeOperationViewModel());
+        var deliveryGroups = UApp.GetStationGroups(OrderType.DELIVERY);
+        // With no groups a single unsuffixed key is used. Otherwise each group gets its own key,
+        // e.g. group 7 becomes "DeliveryOperation-7".
+        if (deliveryGroups.Count == 0)
+        {
+            _navViewModelDictionary.Add("DeliveryOperation", new DeliveryOperationViewModel());
+        }
+        else
+        {
+            foreach (var deliveryGroup in deliveryGroups)
+            {
+                _navViewModelDictionary.Add($"DeliveryOperation-{deliveryGroup.StationGroupID}",
+                    new DeliveryOperationViewModel(deliveryGroup.StationGroupID));
+            }
+        }
+        
+        var receiveGroups = UApp.GetStationGroups(OrderType.RECEIVE);
+        if (receiveGroups.Count == 0)
+        {
+            _navViewModelDictionary.Add("ReceiveOperation", new ReceiveOperationViewModel());
+        }
+        else
+        {
+            foreach (var receiveGroup in receiveGroups)
+            {
+                _navViewModelDictionary.Add($"ReceiveOperation-{receiveGroup.StationGroupID}",
+                    new ReceiveOperationViewModel(receiveGroup.StationGroupID));
+            }
+        }
         _navViewModelDictionary.Add("SettingPrint", new SettingPrintViewModel());
         _navViewModelDictionary.Add("PrinterTemplate", new PrinterTemplateViewModel());
         _navViewModelDictionary.Add("DeliveryList", new DeliveryListViewModel());
