@@ -131,15 +131,20 @@ public class OperationTests
         await using var _ = station;
         var (page, status) = await StartTaskAsync(view);
         var tabs = page.FindControl<TabControl>("TabOperationControl")!;
+        tabs.SelectedIndex = 0;
+        await Station.Until(() => Status(page).GetVisualDescendants().OfType<DataGrid>().Any(g => g.IsLoaded));
+        var grid = Status(page).GetVisualDescendants().OfType<DataGrid>().First();
 
-        MApp.Send(new DeliveryPickingItemDesc(status.DeliveryPickingStatistics[0].RequestNo, DeliveryArchiveType.UnPicking));
+        // A row chosen in the RequestNo column opens its order in a new tab.
+        grid.SelectedIndex = 0;
         await Station.Until(() => tabs.Items.Count == 3);
         Assert.Equal(2, tabs.SelectedIndex);
-        Assert.IsType<DeliveryTabItemDetails>(((TabItem)tabs.Items[2]!).Content);
-        // The same order again selects its tab instead of adding one.
+        var details = Assert.IsType<DeliveryTabItemDetails>(((TabItem)tabs.Items[2]!).Content);
+        // The same row again selects its tab instead of adding one.
         tabs.SelectedIndex = 0;
-        MApp.Send(new DeliveryPickingItemDesc("DO-1001", DeliveryArchiveType.UnPicking));
+        grid.SelectedIndex = 0;
         Assert.Equal((3, 2), (tabs.Items.Count, tabs.SelectedIndex));
+        Assert.Equal(status.DeliveryPickingStatistics[0].RequestNo, ((StackPanel)((TabItem)tabs.Items[2]!).Header!).Name);
     }
 
     [AvaloniaFact]

@@ -200,6 +200,8 @@ public partial class DeliveryStationStatus : UserControl
             MApp.Send(new DeliveryPickingItemDesc(
                 (e.AddedItems[0] as DeliveryPickingRequestNoStatistics)!.RequestNo,
                 DeliveryArchiveType.UnPicking));
+            // Cleared, so the same row opens its order again on the next click.
+            datagrid.SelectedItem = null;
         }
     }
 

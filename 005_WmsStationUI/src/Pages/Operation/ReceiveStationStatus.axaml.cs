@@ -198,6 +198,8 @@ public partial class ReceiveStationStatus :UserControl
         {
             MApp.Send(new DeliveryPickingItemDesc((e.AddedItems[0] as DeliveryPickingRequestNoStatistics).RequestNo,
                 DeliveryArchiveType.DeliveryPicking));
+            // Cleared, so the same row opens its order again on the next click.
+            dg.SelectedItem = null;
         }
     }
 
