@@ -214,6 +214,10 @@ public class OperationTests
         var dialog = new OperationChangeQtyDialogViewModel(info);
         Assert.Equal((6, 4, 2, 0), (dialog.Enter0Qty, dialog.Enter1Qty, dialog.Enter2Qty, dialog.Enter3Qty));
         Assert.Equal(9, dialog.EnterQty);
+        // Four or fewer: each smaller count once, the assigned quantity shown as it is.
+        info.DeliveryItemAssignPicking.AssignUsableQty = 3;
+        var small = new OperationChangeQtyDialogViewModel(info);
+        Assert.Equal((3, false, 2, 1, 0), (small.Qty, small.IsEnter0Qty, small.Enter1Qty, small.Enter2Qty, small.Enter3Qty));
 
         var sent = new List<int>();
         var closed = 0;

@@ -66,11 +66,11 @@ namespace WmsStationUI.Dialogs
             // quantity are enabled, so qty 3 offers 2, 1 and 0.
             if (qty <= 4)
             {
-                // Assigned quantities of four or fewer show 0 as the assigned value.
-                _qty = 0;
                 if (qty == 4)
                 {
                     _enter0Qty = 3;
+                    _enter1Qty = 2;
+                    _enter2Qty = 1;
                     _isEnter0Qty = true;
                     _isEnter1Qty = true;
                     _isEnter2Qty = true;
@@ -79,6 +79,7 @@ namespace WmsStationUI.Dialogs
                 if (qty == 3)
                 {
                     _enter1Qty = 2;
+                    _enter2Qty = 1;
                     _isEnter0Qty = false;
                     _isEnter1Qty = true;
                     _isEnter2Qty = true;
