@@ -39,7 +39,7 @@ public class MainViewTests
         var view = await MainViewAfterLogin(station, "admin", "admin123");
         var main = (MainViewViewModel)view.DataContext!;
 
-        Assert.Equal(["My Desktop", "DeliveryList", "ReceiveList", "DeliveryOperation", "ReceiveOperation",
+        Assert.Equal(["My Desktop", "DeliveryList", "ReceiveList", "DeliveryOperation", "ReceiveOperation-2",
             "TransportModeOperation", "System", "SettingPrint"], main.Menus.MenuItems.Select(m => m.Key ?? m.Children[0].Key));
         Entry(main, "TransportModeOperation").ActivateCommand.Execute(null);
         await Station.Until(() => Shown<TransportModeOperation>(view) != null);

@@ -262,8 +262,7 @@ public class OperationTests
         var (station, view) = await OpenAsync("DeliveryOperation-1");
         await using var _ = station;
         await Shown<DeliveryOperation>(view);
-        // The role menu lists delivery groups only; the receive screen is reached by its key.
-        WeakReferenceMessenger.Default.Send("ReceiveOperation-2");
+        Navigate(view, "ReceiveOperation-2");
         var page = await Shown<ReceiveOperation>(view);
         await Station.Until(() => HasOpen(station, 2) && !HasOpen(station, 1));
         var statusPage = page.FindControl<ReceiveStationStatus>("ReceiveOperationStationStatus")!;
