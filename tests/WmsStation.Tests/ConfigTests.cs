@@ -15,12 +15,19 @@ public class ConfigTests : IDisposable
     private ConfigManager Manager() => new(Path.Combine(_dir, "config.json"), Path.Combine(_dir, "license.json"),
         Path.Combine(_dir, "appcache.json"));
 
+    /// <summary>Waits for a state the program saves in the background; a file caught mid-write is not it yet.</summary>
     private static async Task Until(Func<bool> done)
     {
-        for (var i = 0; i < 100 && !done(); i++)
+        bool Done()
+        {
+            try { return done(); }
+            catch (InvalidDataException) { return false; }
+        }
+        for (var i = 0; i < 100 && !Done(); i++)
         {
             await Task.Delay(50, TestContext.Current.CancellationToken);
         }
+        Assert.True(Done());
     }
 
     [Fact]
@@ -59,9 +66,7 @@ public class ConfigTests : IDisposable
         UICacheUtils.SaveUser("bob");
         UICacheUtils.SaveUser("ann");
 
-        await Until(() => Manager().LoadConfig().PrinterItem?.PrinterName == "Office");
-        await Until(() => Manager().LoadAppCacheConfig().LoginUserList?.Count == 2);
-        Assert.Equal("127.0.0.9:631", Manager().LoadConfig().PrinterItem.PrinterIp);
-        Assert.Equal(["ann", "bob"], Manager().LoadAppCacheConfig().LoginUserList.Select(u => u.Name));
+        await Until(() => Manager().LoadConfig().PrinterItem?.PrinterIp == "127.0.0.9:631");
+        await Until(() => Manager().LoadAppCacheConfig().LoginUserList?.Select(u => u.Name).SequenceEqual(["ann", "bob"]) == true);
     }
 }
