@@ -136,7 +136,7 @@ public partial class ReceiveStationStatusViewModel : ViewModelBase
         {
             OrderCount = statistics.PickingStatistics.Orders;
             ProductCount = statistics.PickingStatistics.Products;
-            PickedItemCount = statistics.PickingStatistics.Items;
+            ItemCount = statistics.PickingStatistics.Items;
             Qty = statistics.PickingStatistics.Qty;
             PickedProductCount = statistics.PickingStatistics.UnAssignProducts;
             PickedItemCount = statistics.PickingStatistics.UnAssignItems;
