@@ -3,6 +3,7 @@ using Avalonia.Interactivity;
 using WmsCherry.BaseControl;
 using WmsCircle.DataPack.Receive;
 using WmsStationUI.ViewModels.Order;
+using WmsStationUI.Views.Common.UserControls;
 
 namespace WmsStationUI.Pages.Order;
 
@@ -29,20 +30,10 @@ public partial class ReceiveList : UserControlBase<ReceiveListViewModel>
 
     private void Pager_OnClick(object? sender, RoutedEventArgs e)
     {
-        if (sender is not Button button || DataContext is not ReceiveListViewModel viewModel)
+        if (sender is Button button && DataContext is ReceiveListViewModel viewModel)
         {
-            return;
+            viewModel.ReceiveLoadPageCommand.Execute(
+                AdvancedPagination.PageOf(button.Tag, viewModel.ReceivePageIndex, viewModel.ReceivePageTotalCount));
         }
-
-        // Pages run from 1 to the last page of the last reply.
-        int last = Math.Max(1, viewModel.ReceivePageTotalCount ?? 1);
-        int page = button.Tag switch
-        {
-            "First" => 1,
-            "Previous" => Math.Max(1, viewModel.ReceivePageIndex - 1),
-            "Next" => Math.Min(last, viewModel.ReceivePageIndex + 1),
-            _ => last
-        };
-        viewModel.ReceiveLoadPageCommand.Execute(page);
     }
 }

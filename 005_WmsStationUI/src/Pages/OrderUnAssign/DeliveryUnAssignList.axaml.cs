@@ -3,6 +3,7 @@ using Avalonia.Interactivity;
 using WmsCherry.BaseControl;
 using WmsCircle.DataPack.Delivery;
 using WmsStationUI.ViewModels.OrderUnAssign;
+using WmsStationUI.Views.Common.UserControls;
 
 namespace WmsStationUI.Pages.OrderUnAssign;
 
@@ -29,20 +30,10 @@ public partial class DeliveryUnAssignList : UserControlBase<DeliveryUnAssignList
 
     private void Pager_OnClick(object? sender, RoutedEventArgs e)
     {
-        if (sender is not Button button || DataContext is not DeliveryUnAssignListViewModel viewModel)
+        if (sender is Button button && DataContext is DeliveryUnAssignListViewModel viewModel)
         {
-            return;
+            viewModel.DeliveryLoadPageCommand.Execute(
+                AdvancedPagination.PageOf(button.Tag, viewModel.DeliveryPageIndex, viewModel.DeliveryPageTotalCount));
         }
-
-        // Pages run from 1 to the last page of the last reply.
-        int last = Math.Max(1, viewModel.DeliveryPageTotalCount ?? 1);
-        int page = button.Tag switch
-        {
-            "First" => 1,
-            "Previous" => Math.Max(1, viewModel.DeliveryPageIndex - 1),
-            "Next" => Math.Min(last, viewModel.DeliveryPageIndex + 1),
-            _ => last
-        };
-        viewModel.DeliveryLoadPageCommand.Execute(page);
     }
 }
