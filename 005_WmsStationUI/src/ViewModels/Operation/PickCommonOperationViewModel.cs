@@ -43,8 +43,8 @@ public partial class PickCommonOperationViewModel : ViewModelBase
         CopyOrderRequestNoCommand = new RelayCommand<string>(text => CopyToClipboard(text));
         EnterQtyCommand = new RelayCommand(EnterQty);
         ChangeBinCommand = new RelayCommand(() => { });
-        PauseCommand = new RelayCommand(() => SendOperationStatus(PauseStatusValue == 0 ? 1 : 0, OrderStatusValue));
-        OrderPauseCommand = new RelayCommand(() => SendOperationStatus(PauseStatusValue, OrderStatusValue == 0 ? 1 : 0));
+        PauseCommand = new RelayCommand(() => SendOperationStatus(StationGroupId, PauseStatusValue == 0 ? 1 : 0, OrderStatusValue));
+        OrderPauseCommand = new RelayCommand(() => SendOperationStatus(StationGroupId, PauseStatusValue, OrderStatusValue == 0 ? 1 : 0));
     }
 
     public int StationGroupId { get; private set; }
@@ -86,10 +86,13 @@ public partial class PickCommonOperationViewModel : ViewModelBase
     {
     }
 
-    private void SendOperationStatus(int pauseStatus, int orderStatus)
+    /// <summary>
+    /// Asks the server for the group's new pause flags; the pause buttons spin until it answers.
+    /// </summary>
+    internal static void SendOperationStatus(int stationGroupId, int pauseStatus, int orderStatus)
     {
         MApp.Send(new PauseStatus(0));
         NApp.SendMessage(MessageType.DELIVERY_UPDATE_OPERATION_STATUS,
-            new UpdateOperationStatus(StationGroupId) { Status = pauseStatus, OrderStatus = orderStatus });
+            new UpdateOperationStatus(stationGroupId) { Status = pauseStatus, OrderStatus = orderStatus });
     }
 }
