@@ -1,31 +1,9 @@
-using Avalonia.Controls;
-using WmsStationUI.ViewModels.Order;
+using WmsStationUI.Pages.Order;
 
 namespace WmsStationUI.Pages.OrderUnAssign;
 
 /// <summary>
-/// The lines of one order: a request number box with search, and a grid of the lines. It has its
-/// own view model, so each tab shows its own order.
+/// The lines of one unassigned receive order: the receive order-lines control, under the name the
+/// unassigned pages use.
 /// </summary>
-public partial class ReceiveUnAssignTabItemDetails : UserControl
-{
-    private readonly ReceiveTabItemDetailsViewModel _viewModel = new();
-
-    public ReceiveUnAssignTabItemDetails()
-    {
-        InitializeComponent();
-        DataContext = _viewModel;
-        // Replies are taken while the control is in a page or an open tab.
-        AttachedToLogicalTree += (_, _) => _viewModel.OnLoaded();
-        DetachedFromLogicalTree += (_, _) => _viewModel.OnUnLoaded();
-    }
-
-    /// <summary>
-    /// Shows the lines of the order with this request number.
-    /// </summary>
-    public void UpdateParameter(string requestNo)
-    {
-        _viewModel.RequestNo = requestNo;
-        _viewModel.SearchCommand.Execute(null);
-    }
-}
+public class ReceiveUnAssignTabItemDetails : ReceiveTabItemDetails;
