@@ -5,11 +5,8 @@ using Newtonsoft.Json.Linq;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Login;
 using WmsCircle.DataPack.System;
-using WmsCircle.Server;
-using WmsServer.Config;
 using WmsServer.Core;
 using WmsServer.Core.WebSocket;
-using WmsServer.Utils;
 using Xunit;
 
 namespace WmsStation.Tests;
@@ -20,30 +17,8 @@ namespace WmsStation.Tests;
 public sealed class ConnectedApp : IDisposable
 {
     public readonly LoopbackPeer Peer = new();
-    private readonly string _dir = Directory.CreateTempSubdirectory("wms-napp").FullName;
 
-    private class Device : IDeviceUtils, INetworkState
-    {
-        public string GetDeviceId() => "00AA11BB22CC";
-        public string GetLocalIp() => "127.0.0.1";
-        public bool IsWiFiConnected() => false;
-        public bool IsEthernetConnected() => true;
-        public bool IsNetworkConnected() => true;
-    }
-
-    public ConnectedApp()
-    {
-        File.WriteAllText(Path.Combine(_dir, "config.json"),
-            $$"""{"ServerUrl":"127.0.0.1","ServerPort":{{Peer.Port}},"StationType":"DELIVERY","StationGroupId":1}""");
-        ConfigUtils.Register(new ConfigManager(Path.Combine(_dir, "config.json"), Path.Combine(_dir, "license.json"),
-            Path.Combine(_dir, "appcache.json")));
-        var device = new Device();
-        SystemUtils.Register(device, device);
-        NApp.Init();
-        NApp.ResetConnectUrl();
-        NApp.StartConnectToWms();
-        Peer.Connected.Task.Wait(TimeSpan.FromSeconds(10));
-    }
+    public ConnectedApp() => Peer.ConnectAppAsync().Wait();
 
     public void Dispose()
     {

@@ -3,6 +3,10 @@ using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading.Channels;
+using WmsCircle.Server;
+using WmsServer.Config;
+using WmsServer.Core;
+using WmsServer.Utils;
 
 namespace WmsStation.Tests;
 
@@ -79,6 +83,33 @@ public sealed class LoopbackPeer : IDisposable
             var text = await Received.Reader.ReadAsync(timeout.Token);
             if (text.Contains($"\"messageType\":\"{messageType}\"")) return text;
         }
+    }
+
+    private class Device : IDeviceUtils, INetworkState
+    {
+        public string GetDeviceId() => "00AA11BB22CC";
+        public string GetLocalIp() => "127.0.0.1";
+        public bool IsWiFiConnected() => false;
+        public bool IsEthernetConnected() => true;
+        public bool IsNetworkConnected() => true;
+    }
+
+    /// <summary>
+    /// Points the program's config at this peer and connects NApp to it, as the program starts it.
+    /// </summary>
+    public async Task ConnectAppAsync()
+    {
+        var dir = Directory.CreateTempSubdirectory("wms-napp").FullName;
+        File.WriteAllText(Path.Combine(dir, "config.json"),
+            $$"""{"ServerUrl":"127.0.0.1","ServerPort":{{Port}},"StationType":"DELIVERY","StationGroupId":1}""");
+        ConfigUtils.Register(new ConfigManager(Path.Combine(dir, "config.json"), Path.Combine(dir, "license.json"),
+            Path.Combine(dir, "appcache.json")));
+        var device = new Device();
+        SystemUtils.Register(device, device);
+        NApp.Init();
+        NApp.ResetConnectUrl();
+        NApp.StartConnectToWms();
+        await Connected.Task.WaitAsync(TimeSpan.FromSeconds(10));
     }
 
     public void Dispose() => _listener.Close();

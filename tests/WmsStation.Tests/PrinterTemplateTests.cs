@@ -13,10 +13,7 @@ using Ursa.Controls;
 using WmsCherry.Component;
 using WmsCircle.Entity;
 using WmsCircle.Enums;
-using WmsCircle.Server;
-using WmsServer.Config;
 using WmsServer.Core;
-using WmsServer.Utils;
 using WmsStationUI.Pages.Setting;
 using WmsStationUI.ViewModels;
 using WmsStationUI.ViewModels.Setting;
@@ -31,32 +28,13 @@ namespace WmsStation.Tests;
 /// </summary>
 public class PrinterTemplateTests
 {
-    private class Device : IDeviceUtils, INetworkState
-    {
-        public string GetDeviceId() => "00AA11BB22CC";
-        public string GetLocalIp() => "127.0.0.1";
-        public bool IsWiFiConnected() => false;
-        public bool IsEthernetConnected() => true;
-        public bool IsNetworkConnected() => true;
-    }
-
     private static string Reply(string messageType, string data, string result = "SUCCESS") =>
         $$"""{"msgId":"1","result":"{{result}}","isZip":0,"messageType":"{{messageType}}","data":{{data}}}""";
 
     private static async Task<LoopbackPeer> Connect()
     {
         var peer = new LoopbackPeer();
-        var dir = Directory.CreateTempSubdirectory("wms-template").FullName;
-        File.WriteAllText(Path.Combine(dir, "config.json"),
-            $$"""{"ServerUrl":"127.0.0.1","ServerPort":{{peer.Port}},"StationType":"DELIVERY","StationGroupId":1}""");
-        ConfigUtils.Register(new ConfigManager(Path.Combine(dir, "config.json"), Path.Combine(dir, "license.json"),
-            Path.Combine(dir, "appcache.json")));
-        var device = new Device();
-        SystemUtils.Register(device, device);
-        NApp.Init();
-        NApp.ResetConnectUrl();
-        NApp.StartConnectToWms();
-        await peer.Connected.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        await peer.ConnectAppAsync();
         await Station.Until(() => NApp.GetState() == System.Net.WebSockets.WebSocketState.Open);
         return peer;
     }
