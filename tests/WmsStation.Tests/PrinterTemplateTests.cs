@@ -39,6 +39,17 @@ public class PrinterTemplateTests
         return peer;
     }
 
+    /// <summary>The designer page in a window, connected to a new peer.</summary>
+    private static async Task<(LoopbackPeer Peer, PrinterTemplate Page, Window Window, PrinterTemplateViewModel ViewModel)> OpenDesigner()
+    {
+        var peer = await Connect();
+        var page = new PrinterTemplate();
+        var window = new Window { Width = 1400, Height = 900, Content = page };
+        window.Show();
+        await Station.Until(() => page.IsLoaded);
+        return (peer, page, window, (PrinterTemplateViewModel)page.DataContext!);
+    }
+
     private static void Click(Window window, Control control, Point at)
     {
         var point = control.TranslatePoint(at, window)!.Value;
@@ -65,12 +76,8 @@ public class PrinterTemplateTests
     [AvaloniaFact]
     public async Task DesignedTemplateIsSavedWithItsComponentsAndOpensAgainAsSaved()
     {
-        using var peer = await Connect();
-        var page = new PrinterTemplate();
-        var window = new Window { Width = 1400, Height = 900, Content = page };
-        window.Show();
-        await Station.Until(() => page.IsLoaded);
-        var viewModel = (PrinterTemplateViewModel)page.DataContext!;
+        var (peer, page, window, viewModel) = await OpenDesigner();
+        using var _ = peer;
         T Find<T>(string name) where T : Control => page.FindControl<T>(name)!;
 
         // Choose an order type: its templates are asked for.
@@ -168,12 +175,8 @@ public class PrinterTemplateTests
     [AvaloniaFact]
     public async Task NewDefaultRefillsTheDefaultTemplatesAndDeletingClosesTheTemplate()
     {
-        using var peer = await Connect();
-        var page = new PrinterTemplate();
-        var window = new Window { Width = 1400, Height = 900, Content = page };
-        window.Show();
-        await Station.Until(() => page.IsLoaded);
-        var viewModel = (PrinterTemplateViewModel)page.DataContext!;
+        var (peer, page, window, viewModel) = await OpenDesigner();
+        using var _ = peer;
         const string list = """{"TaskType":"RECEIVE","PrintTemplateList":[{"PrintTemplateID":5,"Type":"RECEIVE","TemplateName":"Small","PrintTemplate":"[{\"ComponentName\":\"Panel\",\"Name\":\"PanelCanvas\",\"Width\":300,\"Height\":200,\"Color\":\"#FFFFFF\"},{\"ComponentName\":\"TextBlockCherry\",\"Name\":\"t1\",\"Text\":\"[OrderNo]\",\"Bind\":\"OrderNo\",\"Width\":200,\"Height\":30,\"X\":10,\"Y\":10,\"Color\":\"#000000\",\"FontSize\":14}]"}],"DefaultPrintTemplateId":2}""";
 
         page.FindControl<ComboBox>("ComboBoxOrderTypeList")!.SelectedItem = OrderType.RECEIVE;
