@@ -1,8 +1,10 @@
 // Stand-in for the WMS server (a server that commands robots; not rebuilt here).
 // One client -> server message: the MessageRequest envelope {msgId, token, messageType, data}.
 
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using WmsCircle.DataPack;
 
 namespace WmsServerStandIn.Protocol;
@@ -22,7 +24,8 @@ public sealed class StandInRequest
 
     /// <summary>
     /// The payload as <typeparamref name="T"/>, or null when there is none. A payload sent as a
-    /// string that holds JSON is parsed first. Throws JsonException on a payload of the wrong shape;
+    /// string that holds JSON is parsed first. The client's config is not needed (see
+    /// <see cref="WithoutClientConfigResolver"/>). Throws JsonException on a payload of the wrong shape;
     /// the dispatcher logs that and drops the request.
     /// </summary>
     public T DataAs<T>() where T : class
@@ -43,7 +46,42 @@ public sealed class StandInRequest
             token = JToken.Parse(text);
         }
 
-        return token.ToObject<T>(JsonSerializer.CreateDefault());
+        return token.ToObject<T>(Reader);
+    }
+
+    private static readonly JsonSerializer Reader = JsonSerializer.Create(new JsonSerializerSettings
+    {
+        ContractResolver = new WithoutClientConfigResolver()
+    });
+
+    /// <summary>
+    /// Several request bodies read the client's SystemConfig.GroupId in their parameterless
+    /// constructor; no client config is registered in the stand-in's own process, so such a
+    /// constructor throws. A body whose constructor throws is created without running it; the JSON
+    /// then sets its fields.
+    /// </summary>
+    private sealed class WithoutClientConfigResolver : DefaultContractResolver
+    {
+        protected override JsonObjectContract CreateObjectContract(Type objectType)
+        {
+            var contract = base.CreateObjectContract(objectType);
+            var create = contract.DefaultCreator;
+            if (create != null && !objectType.IsValueType)
+            {
+                contract.DefaultCreator = () =>
+                {
+                    try
+                    {
+                        return create();
+                    }
+                    catch (NullReferenceException)
+                    {
+                        return RuntimeHelpers.GetUninitializedObject(objectType);
+                    }
+                };
+            }
+            return contract;
+        }
     }
 
     /// <summary>
