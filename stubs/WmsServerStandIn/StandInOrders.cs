@@ -17,7 +17,8 @@ public sealed partial class StandInState
     /// <summary>
     /// Fills what an order's lines and the seed's lists decide: each line's RequestNo, the status
     /// names, the order's Items (lines), Products (distinct product codes) and TotalQty (sum of
-    /// quantities), and a delivery order's DeliveryTypeName.
+    /// quantities), and a delivery order's DeliveryTypeName and ItemsDetails (its lines, which the
+    /// list answer carries for the order card).
     /// </summary>
     private void NormaliseOrders()
     {
@@ -39,6 +40,7 @@ public sealed partial class StandInState
             o.Products = order.Items.Select(i => i.ProductCode).Distinct().Count();
             o.TotalQty = order.Items.Sum(i => i.Quantity);
             o.DeliveryTypeName = DeliveryTypes.FirstOrDefault(t => t.DeliveryTypeID == o.DeliveryTypeID)?.DeliveryTypeName ?? o.DeliveryTypeName;
+            o.ItemsDetails = order.Items;
         }
         foreach (var order in ReceiveOrders)
         {

@@ -82,6 +82,16 @@ public class DeliveryOrderTests
         Assert.Equal((true, false), (page.FindControl<ListBox>("DeliveryListBox")!.IsVisible, page.FindControl<ListBox>("ArchiveListBox")!.IsVisible));
     }
 
+    /// <summary>Expands the shown card of <paramref name="requestNo"/>; the product codes of its line grid.</summary>
+    private static async Task<List<string>> ExpandedLines(DeliveryList page, string requestNo)
+    {
+        var card = page.FindControl<ListBox>("DeliveryListBox")!.GetVisualDescendants().OfType<Expander>()
+            .First(x => ((VDelivery)x.DataContext!).RequestNo == requestNo);
+        card.IsExpanded = true;
+        await Station.Until(() => card.GetVisualDescendants().OfType<DataGrid>().Any(g => g.IsLoaded));
+        return card.GetVisualDescendants().OfType<DataGrid>().First().ItemsSource!.Cast<DeliveryItem>().Select(i => i.ProductCode).ToList();
+    }
+
     [AvaloniaFact]
     public async Task PagerMovesFirstPreviousNextLastWithinThePages()
     {
@@ -91,8 +101,11 @@ public class DeliveryOrderTests
         var last = (orders.Count + 9) / 10;
         Assert.True(last >= 3);
 
+        Assert.Equal(LinesOf(station, orders[0]), await ExpandedLines(page, orders[0]));
         Click(page, "下一页");
         await Station.Until(() => viewModel.DeliveryPageIndex == 2 && Shown(viewModel).SequenceEqual(orders.Skip(10).Take(10)));
+        // An expanded card shows its order's lines, on every page.
+        Assert.Equal(LinesOf(station, orders[11]), await ExpandedLines(page, orders[11]));
         Click(page, "尾页");
         await Station.Until(() => viewModel.DeliveryPageIndex == last && Shown(viewModel).SequenceEqual(orders.Skip((last - 1) * 10)));
         Click(page, "下一页");
