@@ -73,10 +73,7 @@ public class PrintingTests
         public IDiscoveredBluetoothPrinter GetDiscoveredBluetoothPrinter() => new DiscoveredBluetoothPrinter();
     }
 
-    /// <summary>
-    /// Reads the QR code of a rendered label, its transparent background taken as white.
-    /// </summary>
-    private static string ReadQrCode(Bitmap bitmap)
+    private static byte[] Pixels(Bitmap bitmap)
     {
         var size = bitmap.PixelSize;
         var pixels = new byte[size.Width * size.Height * 4];
@@ -87,6 +84,16 @@ public class PrintingTests
                 bitmap.CopyPixels(new PixelRect(size), (nint)buffer, pixels.Length, size.Width * 4);
             }
         }
+        return pixels;
+    }
+
+    /// <summary>
+    /// Reads the QR code of a rendered label, its transparent background taken as white.
+    /// </summary>
+    private static string ReadQrCode(Bitmap bitmap)
+    {
+        var size = bitmap.PixelSize;
+        var pixels = Pixels(bitmap);
         var gray = new byte[size.Width * size.Height];
         for (var i = 0; i < gray.Length; i++)
         {
@@ -122,5 +129,7 @@ public class PrintingTests
         var label = Assert.IsType<Bitmap>(bitmap);
         Assert.Equal(new PixelSize(300, 200), label.PixelSize);
         Assert.Equal("BIN-0007", ReadQrCode(label));
+        // The text (the rows above the QR code) has anti-aliased edges: partly covered pixels.
+        Assert.Contains(Pixels(label).Take(300 * 4 * 50).Where((_, i) => i % 4 == 3), alpha => alpha is > 0 and < 255);
     }
 }

@@ -120,6 +120,9 @@ public static class PrintUtils
         // rendering.
         canvas.Measure(canvas.Bounds.Size);
         canvas.Arrange(new Rect(canvas.Bounds.Size));
+        // Subpixel text drawn onto the transparent bitmap comes out fully opaque wherever a glyph
+        // touches a pixel; grey-scale anti-aliasing keeps the glyph edges partly covered.
+        RenderOptions.SetTextRenderingMode(canvas, TextRenderingMode.Antialias);
         renderBitmap.Render(canvas);
         try
         {
