@@ -230,8 +230,15 @@ public class PrinterTemplateTests
         Assert.Equal(5, canvas.Children.Count);
         viewModel.EditTemplateCommand.Execute(null);
         page.FindControl<IconButton>("IconButtonQrcode")!.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        viewModel.SaveTemplateCommand.Execute(null);
+        station.Window.UpdateLayout();
+        Click(station.Window, page.FindControl<IconButton>("IconButtonSaveTemplate")!, new Point(20, 10));
         await Station.Until(() => station.Server.State.PrintTemplates.First(t => t.PrintTemplateID == 1).PrintTemplate.Contains("QrcodeCherry"));
+        // The 300 x 200 label keeps its size, and the saved default is what the next label is drawn from.
+        var panels = JsonConvert.DeserializeObject<List<PrintTemplateComponentData>>(station.Server.State.PrintTemplates.First(t => t.PrintTemplateID == 1).PrintTemplate)!
+            .Where(c => c.ComponentName.StartsWith("Panel")).ToList();
+        Assert.Single(panels, c => c.ComponentName == "Panel");
+        Assert.All(panels, c => Assert.Equal((300d, 200d), (c.Width, c.Height)));
+        await Station.Until(() => UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out var d) && d.PrintTemplate!.Contains("QrcodeCherry"));
         await Station.Until(() => canvas.Children.OfType<QrcodeCherry>().Any() && viewModel.SelectedTemplate?.PrintTemplate?.Contains("QrcodeCherry") == true);
         Assert.True(page.FindControl<IconButton>("IconButtonText")!.IsEnabled);
 

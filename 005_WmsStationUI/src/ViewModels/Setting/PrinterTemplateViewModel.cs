@@ -277,7 +277,7 @@ public partial class PrinterTemplateViewModel : ViewModelBase
 
     /// <summary>
     /// The reply to an add, update, delete or set-default: the list is asked for again, and after a
-    /// new default the default templates as well.
+    /// new default or an update (the template may be a default) the default templates as well.
     /// </summary>
     private void TemplateChanged_Handler(object sender, PrintTemplateItemResultMessage e)
     {
@@ -294,7 +294,7 @@ public partial class PrinterTemplateViewModel : ViewModelBase
             NApp.SendMessage(this, MessageType.WMS_PRINT_TEMPLATE_GET, _taskType);
         }
 
-        if (e.messageType == MessageType.DELIVERY_PRINT_TEMPLATE_SET_DEFAULT)
+        if (e.messageType is MessageType.DELIVERY_PRINT_TEMPLATE_SET_DEFAULT or MessageType.WMS_PRINT_TEMPLATE_UPDATE)
         {
             NApp.SendMessage(this, MessageType.SERVER_USER_TASK_TYPE_DEFAULT_PRINT_TEMPLATE_LIST);
         }
