@@ -2,6 +2,7 @@
 // named by the environment variable WMS_STANDIN_BLE_DEVICES (none when unset), then ends.
 // File format: [{"Name":"P1","Id":"<guid>","Rssi":-60,"BondState":"Bonded","IsConnectable":true,"State":"Disconnected"}]
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
@@ -29,7 +30,8 @@ namespace Plugin.BLE
             var path = Environment.GetEnvironmentVariable("WMS_STANDIN_BLE_DEVICES");
             if (!string.IsNullOrEmpty(path))
             {
-                var devices = JsonSerializer.Deserialize<List<Device>>(File.ReadAllText(path)) ?? [];
+                var devices = JsonSerializer.Deserialize<List<Device>>(File.ReadAllText(path),
+                    new JsonSerializerOptions { Converters = { new JsonStringEnumConverter() } }) ?? [];
                 foreach (var device in devices)
                 {
                     DeviceDiscovered?.Invoke(this, new DeviceEventArgs { Device = device });

@@ -64,7 +64,7 @@ public class PrinterDiscoveryTests : IDisposable
     public async Task BluetoothScanReportsEachDeviceThenTheBlankEndItem()
     {
         File.WriteAllText(_file, """
-            [{"Name":"Label BT","Id":"00000000-0000-0000-0000-001122aabbcc","Rssi":-61,"BondState":3,"IsConnectable":true,"State":0}]
+            [{"Name":"Label BT","Id":"00000000-0000-0000-0000-001122aabbcc","Rssi":-61,"BondState":"Bonded","IsConnectable":true,"State":"Disconnected"}]
             """);
         Environment.SetEnvironmentVariable("WMS_STANDIN_BLE_DEVICES", _file);
         var reports = new List<(object Sender, PrinterItem Item)>();
