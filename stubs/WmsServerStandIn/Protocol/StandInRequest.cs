@@ -55,9 +55,10 @@ public sealed class StandInRequest
     });
 
     /// <summary>
-    /// Several request bodies read the client's SystemConfig.GroupId in their parameterless
-    /// constructor; no client config is registered in the stand-in's own process, so such a
-    /// constructor throws. A body whose constructor throws is created without running it; the JSON
+    /// Several request bodies read the client's SystemConfig.GroupId in their constructor; no client
+    /// config is registered in the stand-in's own process, so such a constructor throws. A body whose
+    /// parameterless constructor throws, or that has none (its constructors with arguments may read
+    /// the config too, and of several none can be chosen), is created without running one; the JSON
     /// then sets its fields.
     /// </summary>
     private sealed class WithoutClientConfigResolver : DefaultContractResolver
@@ -66,7 +67,12 @@ public sealed class StandInRequest
         {
             var contract = base.CreateObjectContract(objectType);
             var create = contract.DefaultCreator;
-            if (create != null && !objectType.IsValueType)
+            if (create == null && !objectType.IsValueType && !objectType.IsAbstract)
+            {
+                contract.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(objectType);
+                contract.DefaultCreatorNonPublic = false;
+            }
+            else if (create != null && !objectType.IsValueType)
             {
                 contract.DefaultCreator = () =>
                 {
