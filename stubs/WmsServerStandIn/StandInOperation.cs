@@ -1,20 +1,35 @@
 // Stand-in for the WMS server (a server that commands robots; not rebuilt here).
-// Delivery operation: a station group's picking task, kept in memory (not in the seed).
+// Delivery operation: a station group's picking task, kept in memory (not in the seed); what the
+// picking and receiving tasks share (bins, statistics).
 
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.DataPack.Operation;
+using WmsCircle.Enums;
 
 namespace WmsServerStandIn;
 
 /// <summary>One line of a started task: an order line put into the order's bin.</summary>
-public sealed class PickLine
+public abstract class TaskLine
 {
     public int AssignId { get; set; }
-    public SeedDeliveryOrder Order { get; set; }
-    public DeliveryItem Item { get; set; }
     public int Bin { get; set; }
     public int UsableQty { get; set; }
     public bool Done { get; set; }
+    public abstract string RequestNo { get; }
+    public abstract string AccountNumber { get; }
+    public abstract string ProductCode { get; }
+    public abstract int Quantity { get; }
+}
+
+/// <summary>A line of a picking task.</summary>
+public sealed class PickLine : TaskLine
+{
+    public SeedDeliveryOrder Order { get; set; }
+    public DeliveryItem Item { get; set; }
+    public override string RequestNo => Order.Order.RequestNo;
+    public override string AccountNumber => Order.Order.AccountNumber;
+    public override string ProductCode => Item.ProductCode;
+    public override int Quantity => Item.Quantity;
 }
 
 /// <summary>The orders a station group picks, their lines in order, and the prints of the
@@ -59,15 +74,24 @@ public sealed partial class StandInState
         .OrderByDescending(o => o.Order.Priority).ThenBy(o => o.Order.RequestNo)
         .ToList();
 
+    /// <summary>Whether the group receives (its task type is RECEIVE) rather than picks.</summary>
+    public bool IsReceiveGroup(int stationGroupId) =>
+        StateOfStationGroup(stationGroupId).TaskType == nameof(OrderType.RECEIVE);
+
+    /// <summary>The lines of the group's task, picking or receiving; null when it has none.</summary>
+    public IEnumerable<TaskLine> LinesOf(int stationGroupId) => IsReceiveGroup(stationGroupId)
+        ? ReceiveTaskOf(stationGroupId)?.Lines
+        : TaskOf(stationGroupId)?.Lines;
+
     /// <summary>
     /// Starts the group's task with its first pending orders (each in its own bin, numbered from 1).
-    /// Null when the group is unknown, already running, or has nothing pending.
+    /// Null when the group is unknown, receives, already running, or has nothing pending.
     /// </summary>
     public PickTask StartTask(int stationGroupId)
     {
         var state = OperationStateOf(stationGroupId);
         var orders = PendingOrders(stationGroupId).Take(OrdersPerTask).ToList();
-        if (FindStationGroup(stationGroupId) == null || TaskOf(stationGroupId)?.Current != null || orders.Count == 0)
+        if (FindStationGroup(stationGroupId) == null || IsReceiveGroup(stationGroupId) || TaskOf(stationGroupId)?.Current != null || orders.Count == 0)
         {
             return null;
         }
@@ -165,41 +189,67 @@ public sealed partial class StandInState
         return true;
     }
 
-    /// <summary>The group's counters, its task's orders and its pause state.</summary>
+    /// <summary>
+    /// Moves the order of the group's current line (picking or receiving) to the lowest bin no
+    /// order of the task is in; false when the request number is not the current line's.
+    /// </summary>
+    public bool ChangeBin(int stationGroupId, string requestNo)
+    {
+        var lines = LinesOf(stationGroupId)?.ToList();
+        var line = lines?.FirstOrDefault(l => !l.Done);
+        if (line == null || line.RequestNo != requestNo)
+        {
+            return false;
+        }
+        var bin = Enumerable.Range(1, lines.Count + 1).First(b => lines.All(l => l.Bin != b));
+        foreach (var orderLine in lines.Where(l => l.RequestNo == requestNo))
+        {
+            orderLine.Bin = bin;
+        }
+        return true;
+    }
+
+    /// <summary>The bins of the task's orders while a line is left; none after the last.</summary>
+    private static List<int> BinsOf(IEnumerable<TaskLine> lines) =>
+        lines != null && lines.Any(l => !l.Done) ? lines.Select(l => l.Bin).Distinct().Order().ToList() : new List<int>();
+
+    /// <summary>The group's counters (pending delivery or receive orders), its task's orders and its pause state.</summary>
     public DeliveryOperationStatistics StatisticsOf(int stationGroupId)
     {
         var state = OperationStateOf(stationGroupId);
-        var pending = PendingOrders(stationGroupId);
-        var lines = TaskOf(stationGroupId)?.Lines ?? new List<PickLine>();
+        var pending = IsReceiveGroup(stationGroupId)
+            ? PendingReceiveOrders(stationGroupId).Select(o => o.Items.Select(i => (i.ProductCode, i.Quantity)).ToList()).ToList()
+            : PendingOrders(stationGroupId).Select(o => o.Items.Select(i => (i.ProductCode, i.Quantity)).ToList()).ToList();
+        var lines = LinesOf(stationGroupId)?.ToList() ?? new List<TaskLine>();
         var remaining = lines.Where(l => !l.Done).ToList();
         return new DeliveryOperationStatistics
         {
             UnAssignStatistics = new DeliveryUnAssignStatistics
             {
                 Orders = pending.Count,
-                Items = pending.Sum(o => o.Items.Count),
-                Products = pending.Sum(o => o.Items.Select(i => i.ProductCode).Distinct().Count()),
-                Qty = pending.Sum(o => o.Items.Sum(i => i.Quantity))
+                Items = pending.Sum(o => o.Count),
+                Products = pending.Sum(o => o.Select(i => i.ProductCode).Distinct().Count()),
+                Qty = pending.Sum(o => o.Sum(i => i.Quantity))
             },
             PickingStatistics = new DeliveryPickingStatistics
             {
-                Orders = lines.Select(l => l.Order).Distinct().Count(),
+                Orders = lines.Select(l => l.RequestNo).Distinct().Count(),
                 Items = lines.Count,
-                Products = lines.Select(l => l.Item.ProductCode).Distinct().Count(),
-                Qty = lines.Sum(l => l.Item.Quantity),
+                Products = lines.Select(l => l.ProductCode).Distinct().Count(),
+                Qty = lines.Sum(l => l.Quantity),
                 UnAssignItems = remaining.Count,
-                UnAssignProducts = remaining.Select(l => l.Item.ProductCode).Distinct().Count(),
+                UnAssignProducts = remaining.Select(l => l.ProductCode).Distinct().Count(),
                 UnAssignQty = remaining.Sum(l => l.UsableQty)
             },
-            PickingRequestStatistics = lines.GroupBy(l => l.Order).Select(g => new DeliveryPickingRequestNoStatistics
+            PickingRequestStatistics = lines.GroupBy(l => l.RequestNo).Select(g => new DeliveryPickingRequestNoStatistics
             {
-                RequestNo = g.Key.Order.RequestNo,
-                AccountNumber = NumberIn(g.Key.Order.AccountNumber),
+                RequestNo = g.Key,
+                AccountNumber = NumberIn(g.First().AccountNumber),
                 BinLocation = g.First().Bin,
                 Items = g.Count(),
-                Products = g.Select(l => l.Item.ProductCode).Distinct().Count(),
-                Qty = g.Sum(l => l.Item.Quantity),
-                UnAssignProducts = g.Where(l => !l.Done).Select(l => l.Item.ProductCode).Distinct().Count(),
+                Products = g.Select(l => l.ProductCode).Distinct().Count(),
+                Qty = g.Sum(l => l.Quantity),
+                UnAssignProducts = g.Where(l => !l.Done).Select(l => l.ProductCode).Distinct().Count(),
                 UnAssignQty = g.Where(l => !l.Done).Sum(l => l.UsableQty)
             }).ToList(),
             OrderStatus = state.OrderStatus,
@@ -239,7 +289,7 @@ public sealed partial class StandInState
             },
             BoxColor = new ColorRGB { ColorR = 0, ColorG = 128, ColorB = 255 },
             DeliveryPrints = task?.Prints.Where(p => p.PrintFlag == 0).ToList() ?? new List<DeliveryPrint>(),
-            Bins = task == null ? new List<int>() : Enumerable.Range(1, task.Orders.Count).ToList(),
+            Bins = BinsOf(task?.Lines),
             StationGroupOperationStatus = new UpdateOperationStatus(stationGroupId)
             {
                 Status = state.PauseStatus,

@@ -183,7 +183,27 @@ public class OperationTests
         dialog = await Shown<PickCompletionPromptPrinting>(view);
         Assert.Equal("DO-1009", ((PickCompletionPromptPrintingViewModel)dialog.DataContext!).PickCompleteOrderNo);
         await Station.Until(() => status.CurrentRequestNoProductCount == 0 && operation.SelectedTabIndex == 1);
+        // No pick is left: no bin is shown.
+        await Station.Until(() => bins.Children.Count == 0);
         Assert.Equal("COMPLETE", station.Server.State.DeliveryOrders.First(o => o.Order.RequestNo == "DO-1009").Order.Status);
+    }
+
+    [AvaloniaFact]
+    public async Task ChangeBinMovesTheOrderToAFreeBinWhichIsLit()
+    {
+        var (station, view) = await OpenAsync("DeliveryOperation-1");
+        await using var _ = station;
+        var (page, _) = await StartTaskAsync(view);
+        var pallet = (PickPalletOperationViewModel)Pallet(page).DataContext!;
+        var bins = Pallet(page).FindControl<StackPanel>("BinListPanel")!;
+        await Station.Until(() => pallet.CurrentOrderRequestNo == "DO-1001" && bins.Children.Count == 2);
+
+        pallet.ChangeBinCommand.Execute(null);
+        await Station.Until(() => Equals(((IconButton)bins.Children[1]).Foreground, Brushes.Yellow));
+        Assert.EndsWith(" 3", (string)((IconButton)bins.Children[1]).Content!);
+        Assert.Equal(3, pallet.CurrentInfo!.DeliveryItemAssignPicking.BinLocation);
+        ((IconButton)bins.Children[1]).Command!.Execute(null);
+        await Station.Until(() => pallet.ProductName == "Red Cap");
     }
 
     [AvaloniaFact]
@@ -273,8 +293,34 @@ public class OperationTests
         var pause = statusPage.FindControl<IconButton>("StatusPauseButton")!;
         await Station.Until(() => Equals(pause.Background, Brushes.Green));
         Assert.Equal(1, station.Server.State.OperationStateOf(2).PauseStatus);
+    }
+
+    [AvaloniaFact]
+    public async Task TheReceiveTaskReachesTheOperationTabAndItsLinesAreReceived()
+    {
+        var (station, view) = await OpenAsync("ReceiveOperation-2");
+        await using var _ = station;
+        var page = await Shown<ReceiveOperation>(view);
+        var status = (ReceiveStationStatusViewModel)page.FindControl<ReceiveStationStatus>("ReceiveOperationStationStatus")!.DataContext!;
+        var palletPage = page.FindControl<ReceivePalletOperation>("ReceivePalletOperation")!;
+        var pallet = (ReceivePalletOperationViewModel)palletPage.DataContext!;
+        var bins = palletPage.FindControl<StackPanel>("BinListPanel")!;
+        await Station.Until(() => !status.IsLoading);
+        Assert.Equal(8, status.PendingOrderCount);
+
         status.StartTaskCommand.Execute(null);
-        await Station.Until(() => !status.StartTaskIsLoading);
-        Assert.Empty(status.RequestNoStatistics);
+        await Station.Until(() => ((ReceiveOperationViewModel)page.DataContext!).SelectedIndex == 1 && bins.Children.Count == 1);
+        Assert.Equal(("RO-2008", "Hiking Boots 42", 4, 3, 106, true),
+            (pallet.CurrentOrderRequestNo, pallet.ProductName, pallet.Qty, pallet.StationNo, pallet.PodNo, pallet.IsEnterQtyEnabled));
+        Assert.Equal(6, status.PendingOrderCount);
+
+        // Enter Qty sets the quantity to receive; the lit bin receives the line.
+        pallet.EnterQtyCommand.Execute(null);
+        var dialog = await Shown<OperationChangeQtyDialog>(view);
+        ((OperationChangeQtyDialogViewModel)dialog.DataContext!).EnterButtonCommand.Execute(1);
+        await Station.Until(() => pallet.Qty == 1);
+        ((IconButton)bins.Children[0]).Command!.Execute(null);
+        await Station.Until(() => pallet.ProductName == "Canvas Bag");
+        Assert.Equal(1, station.Server.State.ReceiveOrders.First(o => o.Order.RequestNo == "RO-2008").Order.RealQty);
     }
 }

@@ -1,11 +1,12 @@
 // Stand-in for the WMS server (a server that commands robots; not rebuilt here).
-// Delivery operation screens: open/close a station group, statistics, start task, pause, picks,
-// quantity changes and label prints.
+// Operation screens: open/close a station group, statistics, start task, pause, picks, quantity
+// changes, change of bin and label prints; receiving's quantity and confirmation.
 
 using Microsoft.Extensions.Logging;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.DataPack.Operation;
+using WmsCircle.DataPack.Receive;
 using WmsServerStandIn.Protocol;
 
 namespace WmsServerStandIn.Handlers;
@@ -52,7 +53,8 @@ public sealed partial class StandInHandlers
     public bool HasOpen(StationSession session, int stationGroupId) =>
         _openStationGroups.TryGetValue(session, out var open) && open == stationGroupId;
 
-    /// <summary>DELIVERY_OPERATION_STATISTICS (StationGroupIdRequest): the group's statistics.</summary>
+    /// <summary>DELIVERY_OPERATION_STATISTICS (StationGroupIdRequest): the group's statistics, and
+    /// its current line when it has a task.</summary>
     [Handles(MessageType.DELIVERY_OPERATION_STATISTICS)]
     private IEnumerable<Outgoing> OperationStatistics(StationSession session, StandInRequest request)
     {
@@ -62,17 +64,17 @@ public sealed partial class StandInHandlers
             return One(Reply.None(request, null));
         }
         var replies = new List<Outgoing> { Reply.Success(request, State.StatisticsOf(body.StationGroupId)) };
-        if (State.TaskOf(body.StationGroupId) != null)
+        if (State.LinesOf(body.StationGroupId) != null)
         {
-            replies.Add(Reply.Push(session, MessageType.DELIVERY_OPERATION_ORDER_INFO, State.OrderInfoOf(body.StationGroupId)));
+            replies.Add(InfoPush(session, body.StationGroupId));
         }
         return replies;
     }
 
     /// <summary>
     /// DELIVERY_EXECUTE_ORDER_TASK_REQUEST / EXECUTE_GROUP_RECEIVE_REQUEST (StartOperationRequest):
-    /// starts the group's task (ResultNavStatus 1) and pushes the statistics and the first pick;
-    /// nothing pending or already running: Status 0.
+    /// starts the group's picking / receiving task (ResultNavStatus 1) and pushes the statistics
+    /// and the first line; nothing pending or already running: Status 0.
     /// </summary>
     [Handles(MessageType.DELIVERY_EXECUTE_ORDER_TASK_REQUEST)]
     [Handles(MessageType.EXECUTE_GROUP_RECEIVE_REQUEST)]
@@ -80,12 +82,14 @@ public sealed partial class StandInHandlers
     {
         var body = request.DataAs<StartOperationRequest>();
         var groupId = body?.StationGroupid ?? 0;
-        var task = State.StartTask(groupId);
-        if (task == null)
+        var orders = request.MessageType == MessageType.EXECUTE_GROUP_RECEIVE_REQUEST
+            ? State.StartReceiveTask(groupId)?.Orders.Count
+            : State.StartTask(groupId)?.Orders.Count;
+        if (orders == null)
         {
             return One(Reply.Success(request, new ResultNavStatus { Status = 0, Message = "Nothing to start" }));
         }
-        Log.LogInformation("{Session}: group {Group} starts {Orders} orders", session, groupId, task.Orders.Count);
+        Log.LogInformation("{Session}: group {Group} starts {Orders} orders", session, groupId, orders);
         var replies = new List<Outgoing> { Reply.Success(request, new ResultNavStatus { Status = 1, Message = "Task started" }) };
         replies.AddRange(PushOperation(groupId));
         return replies;
@@ -158,15 +162,72 @@ public sealed partial class StandInHandlers
         return One(Reply.Success(request, new DeliveryPrintResult { ResultCode = done ? 1 : 0, ResultDetail = done ? "OK" : "Unknown print" }));
     }
 
-    /// <summary>The group's statistics and order info, to every session that has it open.</summary>
+    /// <summary>
+    /// DELIVERY_OPERATION_CHANGE_BIN (ScanBinRequest {RequestNo, StationGroupId}): the order of the
+    /// group's current line moves to a free bin (ScanBinResult 1) and the new line info is pushed;
+    /// not the current line's order: Result 0.
+    /// </summary>
+    [Handles(MessageType.DELIVERY_OPERATION_CHANGE_BIN)]
+    private IEnumerable<Outgoing> ChangeBin(StationSession session, StandInRequest request)
+    {
+        var body = request.DataAs<ScanBinRequest>();
+        if (body == null || !State.ChangeBin(body.StationGroupId, body.RequestNo))
+        {
+            return One(Reply.Success(request, new ScanBinResult { Result = 0, Desc = "Not the current order" }));
+        }
+        var replies = new List<Outgoing> { Reply.Success(request, new ScanBinResult { Result = 1, Desc = "OK" }) };
+        replies.AddRange(PushOperation(body.StationGroupId));
+        return replies;
+    }
+
+    /// <summary>
+    /// OPERATION_RECEIVE_ENTER_QTY (OperationReceiveEnterQtyRequest {Qty}): the quantity to receive
+    /// of the current line of the group the session has open; the new line info is pushed.
+    /// </summary>
+    [Handles(MessageType.OPERATION_RECEIVE_ENTER_QTY)]
+    private IEnumerable<Outgoing> EnterReceiveQty(StationSession session, StandInRequest request)
+    {
+        var body = request.DataAs<OperationReceiveEnterQtyRequest>();
+        if (body == null || !_openStationGroups.TryGetValue(session, out var groupId) || !State.EnterReceiveQty(groupId, body.Qty))
+        {
+            return One(Reply.None(request, body));
+        }
+        var replies = new List<Outgoing> { Reply.Success(request, body) };
+        replies.AddRange(PushOperation(groupId));
+        return replies;
+    }
+
+    /// <summary>
+    /// OPERATION_RECEIVE_COMPLETE_CONFIRM (ReceiveOperationCompleteRequest): receives the current
+    /// line (OperationCompleteStatus "OK", else why not) and pushes the next one and the statistics.
+    /// </summary>
+    [Handles(MessageType.OPERATION_RECEIVE_COMPLETE_CONFIRM)]
+    private IEnumerable<Outgoing> CompleteReceive(StationSession session, StandInRequest request)
+    {
+        var body = request.DataAs<ReceiveOperationCompleteRequest>();
+        var refused = body == null ? "no request" : State.CompleteReceive(body.StationGroupId, body.ItemAssignId);
+        if (refused != null)
+        {
+            return One(Reply.None(request, new OperationCompleteStatus { Status = refused }));
+        }
+        var replies = new List<Outgoing> { Reply.Success(request, new OperationCompleteStatus { Status = "OK" }) };
+        replies.AddRange(PushOperation(body.StationGroupId));
+        return replies;
+    }
+
+    /// <summary>The group's statistics and current line info, to every session that has it open.</summary>
     private IEnumerable<Outgoing> PushOperation(int stationGroupId)
     {
         var statistics = State.StatisticsOf(stationGroupId);
-        var info = State.OrderInfoOf(stationGroupId);
         foreach (var target in _openStationGroups.Where(p => p.Value == stationGroupId && p.Key.IsOpen).Select(p => p.Key).ToList())
         {
             yield return Reply.Push(target, MessageType.DELIVERY_OPERATION_STATISTICS, statistics);
-            yield return Reply.Push(target, MessageType.DELIVERY_OPERATION_ORDER_INFO, info);
+            yield return InfoPush(target, stationGroupId);
         }
     }
+
+    /// <summary>The group's current line: receive info for a receive group, else the order info.</summary>
+    private Outgoing InfoPush(StationSession target, int stationGroupId) => State.IsReceiveGroup(stationGroupId)
+        ? Reply.Push(target, MessageType.OPERATION_RECEIVE_INFO, State.ReceiveInfoOf(stationGroupId))
+        : Reply.Push(target, MessageType.DELIVERY_OPERATION_ORDER_INFO, State.OrderInfoOf(stationGroupId));
 }

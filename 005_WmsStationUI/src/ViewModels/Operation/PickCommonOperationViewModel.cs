@@ -4,6 +4,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using WmsCircle.DataPack;
+using WmsCircle.DataPack.Delivery;
 using WmsCircle.DataPack.Operation;
 using WmsCircle.Messaging;
 using WmsServer.Core;
@@ -42,7 +43,7 @@ public partial class PickCommonOperationViewModel : ViewModelBase
     {
         CopyOrderRequestNoCommand = new RelayCommand<string>(text => CopyToClipboard(text));
         EnterQtyCommand = new RelayCommand(EnterQty);
-        ChangeBinCommand = new RelayCommand(() => { });
+        ChangeBinCommand = new RelayCommand(ChangeBin);
         PauseCommand = new RelayCommand(() => SendOperationStatus(StationGroupId, PauseStatusValue == 0 ? 1 : 0, OrderStatusValue));
         OrderPauseCommand = new RelayCommand(() => SendOperationStatus(StationGroupId, PauseStatusValue, OrderStatusValue == 0 ? 1 : 0));
     }
@@ -84,6 +85,26 @@ public partial class PickCommonOperationViewModel : ViewModelBase
 
     protected virtual void EnterQty()
     {
+    }
+
+    /// <summary>
+    /// The line the tab shows, with its order's bin; null when there is none.
+    /// </summary>
+    protected virtual DeliveryItemAssignPicking? CurrentPick => null;
+
+    /// <summary>
+    /// Asks the server to move the current line's order to a free bin; the new bin comes with the
+    /// next line info.
+    /// </summary>
+    private void ChangeBin()
+    {
+        var pick = CurrentPick;
+        if (pick == null)
+        {
+            return;
+        }
+        NApp.SendMessage(MessageType.DELIVERY_OPERATION_CHANGE_BIN,
+            new ScanBinRequest(pick.RequestNo, pick.BinLocation) { StationGroupId = StationGroupId });
     }
 
     /// <summary>

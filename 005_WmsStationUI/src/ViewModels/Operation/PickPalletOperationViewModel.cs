@@ -36,6 +36,8 @@ public partial class PickPalletOperationViewModel : PickCommonOperationViewModel
     /// </summary>
     public OperationDeliveryInfoResult? CurrentInfo { get; private set; }
 
+    protected override DeliveryItemAssignPicking? CurrentPick => CurrentInfo?.DeliveryItemAssignPicking;
+
     private readonly HashSet<int> _shownPrints = new();
 
     protected override void OnOpen()
@@ -77,7 +79,8 @@ public partial class PickPalletOperationViewModel : PickCommonOperationViewModel
             ProductBackground = color;
             PodBackground = color;
         }
-        if (picking != null && info.Bins != null)
+        // After the last pick the bins are empty, which clears the bin bar.
+        if (info.Bins != null)
         {
             MApp.Send(new DeliveryOperationStationBins(info));
         }
