@@ -97,8 +97,9 @@ public class OperationTests
         // The heartbeat shows the robots and maintenance.
         var bot = Status(page).FindControl<IconButton>("StatusBotStatusButton")!;
         var maintenance = Status(page).FindControl<IconButton>("MaintenanceStatus")!;
-        await Station.Until(() => !bot.IsLoading && !maintenance.IsLoading);
+        await Station.Until(() => !bot.IsLoading && !maintenance.IsLoading && status.Now != null);
         Assert.Equal(Brushes.Green, maintenance.Background);
+        Assert.Matches(@"^\d\d:\d\d:\d\d$", status.Now);
     }
 
     [AvaloniaFact]

@@ -83,8 +83,9 @@ public sealed partial class StandInHandlers
 
     /// <summary>
     /// HEARTBEAT (HeartStatus {CurrentMenuType, StationGroupId, PickListType}): a plain Heartbeat
-    /// from the state: the time now, the station group's pause/order/maintenance state, no robot
-    /// errors, and the connected sessions at that group. It neither grants nor revokes anything.
+    /// from the state: the time of day now (HH:mm:ss, as the status tabs show it), the station
+    /// group's pause/order/maintenance state, no robot errors, and the connected sessions at that
+    /// group. It neither grants nor revokes anything.
     /// </summary>
     [Handles(MessageType.HEARTBEAT)]
     private IEnumerable<Outgoing> Heartbeat(StationSession session, StandInRequest request)
@@ -103,7 +104,7 @@ public sealed partial class StandInHandlers
         var groupState = State.StateOfStationGroup(session.StationGroupId);
         var heartbeat = new Heartbeat
         {
-            CurrentTime = StandInState.Now(),
+            CurrentTime = DateTime.Now.ToString("HH:mm:ss"),
             TaskType = groupState.TaskType,
             PauseStatus = groupState.PauseStatus,
             OrderStatus = groupState.OrderStatus,
