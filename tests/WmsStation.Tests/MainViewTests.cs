@@ -108,4 +108,28 @@ public class MainViewTests
         // The bot list keeps its buttons while the bot count is unchanged; busy bots' pods show as current tasks.
         await Station.Until(() => Equals(Button("CurrentTaskPodPanel", "105")?.Background, Brushes.Red));
     }
+
+    [AvaloniaFact]
+    public async Task OnlyTheShownTransportPageHandlesRepliesAndItPollsEachTimeItIsShown()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        var view = await MainViewAfterLogin(station, "admin", "admin123");
+        var main = (MainViewViewModel)view.DataContext!;
+        Entry(main, "TransportModeOperation").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
+        Entry(main, "System").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<SystemAbout>(view) != null);
+        Entry(main, "TransportModeOperation").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
+        var page = Shown<TransportModeOperation>(view);
+        var viewModel = (TransportModeOperationViewModel)page.DataContext!;
+        (viewModel.SelectPodId, viewModel.SelectStationId, viewModel.SelectBotId) = (105, 5, 1);
+
+        viewModel.StartTransportModeCommand.Execute(null);
+        int Toasts() => station.Window.GetVisualDescendants().OfType<TextBlock>().Count(t => t.Text == "Transport Order Received Success");
+        await Station.Until(() => Toasts() > 0);
+        Assert.Equal(1, Toasts());
+        // Only a later poll of the page shown again brings the bot's new task.
+        await Station.Until(() => page.FindControl<WrapPanel>("CurrentTaskPodPanel")!.Children.OfType<IconButton>().Any(b => Equals(b.Content, "105")));
+    }
 }

@@ -47,9 +47,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
         NApp.Register<TransportOrderTordatraMessage>(this, TransportOrderTordatraMessage_Handler);
         // 定时器，每隔1.5秒执行
         _callRequestOperationTimer =
-            new Timer(Timer_RequestOperation, null, 0, 1500);
-
-        StartTransportModeCommand = new RelayCommand(StartTransportModeCommand_Handler);
+            new Timer(Timer_RequestOperation, null, 1500, 1500);
     }
 
     /// <summary>
@@ -373,9 +371,14 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
         _isLoadingOperation = true;
     }
 
+    /// <summary>
+    /// Only the shown page polls and handles the replies: each showing registers and starts the
+    /// timer again, and OnUnLoaded stops both.
+    /// </summary>
     public override void OnLoaded()
     {
         base.OnLoaded();
+        InitializeEvent();
         Control.PodListPanel.Children.Clear();
         NApp.SendMessage(MessageType.GET_STATIONS, new StationGroupIdRequest());
 
@@ -389,7 +392,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
 
     public TransportModeOperationViewModel()
     {
-        InitializeEvent();
+        StartTransportModeCommand = new RelayCommand(StartTransportModeCommand_Handler);
         InitializeData();
     }
 
@@ -398,5 +401,6 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
         // 第一步：如果有多次执行，直接停止
         _callRequestOperationTimer.Change(Timeout.Infinite, 0);
         _callRequestOperationTimer.Dispose();
+        NApp.UnRegister(this);
     }
 }
