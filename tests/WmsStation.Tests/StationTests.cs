@@ -178,6 +178,27 @@ public class StationTests
         WmsLocalization.Server.LanguageManager.SetLanguage("en-US");
     }
 
+    [AvaloniaFact]
+    public async Task EachOutageWhileLoggedInOpensTheNetworkOverlay()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        NetStatusDialog Overlay() => station.Window.GetVisualDescendants().OfType<NetStatusDialog>().FirstOrDefault();
+        async Task<UserLogin> Outage(UserLogin page, StandInServer server)
+        {
+            await Login(page, "admin", "admin123");
+            await station.PageIs<MainView>();
+            await server.StopAsync();
+            await Station.Until(() => Overlay() != null);
+            ((NetStatusDialogViewModel)Overlay().DataContext!).ReturnToLoginCommand.Execute(null);
+            return await station.PageIs<UserLogin>();
+        }
+
+        var page = await Outage(await LoginPage(station), station.Server);
+        await using var back = await StandInServer.StartAsync(station.Server.Url, (string)null);
+        await Station.Until(() => NApp.GetState() == WebSocketState.Open);
+        await Outage(page, back);
+    }
+
     [Fact]
     public void DeviceIdIsTwelveHexCharactersOfTheHashedMachineId()
     {

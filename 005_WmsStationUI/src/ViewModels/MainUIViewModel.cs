@@ -240,9 +240,10 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
             CanResize = false
         };
         // Light dismiss is off, so this await ends only through the close button or token
-        // cancellation. Either way navigation then goes to Home.
+        // cancellation. Either way the next outage opens a new dialog, and navigation goes to Home.
         await OverlayDialog.ShowCustomModal<NetStatusDialog, NetStatusDialogViewModel, object>(_netStatusDialogViewModel!,
             options: modalOption,cancellationToken:_cancellationTokenSource.Token);
+        _netStatusDialogViewModel = null;
         UApp.NavUserControl(UserControlView.UserLogin);
     }
     
