@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Net.WebSockets;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -95,6 +96,12 @@ public partial class UserLoginViewModel : BaseUIViewModel<UserLogin>
 
     private void SendLogin(LoginRequest request)
     {
+        // Without a connection the request would not go out and no reply would end the loading.
+        if (NApp.GetState() != WebSocketState.Open)
+        {
+            ToastUtils.ShowWarning($"{ResLanguage.WmsServer}: {ResLanguage.Disconnected}");
+            return;
+        }
         UApp.LoginRequest = request;
         IsLoginLoading = true;
         NApp.SendMessage(MessageType.USER_LOGIN, request);
