@@ -60,6 +60,8 @@ public partial class MainViewViewModel : ViewModelBase
     public MainViewViewModel()
     {
         _navViewModelDictionary = new Dictionary<string, object?>();
+        // The picker shows the theme in use; the field is set so nothing is applied, saved or toasted.
+        _selectedTheme = Themes.FirstOrDefault(t => t.Theme == Avalonia.Application.Current?.RequestedThemeVariant);
         // Any plain string sent on the default WeakReferenceMessenger is taken as a navigation
         // key.
         WeakReferenceMessenger.Default.Register<MainViewViewModel, string>(this, OnNavigation);
