@@ -240,11 +240,12 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
             CanResize = false
         };
         // Light dismiss is off, so this await ends only through the close button or token
-        // cancellation. Either way the next outage opens a new dialog, and navigation goes to Home.
+        // cancellation. Either way the next outage opens a new dialog, and Home is loaded at once, so a
+        // connection state already queued finds Home and cannot open a second dialog.
         await OverlayDialog.ShowCustomModal<NetStatusDialog, NetStatusDialogViewModel, object>(_netStatusDialogViewModel!,
             options: modalOption,cancellationToken:_cancellationTokenSource.Token);
         _netStatusDialogViewModel = null;
-        UApp.NavUserControl(UserControlView.UserLogin);
+        Control.LoadUserControl(UserControlView.UserLogin);
     }
     
     private void DeviceNetworkState_handler(ObservableObject recipient, DeviceNetworkState message)
