@@ -76,6 +76,9 @@ public sealed class Station : IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
+        // The closed program's connection keeps retrying, and its MainUIViewModel would show the network
+        // overlay in the next test's window; with no page it ignores the connection states.
+        ((Panel)Page.Parent!).Children.Clear();
         Window.Close();
         // A closed window's view models stay registered with the messenger; a new process has none.
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
