@@ -76,6 +76,9 @@ public sealed class Station : IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
+        // The closed program's connection keeps retrying, and its MainUIViewModel would show the network
+        // overlay in the next test's window; with no page it ignores the connection states.
+        ((Panel)Page.Parent!).Children.Clear();
         Window.Close();
         // A closed window's view models stay registered with the messenger; a new process has none.
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
@@ -176,6 +179,27 @@ public class StationTests
         Assert.Equal((7, "zh-CN"), (saved.StationGroupId, saved.LanguageCode));
         Assert.Equal("zh-CN", WmsLocalization.Server.LanguageManager.GetCurrentLanguage());
         WmsLocalization.Server.LanguageManager.SetLanguage("en-US");
+    }
+
+    [AvaloniaFact]
+    public async Task EachOutageWhileLoggedInOpensTheNetworkOverlay()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        NetStatusDialog Overlay() => station.Window.GetVisualDescendants().OfType<NetStatusDialog>().FirstOrDefault();
+        async Task<UserLogin> Outage(UserLogin page, StandInServer server)
+        {
+            await Login(page, "admin", "admin123");
+            await station.PageIs<MainView>();
+            await server.StopAsync();
+            await Station.Until(() => Overlay() != null);
+            ((NetStatusDialogViewModel)Overlay().DataContext!).ReturnToLoginCommand.Execute(null);
+            return await station.PageIs<UserLogin>();
+        }
+
+        var page = await Outage(await LoginPage(station), station.Server);
+        await using var back = await StandInServer.StartAsync(station.Server.Url, (string)null);
+        await Station.Until(() => NApp.GetState() == WebSocketState.Open);
+        await Outage(page, back);
     }
 
     [Fact]
