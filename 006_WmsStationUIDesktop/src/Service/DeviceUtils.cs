@@ -365,6 +365,7 @@ public class DeviceUtils : IDeviceUtils
             // The returned CFString is owned by the caller and released below once it has been
             // copied into a managed string.
             IntPtr uuidCfString = IORegistryEntryCreateCFProperty(service, key, IntPtr.Zero, 0);
+            CFRelease(key);
             if (uuidCfString == IntPtr.Zero)
                 throw new Exception("Failed to get UUID property");
 

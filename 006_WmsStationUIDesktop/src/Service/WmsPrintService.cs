@@ -74,6 +74,7 @@ public class WmsPrintService : AlpacaPrintService
     var tempPath = Path.Combine(PrinterServer.GetPrintTempPath(), Guid.NewGuid() + ".png");
     bitmap.Save(tempPath);
     Spooler("lp", "-d", printerName, tempPath);
+    File.Delete(tempPath);
   }
 
   /// <summary>
@@ -126,5 +127,6 @@ public class WmsPrintService : AlpacaPrintService
 
     // 执行打印
     printOperation.RunOperation();
+    File.Delete(tempPath);
   }
 }

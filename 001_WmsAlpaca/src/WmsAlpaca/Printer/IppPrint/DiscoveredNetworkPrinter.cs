@@ -78,6 +78,8 @@ public class DiscoveredNetworkPrinter : IDiscoveredNetworkPrinter
         // Zero scan time, two retries and a 2000 ms retry delay.
         var result =
             await ZeroconfResolver.ResolveAsync("_ipp._tcp.local.", TimeSpan.Zero, 2, 2000, null, default, null);
+        // Each scan fills a list of its own, so a scan started meanwhile neither clears nor adds to it.
+        var printerHosts = new List<PrinterItem>();
 
         foreach (var host in result)
         {
@@ -96,15 +98,16 @@ public class DiscoveredNetworkPrinter : IDiscoveredNetworkPrinter
                 {
                     foreach (var kv in prop)
                     {
-                        // Add throws if a key repeats across property sets.
-                        printerItem.PrinterInfo.Add(kv.Key, kv.Value);
+                        // A key that repeats across property sets keeps its last value.
+                        printerItem.PrinterInfo[kv.Key] = kv.Value;
                     }
                 }
 
                 break;// 由于只会有一组属性，直接退出循环
             }
-            _printerHosts.Add(printerItem);
+            printerHosts.Add(printerItem);
         }
+        _printerHosts = printerHosts;
         // Called once with the full list after all hosts are added.
         _findNetworkPrinterHandler?.Invoke(this, _printerHosts);
     }
