@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
+using Avalonia.Media.Imaging;
 using Avalonia.VisualTree;
 using CommunityToolkit.Mvvm.Messaging;
 using Ursa.Controls;
@@ -170,8 +171,11 @@ public class OperationTests
         var dialog = await Shown<PickCompletionPromptPrinting>(view);
         var print = (PickCompletionPromptPrintingViewModel)dialog.DataContext!;
         Assert.Equal(("DO-1001", 2, 5, 1), (print.PickCompleteOrderNo, print.Items, print.Qty, print.BasketQty));
+        var printer = PrintingTests.LabelPrinter("OrderNo");
         print.PrintPickCompleteCommand.Execute(null);
         await Station.Until(() => station.Server.State.TaskOf(1).Prints[0].PrintFlag == 1 && print.IsLoadingPrint == false);
+        // The slip's order number is the request number.
+        Assert.Equal("DO-1001", PrintingTests.ReadQrCode((Bitmap)Assert.Single(printer.Printed).Bitmap));
         print.SkipPrintingCommand.Execute(null);
         await Station.Until(() => !view.GetVisualDescendants().OfType<PickCompletionPromptPrinting>().Any());
 
@@ -239,6 +243,9 @@ public class OperationTests
         info.DeliveryItemAssignPicking.AssignUsableQty = 3;
         var small = new OperationChangeQtyDialogViewModel(info);
         Assert.Equal((3, false, 2, 1, 0), (small.Qty, small.IsEnter0Qty, small.Enter1Qty, small.Enter2Qty, small.Enter3Qty));
+        info.DeliveryItemAssignPicking.AssignUsableQty = 4;
+        var four = new OperationChangeQtyDialogViewModel(info);
+        Assert.Equal((3, 2, 1, 0), (four.Enter0Qty, four.Enter1Qty, four.Enter2Qty, four.Enter3Qty));
 
         var sent = new List<int>();
         var closed = 0;

@@ -62,7 +62,7 @@ public class PrintingTests
         }
     }
 
-    private class RecordingPrintService : IWmsPrintService
+    internal class RecordingPrintService : IWmsPrintService
     {
         public readonly List<(object Bitmap, string Printer)> Printed = [];
         public List<string> GetLocalPrinterList() => [];
@@ -90,7 +90,7 @@ public class PrintingTests
     /// <summary>
     /// Reads the QR code of a rendered label, its transparent background taken as white.
     /// </summary>
-    private static string ReadQrCode(Bitmap bitmap)
+    internal static string ReadQrCode(Bitmap bitmap)
     {
         var size = bitmap.PixelSize;
         var pixels = Pixels(bitmap);
@@ -105,22 +105,32 @@ public class PrintingTests
             .Decode(source)?.Text;
     }
 
-    [AvaloniaFact]
-    public async Task LabelFromTheDefaultTemplateCarriesTheDataToThePrinter()
+    /// <summary>
+    /// Records the labels printed from now on, from a delivery template of the order number's text
+    /// and a QR code of the <paramref name="qrBind"/> field.
+    /// </summary>
+    internal static RecordingPrintService LabelPrinter(string qrBind)
     {
-        await using var station = await Station.StartAsync(deviceActive: true);
         var printService = new RecordingPrintService();
         WApp.Register(printService);
         ConfigUtils.SavePrinter(new PrinterItem { PrinterName = "Label printer", PrinterType = PrinterType.Local });
         UApp.PrintTemplateMap[OrderType.DELIVERY] = new TaskTypeDefaultPrintTemplate
         {
             TaskType = "DELIVERY", PrintTemplateID = 901, TemplateName = "Bin label",
-            PrintTemplate = """
+            PrintTemplate = $$"""
                 [{"ComponentName":"Panel","Name":"Panel","Width":300,"Height":200},
                  {"ComponentName":"TextBlockCherry","Name":"t1","Text":"[OrderNo]","Bind":"OrderNo","X":10,"Y":10,"Width":200,"Height":30,"Color":"#000000","FontSize":14},
-                 {"ComponentName":"QrcodeCherry","Name":"q1","Bind":"BinBarcode","X":150,"Y":60,"Width":120,"Height":120}]
+                 {"ComponentName":"QrcodeCherry","Name":"q1","Bind":"{{qrBind}}","X":150,"Y":60,"Width":120,"Height":120}]
                 """
         };
+        return printService;
+    }
+
+    [AvaloniaFact]
+    public async Task LabelFromTheDefaultTemplateCarriesTheDataToThePrinter()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        var printService = LabelPrinter("BinBarcode");
 
         PrintUtils.PrintDelivery(new DeliveryOrderCompletePrintData { OrderNo = "DO-4242", BinBarcode = "BIN-0007" });
 

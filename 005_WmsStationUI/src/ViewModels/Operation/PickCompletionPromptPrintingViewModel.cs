@@ -97,7 +97,7 @@ public partial class PickCompletionPromptPrintingViewModel : ViewModelBase, IDia
         {
             PrintUtils.PrintDelivery(new DeliveryOrderCompletePrintData
             {
-                OrderNo = item.BinBarcode,
+                OrderNo = item.RequestNo,
                 PrintUser = UApp.LoginResult.UserName,
                 Status = item.UsableQty == item.Qty ? "Full" : "Short",
                 CompleteTime = DateTime.Parse(item.UpdateTime).ToString("yyyy-MM-dd HH:mm:ss"),

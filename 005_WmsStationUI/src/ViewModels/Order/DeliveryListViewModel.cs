@@ -319,8 +319,8 @@ public partial class DeliveryListViewModel : ViewModelBase
     private HashSet<string> _set;
     
     /// <summary>
-    /// Unticks the selected orders whose RequestNo is in _set, then zeroes the scan count on each
-    /// matching detail line. A code with no matching line is skipped.
+    /// Unticks every selected order, then zeroes the scan count on the detail line of each product
+    /// code in _set. A code with no matching line is skipped.
     /// </summary>
     [RelayCommand]
     void ClearSelectItem()
@@ -328,12 +328,9 @@ public partial class DeliveryListViewModel : ViewModelBase
         if (_deliverySelectedItemList != null)
             foreach (var item in _deliverySelectedItemList)
             {
-                if (_set != null && _set.Contains(item.RequestNo!))
-                {
-                    // ReceiptStatus is taken to be non-null for every selected order.
-                    item.ReceiptStatus!.IsChecked = false;
-                    item.IsSelect = false;
-                }
+                // ReceiptStatus is taken to be non-null for every selected order.
+                item.ReceiptStatus!.IsChecked = false;
+                item.IsSelect = false;
             }
 
         if (_set != null)
