@@ -29,7 +29,7 @@ public sealed class Station : IAsyncDisposable
     public MainWindow Window { get; private set; }
     public string ConfigFile { get; private set; }
 
-    public static async Task<Station> StartAsync(bool deviceActive)
+    public static async Task<Station> StartAsync(bool deviceActive, string stationClient = null)
     {
         var station = new Station { Server = await StandInServer.StartAsync("http://127.0.0.1:0", (string)null) };
         var dir = Directory.CreateTempSubdirectory("wms-station").FullName;
@@ -46,6 +46,7 @@ public sealed class Station : IAsyncDisposable
         if (deviceActive)
         {
             station.Server.State.ActivateDevice(SystemUtils.GetDeviceId());
+            station.Server.State.FindDevice(SystemUtils.GetDeviceId()).StationClient = stationClient;
         }
         NApp.Init();
         NApp.ResetConnectUrl();
@@ -99,6 +100,26 @@ public class StationTests
 
         await station.PageIs<LicenseInfo>();
         Assert.Equal(1, station.Server.State.RoleOfDevice(SystemUtils.GetDeviceId()).IsActive);
+    }
+
+    [AvaloniaFact]
+    public async Task AComponentOlderThanTheServerVersionStopsStartUpOnTheVersionPage()
+    {
+        // A component built on 1 Jan 2000 comes first; the program's own, built later, are not older.
+        var metadata = new System.Reflection.Emit.CustomAttributeBuilder(
+            typeof(System.Reflection.AssemblyMetadataAttribute).GetConstructor([typeof(string), typeof(string)])!,
+            ["BuildTime", "20000101000000"]);
+        System.Reflection.Emit.AssemblyBuilder.DefineDynamicAssembly(new System.Reflection.AssemblyName("WmsOlderComponent"),
+            System.Reflection.Emit.AssemblyBuilderAccess.Run, [metadata]);
+        await using var station = await Station.StartAsync(deviceActive: true, stationClient: "20000102000000");
+
+        await station.PageIs<VersionUpdate>();
+        for (var i = 0; i < 40; i++)
+        {
+            await Task.Delay(25);
+            Dispatcher.UIThread.RunJobs();
+        }
+        Assert.IsType<VersionUpdate>(station.Page);
     }
 
     public static async Task<UserLogin> LoginPage(Station station)

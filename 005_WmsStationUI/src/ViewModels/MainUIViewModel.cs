@@ -338,15 +338,16 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                 if (role.StationClient != null && !role.StationClient.Equals("FileCache"))
                 {
                     long serverItemBy = Convert.ToInt64(role.StationClient.Substring(0,8)); 
-                    // Each component older than the server posts VersionError and the loop
-                    // continues. The first not-older component sends the licence request and ends
-                    // the loop. With no components nothing is sent.
+                    // Components come oldest first. One older than the server shows VersionUpdate
+                    // and stops start-up there; otherwise the first component sends the licence
+                    // request and ends the loop. With no components nothing is sent.
                     if (itemBy < serverItemBy)
                     {
                         Dispatcher.UIThread.Post(() =>
                         {
                             Control.LoadUserControl(UserControlView.VersionUpdate);
                         });
+                        return;
                     }
                     else
                     {

@@ -115,7 +115,7 @@ namespace WmsStationUI.ViewModels
                 if (item.Key == "DeliveryOperation")
                 {
                     // Delivery station groups are the ones fetched with OrderType.DELIVERY; receive
-                    // groups use RECEIVE_IN_STORAGE.
+                    // groups use RECEIVE, as in the navigation dictionary.
                     var projectList = UApp.GetStationGroups(OrderType.DELIVERY);
                     var receiveList = UApp.GetStationGroups(OrderType.RECEIVE);
 
