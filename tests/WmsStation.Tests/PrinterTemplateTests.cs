@@ -159,6 +159,9 @@ public class PrinterTemplateTests
         Assert.Equal("BinBarcode", ((PrintTemplateComponentData)loadedBarcode.Tag!).Bind);
         Assert.Equal((250d, 280d, 100d), (Canvas.GetLeft(loadedQrcode), Canvas.GetTop(loadedQrcode), loadedQrcode.Height));
         Assert.Equal("Bin label", viewModel.TemplateName);
+        // The text chosen before the save went with the old canvas: Delete now removes nothing.
+        Find<IconButton>("IconButtonDelete").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        Assert.Contains(loadedText.Name!, viewModel.PrintTemplateData.Components.Keys);
 
         // A deleted component is gone from the saved template.
         Click(window, loadedQrcode, new Point(20, 20));

@@ -1,6 +1,8 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
@@ -30,7 +32,8 @@ public class PrintingTests
     {
         var hosts = Path.GetTempFileName();
         File.WriteAllText(hosts, """
-            [{"DisplayName":"Zebra ZD421","IPAddress":"127.0.0.2","Services":{"_ipp._tcp.local.":{"Port":631,"Properties":[]}}}]
+            [{"DisplayName":"Zebra ZD421","IPAddress":"127.0.0.2","Services":{"_ipp._tcp.local.":{"Port":631,"Properties":[]}}},
+             {"DisplayName":"Brother QL","IPAddress":"127.0.0.3","Services":{"_ipp._tcp.local.":{"Port":631,"Properties":[]}}}]
             """);
         Environment.SetEnvironmentVariable("WMS_STANDIN_ZEROCONF_HOSTS", hosts);
         try
@@ -45,9 +48,21 @@ public class PrintingTests
             var viewModel = (SettingPrintViewModel)page.DataContext!;
 
             page.FindControl<RadioButton>("RadioButtonNetworkPrinter")!.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-            await Station.Until(() => viewModel.PrinterItems.Any(p => p.PrinterIp == "127.0.0.2:631"));
+            await Station.Until(() => viewModel.PrinterItems.Count == 2);
             Assert.False(viewModel.IsLoading);
-            viewModel.SelectItemCommand(viewModel.PrinterItems[0], "Name");
+            // Both rows chosen (the second with Ctrl), then the second unchosen with Ctrl: the first is shown.
+            station.Window.UpdateLayout();
+            var rows = page.GetVisualDescendants().OfType<DataGridRow>().OrderBy(r => r.Index).ToList();
+            void Click(DataGridRow row, RawInputModifiers modifiers = RawInputModifiers.None)
+            {
+                var point = row.TranslatePoint(new Point(row.Bounds.Width / 2, row.Bounds.Height / 2), station.Window)!.Value;
+                station.Window.MouseDown(point, MouseButton.Left, modifiers);
+                station.Window.MouseUp(point, MouseButton.Left, modifiers);
+            }
+            Click(rows[0]);
+            Click(rows[1], RawInputModifiers.Control);
+            Assert.Equal("Brother QL", viewModel.SelectedPrinterName);
+            Click(rows[1], RawInputModifiers.Control);
             Assert.Equal(("Zebra ZD421", "127.0.0.2:631"), (viewModel.SelectedPrinterName, viewModel.SelectedPrinterFlag));
             viewModel.SetDefaultPrinterCommand.Execute(null);
 

@@ -312,9 +312,10 @@ public partial class PrinterTemplate : UserControl
         // The ScrollViewer and the PanelCherry are part of the page itself, not of a template. The
         // label background panel is reused and gets reset by the template's "PanelCherry" entry on
         // load. ToList copies the matches first, so Children is not changed while it is being
-        // enumerated.
+        // enumerated. The selection goes with the removed components.
         foreach (var item in CanvasPanelTemplate.Children.Where(item => item is not ScrollViewer and not PanelCherry).ToList())
             CanvasPanelTemplate.Children.Remove(item);
+        _currentClickObj = null;
     }
 
         PrinterTemplateViewModel ViewModel => (PrinterTemplateViewModel)DataContext!;

@@ -50,11 +50,12 @@ public partial class SettingPrint : UserControl
         var selectedItem = dataGrid.SelectedItem;
         var currentColumn = dataGrid.CurrentColumn;
         // CurrentColumn is required so the clicked column's header text can be passed along with
-        // the selected item.
+        // the selected item. The selected item is passed, not the added one: a row deselected with
+        // Ctrl while another stays selected adds none.
         if (selectedItem != null && currentColumn != null)
         {
             var header = currentColumn.Header.ToString();
-            ViewModel.SelectItemCommand(e.AddedItems[0] as  WmsCircle.Entity.PrinterItem,header);
+            ViewModel.SelectItemCommand(selectedItem as  WmsCircle.Entity.PrinterItem,header);
         }
     }
 
