@@ -1,3 +1,6 @@
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading.Channels;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -66,6 +69,22 @@ public class ConnectionTests(ConnectedApp app) : IClassFixture<ConnectedApp>
         Assert.Equal(2, message.GetData().IsActive);
     }
 
+    [Fact]
+    public async Task MessagesLongerThanTheBufferOrSentInFramesArriveWhole()
+    {
+        var ids = Channel.CreateUnbounded<string>();
+        NApp.Register<DeviceRoleMessage>(MessageType.USER_DEVICE_APPLY, (sender, message) => ids.Writer.TryWrite(message.GetData().DeviceId));
+        var longId = new string('库', 50000);
+        var framed = Reply("USER_DEVICE_APPLY", """{"DeviceId":"库位"}""");
+
+        await app.Peer.Send(Reply("USER_DEVICE_APPLY", $$"""{"DeviceId":"{{longId}}"}"""));
+        await app.Peer.SendInTwoFrames(framed, Encoding.UTF8.GetByteCount(framed[..framed.IndexOf('库')]) + 1);
+
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+        Assert.Equal(longId, await ids.Reader.ReadAsync(timeout.Token));
+        Assert.Equal("库位", await ids.Reader.ReadAsync(timeout.Token));
+    }
+
     [AvaloniaFact]
     public async Task RecipientHandlersRunOnTheUiThreadUntilUnRegistered()
     {
@@ -103,5 +122,25 @@ public class ConnectionTests(ConnectedApp app) : IClassFixture<ConnectedApp>
         manager.ResetConnectUrl("ws://127.0.0.1:1/station");
         await manager.CloseAsync();
         Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, manager.State);
+    }
+}
+
+/// <summary>
+/// A connection of its own, so its wait does not run on the shared connection's heartbeat clock.
+/// </summary>
+public class ConnectionCloseTests
+{
+    [Fact]
+    public async Task AClosedConnectionIsNotMadeAgain()
+    {
+        using var peer = new LoopbackPeer();
+        var manager = new ConnectManager();
+        manager.ResetConnectUrl($"ws://127.0.0.1:{peer.Port}/station");
+        await manager.ConnectAsync();
+        Assert.Equal(WebSocketState.Open, manager.State);
+
+        await manager.CloseAsync();
+        await Task.Delay(TimeSpan.FromSeconds(7));
+        Assert.NotEqual(WebSocketState.Open, manager.State);
     }
 }

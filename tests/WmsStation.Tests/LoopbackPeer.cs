@@ -73,6 +73,16 @@ public sealed class LoopbackPeer : IDisposable
         _client.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None);
 
     /// <summary>
+    /// Sends the text as one message in two frames, the first holding its first cut bytes.
+    /// </summary>
+    public async Task SendInTwoFrames(string text, int cut)
+    {
+        var bytes = Encoding.UTF8.GetBytes(text);
+        await _client.SendAsync(bytes.AsMemory(0, cut), WebSocketMessageType.Text, false, CancellationToken.None);
+        await _client.SendAsync(bytes.AsMemory(cut), WebSocketMessageType.Text, true, CancellationToken.None);
+    }
+
+    /// <summary>
     /// The next text the client sent whose messageType is the given one.
     /// </summary>
     public async Task<string> Next(string messageType)

@@ -31,7 +31,7 @@ public class ConfigManager(string configFilePath,string licenseFilePath,string a
             
         // 从 JSON 文件读取配置数据
         var configuration = new ConfigurationBuilder()
-            .AddJsonFile(_appCacheFilePath, optional: false, reloadOnChange: true)
+            .AddJsonFile(_appCacheFilePath, optional: false, reloadOnChange: false)
             .Build();
         // 将配置数据绑定到 AppCacheConfig 类的实例中
         var config = new AppCacheConfig();
@@ -55,7 +55,7 @@ public class ConfigManager(string configFilePath,string licenseFilePath,string a
             
         // 从 JSON 文件读取配置数据
         var configuration = new ConfigurationBuilder()
-            .AddJsonFile(_configFilePath, optional: false, reloadOnChange: true)
+            .AddJsonFile(_configFilePath, optional: false, reloadOnChange: false)
             .Build();
         // 将配置数据绑定到 AppConfig 类的实例中
         var config = new AppConfig();

@@ -78,7 +78,7 @@ public static class NApp
             UApp.Heartbeat = heartBeat;
             MApp.Send(heartBeat);
             // Pairs with the increment in SendHeartBeat. A valid reply cancels one pending send.
-            HeartBeatRequestNumberOfTimes--;
+            Interlocked.Decrement(ref HeartBeatRequestNumberOfTimes);
             Logger.Debug("HeartBeatHandler-> {0}", heartBeat.CurrentTime);
         }
         else
@@ -260,7 +260,7 @@ public static class NApp
         {
             var heartbeatRequest = new HeartBeatRequest(ConfigUtils.GetAppConfig().StationGroupId.ToString(),UApp.CurrentMenuType.ToString());
             SendMessage(null,heartbeatRequest);
-            HeartBeatRequestNumberOfTimes++;
+            Interlocked.Increment(ref HeartBeatRequestNumberOfTimes);
             // With a 3 s period, a fourth unanswered send, roughly 12 s without a reply, resets
             // the counter and closes the connection.
             if (HeartBeatRequestNumberOfTimes > 3)
@@ -315,11 +315,14 @@ public static class NApp
         _connectManager?.ResetConnectUrl(url);
     }
 
+    /// <summary>
+    /// Drops an open link; the connection is made again after five seconds. Destroy closes for good.
+    /// </summary>
     public static void CloseAsync()
     {
         if (_connectManager?.State == WebSocketState.Open)
         {
-            _connectManager.CloseAsync();
+            _connectManager.CloseAsync(reconnect: true);
         }
     }
 

@@ -115,7 +115,7 @@ public static class PrintUtils
         // a 1.5 scale window this becomes 144 DPI.
         var dpi = TopLevel.GetTopLevel(canvas)?.RenderScaling ?? 1;
         var dpiVector = new Vector(96 * dpi, 96 * dpi);
-        var renderBitmap = new RenderTargetBitmap(size, dpiVector);
+        using var renderBitmap = new RenderTargetBitmap(size, dpiVector);
         // Forces measure and arrange at the current bounds so the child positions are final before
         // rendering.
         canvas.Measure(canvas.Bounds.Size);
@@ -146,7 +146,7 @@ public static class PrintUtils
                     using (var skImage = SKImage.FromBitmap(skBitmap))
                     using (var fs = File.Create(filePath))
                     {
-                        var skData = skImage.Encode(SKEncodedImageFormat.Png, 90);
+                        using var skData = skImage.Encode(SKEncodedImageFormat.Png, 90);
                         skData.SaveTo(fs);
                     }
                 }

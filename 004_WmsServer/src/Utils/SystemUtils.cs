@@ -58,13 +58,12 @@ public static class SystemUtils
     }
 
     /// <summary>
-    /// Android is reported as Unix by .NET, so the version string is checked for the Android
-    /// marker.
+    /// Android is reported as Unix by .NET and its version string holds only the kernel version,
+    /// so the runtime's own platform check is used.
     /// </summary>
     public static bool IsAndroid()
     {
-        return Environment.OSVersion.Platform == PlatformID.Unix &&
-               Environment.OSVersion.ToString().Contains("Android");
+        return OperatingSystem.IsAndroid();
     }
 
     public static string GetDeviceId()

@@ -17,14 +17,12 @@ public static class VoiceUtils
     public static void PlaySuccess()
     {
         var assetUri = new Uri("avares://WmsStationUI/Assets/success.wav");
-        // The asset stream is opened on every call even when the file already exists, and it is
-        // never disposed.
-        Stream stream = AssetLoader.Open(assetUri);
+        // The asset stream is opened on every call even when the file already exists.
+        using Stream stream = AssetLoader.Open(assetUri);
                             
         string? baseDirectory =
             Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets"), "success.wav");
-        // Only existence is checked, so a stale or truncated file from an earlier failed copy is
-        // played as is.
+        // Only existence is checked; a failed copy leaves no file, so the next call copies again.
         if (File.Exists(baseDirectory) == false)
         {
             SaveStreamToFile(stream, baseDirectory);
@@ -35,7 +33,7 @@ public static class VoiceUtils
     public static void PlayError()
     {
         var assetUri = new Uri("avares://WmsStationUI/Assets/error.wav");
-        Stream stream = AssetLoader.Open(assetUri);
+        using Stream stream = AssetLoader.Open(assetUri);
                             
         string? baseDirectory =
             Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets"), "error.wav");
@@ -47,8 +45,8 @@ public static class VoiceUtils
     }
     
     /// <summary>
-    /// A failed copy is only logged; PlayAudio is still called afterwards with a path that may not
-    /// exist.
+    /// Creates the Assets folder if needed. A failed copy is logged and its partial file removed;
+    /// PlayAudio is still called afterwards with a path that may not exist.
     /// </summary>
     private static void SaveStreamToFile(Stream stream, string filePath)
     {
@@ -56,6 +54,7 @@ public static class VoiceUtils
         {
             if (stream != null && stream.CanRead)
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(filePath)!);
                 using (var fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write))
                 {
                     stream.CopyTo(fileStream);
@@ -65,6 +64,10 @@ public static class VoiceUtils
         catch (Exception e)
         {
             Logger.Error(e.Message);
+            if (File.Exists(filePath))
+            {
+                File.Delete(filePath);
+            }
         }
     }
 }

@@ -56,7 +56,10 @@ public class ConnectManager
         await _webSocketService.ConnectAsync(_url);
     }
 
-    public async Task CloseAsync()
+    /// <summary>
+    /// Without reconnect the close sticks; with it the link is made again after five seconds.
+    /// </summary>
+    public async Task CloseAsync(bool reconnect = false)
     {
         if (State == WebSocketState.None)
         {
@@ -64,7 +67,7 @@ public class ConnectManager
         }
         try
         {
-            await _webSocketService.CloseAsync();
+            await _webSocketService.CloseAsync(reconnect);
         }
         catch (Exception e)
         {

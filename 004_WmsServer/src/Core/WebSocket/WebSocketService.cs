@@ -19,6 +19,7 @@ public class WebSocketService
     private X509Chain? _certificateChain;
     private X509Certificate2? _rootCertificate;
     private string? _currentServerUrl;
+    private bool _closed;
 
     public event EventHandler? OnConnected;
     public event EventHandler<ConnectState>? ConnectStatus;
@@ -37,13 +38,16 @@ public class WebSocketService
 
     public async Task ConnectAsync(string uri)
     {
-        // Only an open socket blocks a new connect, so a socket still connecting or closing is
-        // replaced without being disposed.
+        // Only an open socket blocks a new connect; a socket still connecting or closing is
+        // disposed and replaced.
         if (_webSocket is { State: WebSocketState.Open })
         {
             throw new InvalidOperationException("WebSocket is already connected.");
         }
         _currentServerUrl = uri;
+        _closed = false;
+        _webSocket?.Dispose();
+        _cancellationTokenSource?.Dispose();
         _webSocket = new ClientWebSocket();
         // The callback stores the server certificate and chain for later inspection, but the
         // handshake is accepted only when there are no SSL policy errors.
@@ -175,7 +179,7 @@ public class WebSocketService
     /// </summary>
     public async Task SendMessageAsync(string message)
     {
-        if (_webSocket.State != WebSocketState.Open)
+        if (_webSocket?.State != WebSocketState.Open)
         {
             throw new InvalidOperationException("WebSocket is not connected.");
         }
@@ -185,18 +189,17 @@ public class WebSocketService
     }
 
     /// <summary>
-    /// Each receive is handled as a whole message; a message larger than the 100 KB buffer arrives
-    /// as several separate events.
+    /// Reads are gathered until the end of a message, so a message larger than the 100 KB buffer or
+    /// sent in several frames is raised as one event.
     /// </summary>
     private async Task ReceiveMessagesAsync()
     {
         var buffer = new byte[102400];
+        var received = new MemoryStream();
         while (_webSocket.State == WebSocketState.Open)
         {
             try
             {
-                // Result.EndOfMessage is not checked, so one logical message may be split across
-                // events.
                 var result = await _webSocket.ReceiveAsync(new ArraySegment<byte>(buffer), _cancellationTokenSource.Token);
                 if (result.MessageType == WebSocketMessageType.Close)
                 {
@@ -204,7 +207,13 @@ public class WebSocketService
                     break;
                 }
 
-                var message = Encoding.UTF8.GetString(buffer, 0, result.Count);
+                received.Write(buffer, 0, result.Count);
+                if (!result.EndOfMessage)
+                {
+                    continue;
+                }
+                var message = Encoding.UTF8.GetString(received.GetBuffer(), 0, (int)received.Length);
+                received.SetLength(0);
                 OnMessageReceived?.Invoke(this, message);
             }
             catch (Exception e)
@@ -215,7 +224,8 @@ public class WebSocketService
             }
         }
 
-        // Reached after a close frame or a failed socket, and starts a reconnect in both cases.
+        // Reached after a close frame or a failed socket, and starts a reconnect in both cases
+        // unless CloseAsync was called without reconnect.
         if (_webSocket.State != WebSocketState.Open)
         {
             ConnectStatus?.Invoke(this,ConnectState.Close);
@@ -225,9 +235,13 @@ public class WebSocketService
         }
     }
 
-    public async Task CloseAsync()
+    /// <summary>
+    /// Without reconnect the close sticks: no retry connects again until ConnectAsync is called.
+    /// </summary>
+    public async Task CloseAsync(bool reconnect = false)
     {
-        if (_webSocket.State == WebSocketState.Open)
+        _closed = !reconnect;
+        if (_webSocket?.State == WebSocketState.Open)
         {
             // Allows up to three seconds for the close handshake before the token cancels it.
             _cancellationTokenSource!.CancelAfter(TimeSpan.FromSeconds(3));
@@ -237,12 +251,16 @@ public class WebSocketService
         
         }
         _webSocket?.Dispose();
-        await _cancellationTokenSource!.CancelAsync();
+        if (_cancellationTokenSource != null)
+        {
+            await _cancellationTokenSource.CancelAsync();
+        }
         Logger.Debug("WebSocket closed.");
     }
 
     /// <summary>
-    /// Without a stored URL there is nothing to retry, so the call returns at once.
+    /// Without a stored URL there is nothing to retry, so the call returns at once; after a
+    /// CloseAsync without reconnect the wait ends without connecting.
     /// </summary>
     public async Task ReconnectAsync()
     {
@@ -254,6 +272,10 @@ public class WebSocketService
 
         // Fixed five-second wait between attempts.
         await Task.Delay(TimeSpan.FromMilliseconds(5000));
+        if (_closed)
+        {
+            return;
+        }
         await ConnectAsync(_currentServerUrl);
     }
 
