@@ -105,8 +105,55 @@ public class MainViewTests
 
         await Station.Until(() => viewModel.SelectBotId == null);
         Assert.Equal(105, station.Server.State.Bots.First(b => b.BotId == 1).TaskPodID);
-        // The bot list keeps its buttons while the bot count is unchanged; busy bots' pods show as current tasks.
+        // The bot turns busy; busy bots' pods show as current tasks.
+        await Station.Until(() => Equals(Button("BotListPanel", "1")?.Background, Brushes.Red));
         await Station.Until(() => Equals(Button("CurrentTaskPodPanel", "105")?.Background, Brushes.Red));
+    }
+
+    [AvaloniaFact]
+    public async Task TransportModeFollowsPodsBotsAndPositionsThatChangeAtTheSameCount()
+    {
+        await using var station = await Station.StartAsync(deviceActive: true);
+        var view = await MainViewAfterLogin(station, "admin", "admin123");
+        Entry((MainViewViewModel)view.DataContext!, "TransportModeOperation").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
+        var page = Shown<TransportModeOperation>(view);
+        var viewModel = (TransportModeOperationViewModel)page.DataContext!;
+        IconButton Button(string panel, string content) => page.FindControl<WrapPanel>(panel)!.Children
+            .OfType<IconButton>().FirstOrDefault(b => Equals(b.Content, content));
+        void Click(string panel, string content) => Button(panel, content)!.RaiseEvent(new RoutedEventArgs(Avalonia.Controls.Button.ClickEvent));
+        var state = station.Server.State;
+        await Station.Until(() => Button("PodListPanel", "105:1") != null && Button("CurrentTaskPodPanel", "104") != null);
+
+        // Another pod stands at the station; then bot 3 finishes its task and bot 4 gets one.
+        lock (state.Sync)
+        {
+            state.PodStations.First(p => p.PodId == 105).PodId = 107;
+        }
+        await Station.Until(() => Button("PodListPanel", "107:1") != null);
+        Click("PodListPanel", "107:1");
+        lock (state.Sync)
+        {
+            state.Bots.First(b => b.BotId == 3).TaskPodID = 0;
+            state.Bots.First(b => b.BotId == 4).TaskPodID = 106;
+        }
+        await Station.Until(() => Equals(Button("BotListPanel", "4").Background, Brushes.Red));
+        await Station.Until(() => Button("CurrentTaskPodPanel", "106") != null && Button("CurrentTaskPodPanel", "104") == null);
+        Click("BotListPanel", "3");
+        Click("BotListPanel", "4");
+        Assert.Equal((107, 3), (viewModel.SelectPodId, viewModel.SelectBotId));
+
+        // A single bot shows where it is now.
+        lock (state.Sync)
+        {
+            state.Bots.RemoveAll(b => b.BotId != 2);
+        }
+        await Station.Until(() => viewModel.BotCurrentXPos == 6);
+        lock (state.Sync)
+        {
+            state.Bots[0].RobotTransXPos = 9;
+        }
+        await Station.Until(() => viewModel.BotCurrentXPos == 9);
     }
 
     [AvaloniaFact]

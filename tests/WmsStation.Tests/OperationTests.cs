@@ -1,4 +1,8 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.Input.Raw;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
 using Avalonia.VisualTree;
@@ -146,6 +150,23 @@ public class OperationTests
         grid.SelectedIndex = 0;
         Assert.Equal((3, 2), (tabs.Items.Count, tabs.SelectedIndex));
         Assert.Equal(status.DeliveryPickingStatistics[0].RequestNo, ((StackPanel)((TabItem)tabs.Items[2]!).Header!).Name);
+        // Two rows chosen in the Qty column, then one deselected with Ctrl in the RequestNo column:
+        // the row still selected opens its order.
+        tabs.SelectedIndex = 0;
+        void Click(int row, int column, RawInputModifiers modifiers)
+        {
+            var cell = grid.GetVisualDescendants().OfType<DataGridRow>().First(r => r.DataContext == status.DeliveryPickingStatistics[row])
+                .GetVisualDescendants().OfType<DataGridCell>().ElementAt(column);
+            var point = cell.TranslatePoint(new Point(cell.Bounds.Width / 2, cell.Bounds.Height / 2), station.Window)!.Value;
+            station.Window.MouseDown(point, MouseButton.Left, modifiers);
+            station.Window.MouseUp(point, MouseButton.Left, modifiers);
+        }
+        await Station.Until(() => grid.IsEffectivelyVisible);
+        Click(1, 4, RawInputModifiers.None);
+        Click(0, 4, RawInputModifiers.Control);
+        Click(0, 0, RawInputModifiers.Control);
+        await Station.Until(() => tabs.Items.Count == 4);
+        Assert.Equal(status.DeliveryPickingStatistics[1].RequestNo, ((StackPanel)((TabItem)tabs.Items[3]!).Header!).Name);
     }
 
     [AvaloniaFact]

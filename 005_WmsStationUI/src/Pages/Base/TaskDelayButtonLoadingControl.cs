@@ -16,8 +16,8 @@ public class TaskDelayButtonLoadingControl
     public void StartTaskAfter10S(IconButton button)
     {
         button.IsLoading = true;
-        _loadingCancellationTokenSource = new CancellationTokenSource();
-        var token = _loadingCancellationTokenSource.Token;
+        var source = _loadingCancellationTokenSource = new CancellationTokenSource();
+        var token = source.Token;
 
         // 在后台线程启动延迟任务
         _ = Task.Run(async () =>
@@ -37,9 +37,13 @@ public class TaskDelayButtonLoadingControl
             catch (OperationCanceledException)
             {
                 // 任务被取消
-                _loadingCancellationTokenSource?.Dispose();
-                // Cancellation comes from EndTaskAfter10S, which has already cleared the field.
-                _loadingCancellationTokenSource = null;
+                // Cancellation comes from EndTaskAfter10S, which has already cleared the field; a
+                // token source a later start put there is left alone.
+                if (_loadingCancellationTokenSource == source)
+                {
+                    _loadingCancellationTokenSource?.Dispose();
+                    _loadingCancellationTokenSource = null;
+                }
             }
         }, token);
     }

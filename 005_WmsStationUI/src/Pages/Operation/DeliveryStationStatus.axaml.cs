@@ -198,7 +198,7 @@ public partial class DeliveryStationStatus : UserControl
             // A request is sent only when the current column's header equals the localized
             // RequestNo text.
             MApp.Send(new DeliveryPickingItemDesc(
-                (e.AddedItems[0] as DeliveryPickingRequestNoStatistics)!.RequestNo,
+                (selectedItem as DeliveryPickingRequestNoStatistics)!.RequestNo,
                 DeliveryArchiveType.UnPicking));
             // Cleared, so the same row opens its order again on the next click.
             datagrid.SelectedItem = null;

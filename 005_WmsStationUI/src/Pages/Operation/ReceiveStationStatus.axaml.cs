@@ -196,7 +196,7 @@ public partial class ReceiveStationStatus :UserControl
         if (selectedItem != null && currentColumn != null &&
             currentColumn.Header.ToString().Equals(ResLanguage.RequestNo))
         {
-            MApp.Send(new DeliveryPickingItemDesc((e.AddedItems[0] as DeliveryPickingRequestNoStatistics).RequestNo,
+            MApp.Send(new DeliveryPickingItemDesc((selectedItem as DeliveryPickingRequestNoStatistics).RequestNo,
                 DeliveryArchiveType.DeliveryPicking));
             // Cleared, so the same row opens its order again on the next click.
             dg.SelectedItem = null;

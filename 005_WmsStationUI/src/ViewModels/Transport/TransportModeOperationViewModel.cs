@@ -95,11 +95,14 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
 
 
             // Whatever the outcome, the selection is cleared once a reply with TaskParams arrives,
-            // so every order starts from a fresh pick. The button colours are not reset here.
+            // so every order starts from a fresh pick, and the green buttons turn dark gray again.
             SelectPodId = null;
             SelectStationId = null;
             SelectBotId = null;
             SelectStationGroupId = null;
+            foreach (var child in Control.PodListPanel.Children.Concat(Control.StationListPanel.Children).Concat(Control.BotListPanel.Children))
+                if (child is IconButton b && b.Background!.Equals(Brushes.Green))
+                    b.Background = Brushes.DarkGray;
         }
     }
 
@@ -253,24 +256,31 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
     }
 
     /// <summary>
-    /// A panel is rebuilt only when the item count changes. If the count stays the same but the
-    /// contents change, the old buttons, tags and colours stay on screen.
+    /// The pod and bot panels are rebuilt when the pods (pod and station) or the bots (bot and task
+    /// pod) differ from their buttons' tags. A bot's task also colours its pod, so a change of
+    /// either rebuilds both. A rebuilt button of the selected pod or bot stays green.
     /// </summary>
     private void TransportModeStationStatusMessage_Handler(object sender, TransportModeStationStatusMessage e)
     {
         var transportModeStationStatus = e.GetData();
+        var podsChanged = transportModeStationStatus.PodList != null && !transportModeStationStatus.PodList
+            .Select(p => (p.PodId, p.StationId))
+            .SequenceEqual(Control.PodListPanel.Children.Select(c => c.Tag is PodStation p ? (p.PodId, p.StationId) : default));
+        var botsChanged = transportModeStationStatus.BotTaskStatus != null && !transportModeStationStatus.BotTaskStatus
+            .Select(b => (b.BotId, b.TaskPodID))
+            .SequenceEqual(Control.BotListPanel.Children.Select(c => c.Tag is BotTaskStatus b ? (b.BotId, b.TaskPodID) : default));
         // The loading state ends with the first reply that carries a pod list, even an empty one.
         if (transportModeStationStatus.PodList != null)
         {
             //更新接驳点列表
-            if (transportModeStationStatus.PodList.Count != Control.PodListPanel.Children.Count)
+            if (podsChanged || botsChanged)
             {
                 Control.PodListPanel.Children.Clear();
                 foreach (var item1 in transportModeStationStatus.PodList)
                 {
                     var iconButton = CreateIconButton($"{item1.PodId}:{item1.StationId}", "Pallet");
                     iconButton.Tag = item1;
-                    iconButton.Background = Brushes.DarkGray;
+                    iconButton.Background = item1.PodId == SelectPodId ? Brushes.Green : Brushes.DarkGray;
                     // 添加到布局中
                     Control.PodListPanel.Children.Add(iconButton);
                 }
@@ -283,7 +293,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
         {
             // When bots are rebuilt, each bot with a task also marks its pod red. This only works
             // if the pod panel was filled first, which is why pods are handled before bots.
-            if (transportModeStationStatus.BotTaskStatus.Count != Control.BotListPanel.Children.Count)
+            if (botsChanged || podsChanged)
             {
                 //更新Bot列表
                 Control.BotListPanel.Children.Clear();
@@ -291,7 +301,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
                 {
                     var iconButton = CreateIconButton($"{item1.BotId}", "AgvIcon");
                     iconButton.Tag = item1;
-                    iconButton.Background = Brushes.DarkGray;
+                    iconButton.Background = item1.BotId == SelectBotId ? Brushes.Green : Brushes.DarkGray;
                     // A TaskPodID above zero means the bot is busy, so its button turns red and
                     // cannot be picked.
                     if (item1.TaskPodID > 0)
@@ -326,9 +336,10 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
                 var botTaskStatusList = transportModeStationStatus.BotTaskStatus
                     .Where(p => p.TaskPodID > 0)
                     .ToList();
-                // The current-task panel is only refreshed when the bot count is unchanged. On a
-                // bot rebuild it keeps its old contents until a later reply.
-                if (botTaskStatusList.Count != Control.CurrentTaskPodPanel.Children.Count)
+                // The current-task panel is only refreshed when the bots are unchanged. On a bot
+                // rebuild it keeps its old contents until a later reply.
+                if (!botTaskStatusList.Select(b => b.TaskPodID)
+                        .SequenceEqual(Control.CurrentTaskPodPanel.Children.Select(c => (c.Tag as BotTaskStatus)?.TaskPodID ?? 0)))
                 {
                     Control.CurrentTaskPodPanel.Children.Clear();
                     foreach (var item1 in botTaskStatusList)
@@ -355,8 +366,8 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
                 if (iconButton != null && !iconButton.Background.Equals(Brushes.Red))
                 {
                     iconButton.Background = Brushes.Green;
-                    var botTaskStatus = iconButton.Tag as BotTaskStatus;
-                    BotCurrentXPos = botTaskStatus!.RobotTransXPos;
+                    var botTaskStatus = transportModeStationStatus.BotTaskStatus[0];
+                    BotCurrentXPos = botTaskStatus.RobotTransXPos;
                     BotCurrentYPos = botTaskStatus.RobotTransYPos;
                 }
             }
