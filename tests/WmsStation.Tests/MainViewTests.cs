@@ -78,14 +78,18 @@ public class MainViewTests
         Application.Current.RequestedThemeVariant = ThemeVariant.Default;
     }
 
+    private static async Task<TransportModeOperation> ShowTransportMode(MainView view)
+    {
+        Entry((MainViewViewModel)view.DataContext!, "TransportModeOperation").ActivateCommand.Execute(null);
+        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
+        return Shown<TransportModeOperation>(view);
+    }
+
     [AvaloniaFact]
     public async Task TransportModeShowsTheStandInsDataAndSendsAFullChoice()
     {
         await using var station = await Station.StartAsync(deviceActive: true);
-        var view = await MainViewAfterLogin(station, "admin", "admin123");
-        Entry((MainViewViewModel)view.DataContext!, "TransportModeOperation").ActivateCommand.Execute(null);
-        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
-        var page = Shown<TransportModeOperation>(view);
+        var page = await ShowTransportMode(await MainViewAfterLogin(station, "admin", "admin123"));
         var viewModel = (TransportModeOperationViewModel)page.DataContext!;
         IconButton Button(string panel, string content) => page.FindControl<WrapPanel>(panel)!.Children
             .OfType<IconButton>().FirstOrDefault(b => Equals(b.Content, content));
@@ -114,10 +118,7 @@ public class MainViewTests
     public async Task TransportModeFollowsPodsBotsAndPositionsThatChangeAtTheSameCount()
     {
         await using var station = await Station.StartAsync(deviceActive: true);
-        var view = await MainViewAfterLogin(station, "admin", "admin123");
-        Entry((MainViewViewModel)view.DataContext!, "TransportModeOperation").ActivateCommand.Execute(null);
-        await Station.Until(() => Shown<TransportModeOperation>(view) != null);
-        var page = Shown<TransportModeOperation>(view);
+        var page = await ShowTransportMode(await MainViewAfterLogin(station, "admin", "admin123"));
         var viewModel = (TransportModeOperationViewModel)page.DataContext!;
         IconButton Button(string panel, string content) => page.FindControl<WrapPanel>(panel)!.Children
             .OfType<IconButton>().FirstOrDefault(b => Equals(b.Content, content));
