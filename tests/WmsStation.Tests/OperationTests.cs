@@ -1,8 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Headless;
 using Avalonia.Input;
-using Avalonia.Input.Raw;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
@@ -158,9 +156,7 @@ public class OperationTests
         {
             var cell = grid.GetVisualDescendants().OfType<DataGridRow>().First(r => r.DataContext == status.DeliveryPickingStatistics[row])
                 .GetVisualDescendants().OfType<DataGridCell>().ElementAt(column);
-            var point = cell.TranslatePoint(new Point(cell.Bounds.Width / 2, cell.Bounds.Height / 2), station.Window)!.Value;
-            station.Window.MouseDown(point, MouseButton.Left, modifiers);
-            station.Window.MouseUp(point, MouseButton.Left, modifiers);
+            PrinterTemplateTests.Click(station.Window, cell, new Point(cell.Bounds.Width / 2, cell.Bounds.Height / 2), modifiers);
         }
         await Station.Until(() => grid.IsEffectivelyVisible);
         Click(1, 4, RawInputModifiers.None);

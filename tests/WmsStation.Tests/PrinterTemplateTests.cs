@@ -50,11 +50,11 @@ public class PrinterTemplateTests
         return (peer, page, window, (PrinterTemplateViewModel)page.DataContext!);
     }
 
-    private static void Click(Window window, Control control, Point at)
+    internal static void Click(Window window, Control control, Point at, RawInputModifiers modifiers = RawInputModifiers.None)
     {
         var point = control.TranslatePoint(at, window)!.Value;
-        window.MouseDown(point, MouseButton.Left);
-        window.MouseUp(point, MouseButton.Left);
+        window.MouseDown(point, MouseButton.Left, modifiers);
+        window.MouseUp(point, MouseButton.Left, modifiers);
     }
 
     private static void Drag(Window window, Control control, Point by)

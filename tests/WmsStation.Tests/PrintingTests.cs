@@ -1,6 +1,5 @@
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -53,12 +52,8 @@ public class PrintingTests
             // Both rows chosen (the second with Ctrl), then the second unchosen with Ctrl: the first is shown.
             station.Window.UpdateLayout();
             var rows = page.GetVisualDescendants().OfType<DataGridRow>().OrderBy(r => r.Index).ToList();
-            void Click(DataGridRow row, RawInputModifiers modifiers = RawInputModifiers.None)
-            {
-                var point = row.TranslatePoint(new Point(row.Bounds.Width / 2, row.Bounds.Height / 2), station.Window)!.Value;
-                station.Window.MouseDown(point, MouseButton.Left, modifiers);
-                station.Window.MouseUp(point, MouseButton.Left, modifiers);
-            }
+            void Click(DataGridRow row, RawInputModifiers modifiers = RawInputModifiers.None) =>
+                PrinterTemplateTests.Click(station.Window, row, new Point(row.Bounds.Width / 2, row.Bounds.Height / 2), modifiers);
             Click(rows[0]);
             Click(rows[1], RawInputModifiers.Control);
             Assert.Equal("Brother QL", viewModel.SelectedPrinterName);
