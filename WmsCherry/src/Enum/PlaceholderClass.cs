@@ -1,8 +1,0 @@
-namespace WmsCherry.Enum;
-
-/// <summary>
-/// Empty class; the namespace holds no other types.
-/// </summary>
-public class PlaceholderClass
-{
-}

@@ -1,8 +1,0 @@
-namespace WmsCherry.Events;
-
-/// <summary>
-/// Empty class; the namespace holds no other types.
-/// </summary>
-public class PlaceholderClass
-{
-}

@@ -1,8 +1,0 @@
-namespace WmsCherry.Extension;
-
-/// <summary>
-/// Empty class; the namespace holds no other types.
-/// </summary>
-public class PlaceholderClass
-{
-}

@@ -1,8 +1,0 @@
-namespace WmsCherry.Helper;
-
-/// <summary>
-/// Empty class; the namespace holds no other types.
-/// </summary>
-public class PlaceholderClass
-{
-}
