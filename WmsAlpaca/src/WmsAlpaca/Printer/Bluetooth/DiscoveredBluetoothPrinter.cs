@@ -52,9 +52,9 @@ public class DiscoveredBluetoothPrinter : IDiscoveredBluetoothPrinter
         printerItem.PrinterType = PrinterType.Bluetooth;
         // Takes the last dash group of the device Guid as both Mac and PrinterIp, e.g.
         // "...-001122aabbcc" gives "001122aabbcc".
-        var arr = e.Device.Id.ToString().Split("-");
-        printerItem.Mac = arr[^1];
-        printerItem.PrinterIp = arr[^1];
+        var idGroups = e.Device.Id.ToString().Split("-");
+        printerItem.Mac = idGroups[^1];
+        printerItem.PrinterIp = idGroups[^1];
         printerItem.Rssi = e.Device.Rssi.ToString();
         printerItem.PrinterInfo.Add("BondState", e.Device.BondState.ToString());
         printerItem.PrinterInfo.Add("IsConnectable", e.Device.IsConnectable.ToString());

@@ -66,12 +66,12 @@ public class DiscoveredNetworkPrinter : IDiscoveredNetworkPrinter
             // finish.
             ZeroconfBrowseDomainsAsync();
 
-            ZeroconfZeroconfResolver();
+            ZeroconfResolveAsync();
         });
     }
 
 
-    private async Task ZeroconfZeroconfResolver()
+    private async Task ZeroconfResolveAsync()
     {
         if (_findNetworkPrinterHandler == null) return;
 
@@ -89,12 +89,12 @@ public class DiscoveredNetworkPrinter : IDiscoveredNetworkPrinter
                 PrinterType = PrinterType.Network,
                 Brand = host.DisplayName.Split(" ")[0]
             };
-            foreach (var it in host.Services.Values)
+            foreach (var service in host.Services.Values)
             {
                 // Port 0 leaves the bare address; otherwise address and port are joined as
                 // "host:port".
-                printerItem.PrinterIp = it.Port == 0 ? host.IPAddress : $"{host.IPAddress}:{it.Port}";
-                foreach (var prop in it.Properties)
+                printerItem.PrinterIp = service.Port == 0 ? host.IPAddress : $"{host.IPAddress}:{service.Port}";
+                foreach (var prop in service.Properties)
                 {
                     foreach (var kv in prop)
                     {
