@@ -8,11 +8,11 @@ using WmsCircle.Server;
 
 namespace WmsAlpaca.Printer.Bluetooth;
 
+/// <summary>
+/// Wraps the Plugin.BLE adapter; found devices and scan timeouts go to the registered handler.
+/// </summary>
 public class DiscoveredBluetoothPrinter : IDiscoveredBluetoothPrinter
 {
-    /// <summary>
-    /// Wraps the Plugin.BLE adapter; found devices and scan timeouts go to the registered handler.
-    /// </summary>
     private static readonly NLog.ILogger Logger = NLog.LogManager.GetCurrentClassLogger();
     private IBluetoothLE ble;
     private IAdapter adapter;
