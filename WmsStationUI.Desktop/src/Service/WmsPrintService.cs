@@ -61,7 +61,7 @@ public class WmsPrintService : AlpacaPrintService
   public override void PrintBitmap(object bitmap, string printerName)
   {
     if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
-      PrintBitmapMox((Bitmap)bitmap, printerName);
+      PrintBitmapOsx((Bitmap)bitmap, printerName);
     else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
       PrintBitmapLinux((Bitmap)bitmap, printerName);
   }
@@ -97,11 +97,11 @@ public class WmsPrintService : AlpacaPrintService
   }
 
   /// <summary>
-  /// MOX
+  /// macOS: the label is saved to a temporary file and printed through AppKit.
   /// </summary>
   /// <param name="bitmap"></param>
   /// <param name="printerName"></param>
-  private void PrintBitmapMox(Bitmap bitmap, string printerName)
+  private void PrintBitmapOsx(Bitmap bitmap, string printerName)
   {
     // 获取打印设置
     var printInfo = NSPrintInfo.SharedPrintInfo;
