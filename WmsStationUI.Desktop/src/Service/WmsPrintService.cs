@@ -109,7 +109,7 @@ public class WmsPrintService : AlpacaPrintService
     // operations.
     printInfo.Printer = NSPrinter.PrinterWithName(printerName);
 
-    // 2. 保存Bitmap到临时PNG文件
+    // 保存Bitmap到临时PNG文件
     var fileName = Guid.NewGuid().ToString();
     var tempPath = Path.Combine(PrinterServer.GetPrintTempPath(), fileName);
     // The image is written to a temporary file because NSImage is loaded from a path rather than
