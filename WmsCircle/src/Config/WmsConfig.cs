@@ -28,13 +28,13 @@ namespace WmsCircle.Config
                 string value = null;
                 if (keyValues.TryGetValue(propName, out value))
                 {
-                    if (prop.PropertyType == typeof(bool) || prop.PropertyType == typeof(bool))
+                    if (prop.PropertyType == typeof(bool))
                     {
                         // bool.Parse accepts only "true" or "false", ignoring case; any other
                         // text, such as "1", throws FormatException.
                         prop.SetValue(propName, bool.Parse(value)); 
                     }
-                    else if (prop.PropertyType == typeof(string) || prop.PropertyType == typeof(string))
+                    else if (prop.PropertyType == typeof(string))
                     {
                         prop.SetValue(propName, value);
                     }
