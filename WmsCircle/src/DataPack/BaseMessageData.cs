@@ -20,17 +20,17 @@ public class BaseMessageResult : MessageResult
     /// </summary>
     public TMessage ToObj<TMessage>() where TMessage : BaseMessageResult
     {
-        var obj = (TMessage)Activator.CreateInstance(typeof(TMessage));
-        if (obj != null)
+        var message = (TMessage)Activator.CreateInstance(typeof(TMessage));
+        if (message != null)
         {
-            obj.messageType = messageType;
+            message.messageType = messageType;
             // data is handed over by reference, not parsed, so the payload stays compressed until
             // GetData is called.
-            obj.data = data;
-            obj.result = result;
-            obj.msgId = msgId;
-            obj.isZip = isZip;
-            return (TMessage)obj;
+            message.data = data;
+            message.result = result;
+            message.msgId = msgId;
+            message.isZip = isZip;
+            return (TMessage)message;
         }
 
         return default;

@@ -45,10 +45,10 @@ public class NavUserControl : BaseMessage
     public UserControlView UserControlView { get; }
     public object Data { get; }
 
-    public NavUserControl(UserControlView userControlView, object obj = null)
+    public NavUserControl(UserControlView userControlView, object data = null)
     {
         UserControlView = userControlView;
-        Data = obj;
+        Data = data;
     }
 }
 
