@@ -30,7 +30,7 @@ public class BaseMessageResult : MessageResult
             message.result = result;
             message.msgId = msgId;
             message.isZip = isZip;
-            return (TMessage)message;
+            return message;
         }
 
         return default;
