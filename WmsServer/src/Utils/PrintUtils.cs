@@ -100,9 +100,8 @@ public static class PrintUtils
 
     /// <summary>
     /// Renders the canvas to a PNG named after orderName in the print folder and returns the path.
-    /// Despite its name, this runs synchronously.
     /// </summary>
-    private static string CanvasToImageAsync(Canvas canvas, string orderName)
+    private static string CanvasToImage(Canvas canvas, string orderName)
     {
         canvas.UpdateLayout();
         string filePath = Path.Combine(imageDirectory, orderName + ".png");
@@ -113,8 +112,8 @@ public static class PrintUtils
         var size = new PixelSize(width, height);
         // A detached canvas has no TopLevel, so the scale falls back to 1, which means 96 DPI. On
         // a 1.5 scale window this becomes 144 DPI.
-        var dpi = TopLevel.GetTopLevel(canvas)?.RenderScaling ?? 1;
-        var dpiVector = new Vector(96 * dpi, 96 * dpi);
+        var scaling = TopLevel.GetTopLevel(canvas)?.RenderScaling ?? 1;
+        var dpiVector = new Vector(96 * scaling, 96 * scaling);
         using var renderBitmap = new RenderTargetBitmap(size, dpiVector);
         // Forces measure and arrange at the current bounds so the child positions are final before
         // rendering.
@@ -179,8 +178,8 @@ public static class PrintUtils
                 var image = new Bitmap(stream);
                 if (ConfigUtils.GetPrinterItem() != null)
                 {
-                    var printName = ConfigUtils.GetPrinterItem().PrinterName;
-                    WApp.GetPrintService()?.PrintBitmap(image, printName);
+                    var printerName = ConfigUtils.GetPrinterItem().PrinterName;
+                    WApp.GetPrintService()?.PrintBitmap(image, printerName);
                 }
             }
         }
@@ -195,12 +194,12 @@ public static class PrintUtils
     /// </summary>
     private static string CreatePrintDeliveryImage(DeliveryOrderCompletePrintData data)
     {
-        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out var printObj))
+        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out var template))
         {
-            LoadDeliveryPrintTemplateFromData(printObj);
+            LoadDeliveryPrintTemplateFromData(template);
         }
 
-        if (canvasPanelTemplates.TryGetValue(OrderType.DELIVERY, out var templateData))
+        if (canvasPanelTemplates.TryGetValue(OrderType.DELIVERY, out var templateCanvas))
         {
             // Maps each property name of the print data to its string value, with null becoming
             // empty. Template Bind keys must match these names exactly, since the lookup is
@@ -213,7 +212,7 @@ public static class PrintUtils
                 bindData.Add(prop.Name, val);
             }
 
-            foreach (var component in templateData.ComponentEntity!)
+            foreach (var component in templateCanvas.ComponentEntity!)
             {
                 // Text blocks prefer fixed text. Text that is empty or contains '[' is treated as
                 // a placeholder and replaced by the bound value.
@@ -290,12 +289,12 @@ public static class PrintUtils
             }
 
             
-            templateData.Canvas!.UpdateLayout();
-            templateData.Canvas.InvalidateArrange();
-            templateData.Canvas.InvalidateMeasure();
+            templateCanvas.Canvas!.UpdateLayout();
+            templateCanvas.Canvas.InvalidateArrange();
+            templateCanvas.Canvas.InvalidateMeasure();
             // The BinBarcode value names the file, so two prints with the same bin overwrite each
             // other's image.
-            return CanvasToImageAsync(templateData.Canvas!, data.BinBarcode);
+            return CanvasToImage(templateCanvas.Canvas!, data.BinBarcode);
         }
 
         return "";
@@ -305,41 +304,41 @@ public static class PrintUtils
     /// Parses the stored JSON component list and builds the canvas. Later calls do nothing while
     /// the cached canvas was built from the same default template.
     /// </summary>
-    private static void LoadDeliveryPrintTemplateFromData(TaskTypeDefaultPrintTemplate templateData)
+    private static void LoadDeliveryPrintTemplateFromData(TaskTypeDefaultPrintTemplate template)
     {
-        if (!canvasPanelTemplates.TryGetValue(OrderType.DELIVERY, out var built) || built.Source != templateData)
+        if (!canvasPanelTemplates.TryGetValue(OrderType.DELIVERY, out var built) || built.Source != template)
         {
-            var dataTemplate = new PrintTemplateData
+            var templateData = new PrintTemplateData
             {
-                TemplateName = templateData.TemplateName,
-                PrintTemplate = templateData.PrintTemplate,
+                TemplateName = template.TemplateName,
+                PrintTemplate = template.PrintTemplate,
                 Components = new Dictionary<string, PrintTemplateComponentData>(),
-                Type = templateData.TaskType,
-                PrintTemplateID = templateData.PrintTemplateID,
+                Type = template.TaskType,
+                PrintTemplateID = template.PrintTemplateID,
                 UpdateTime = Cherry.DateTimeNow
             };
-            var componentData =
-                JsonManage.JsonToObject<List<PrintTemplateComponentData>>(templateData.PrintTemplate!);
-            if (componentData != null)
+            var components =
+                JsonManage.JsonToObject<List<PrintTemplateComponentData>>(template.PrintTemplate!);
+            if (components != null)
             {
                 // Components are keyed by Name. When a name repeats, only the first component is
                 // kept.
-                foreach (var item in componentData)
+                foreach (var item in components)
                 {
-                    if (!dataTemplate.Components.ContainsKey(item.Name))
+                    if (!templateData.Components.ContainsKey(item.Name))
                     {
-                        dataTemplate.Components.Add(item.Name, item);
+                        templateData.Components.Add(item.Name, item);
                     }
                 }
             }
 
 
-            LoadDeliveryPrintTemplateData(dataTemplate);
-            canvasPanelTemplates[OrderType.DELIVERY].Source = templateData;
+            BuildDeliveryTemplateCanvas(templateData);
+            canvasPanelTemplates[OrderType.DELIVERY].Source = template;
         }
     }
 
-    private static void LoadDeliveryPrintTemplateData(PrintTemplateData templateData)
+    private static void BuildDeliveryTemplateCanvas(PrintTemplateData templateData)
     {
         var canvas = new Canvas()
         {
