@@ -65,7 +65,7 @@ public static class PrintUtils
     /// </summary>
     public static void InitPrintTemplate()
     {
-        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out var printObj))
+        if (UApp.PrintTemplateMap.TryGetValue(OrderType.DELIVERY, out _))
         {
             CreatePrintDeliveryImage(SamplePrintData());
         }
@@ -294,7 +294,7 @@ public static class PrintUtils
             templateCanvas.Canvas.InvalidateMeasure();
             // The BinBarcode value names the file, so two prints with the same bin overwrite each
             // other's image.
-            return CanvasToImage(templateCanvas.Canvas!, data.BinBarcode);
+            return CanvasToImage(templateCanvas.Canvas, data.BinBarcode);
         }
 
         return "";
