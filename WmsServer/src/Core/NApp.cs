@@ -23,7 +23,7 @@ namespace WmsServer.Core;
 public static class NApp
 {
     private static ConnectManager? _connectManager;
-    private static Timer? _messageQueueTimer;
+    private static Timer? _heartbeatTimer;
     private static Timer? _networkStateTimer;
     private static readonly NLog.ILogger Logger = NLog.LogManager.GetCurrentClassLogger();
 
@@ -49,7 +49,7 @@ public static class NApp
 
         // Fixed handlers that copy server results into the shared session state in UApp.
         _connectManager.Register(MessageType.HEARTBEAT, HeartBeatHandler);
-        _connectManager.Register(MessageType.OPERATION_STATUS_REQUEST,OperatorStatusResultHandler);
+        _connectManager.Register(MessageType.OPERATION_STATUS_REQUEST,OperationStatusResultHandler);
         _connectManager.Register(MessageType.POST_POD_LAYOUT_LAYER_COLOR, PodLayoutLayerHandler);
         _connectManager.Register(MessageType.POST_USER_CONFIG,UserConfigHandler);
     }
@@ -93,7 +93,7 @@ public static class NApp
         UApp.PodLayoutLayersColors = e.ToList<PodLayoutLayersColor>();
     }
 
-    private static void OperatorStatusResultHandler(object? sender, BaseMessageResult? e)
+    private static void OperationStatusResultHandler(object? sender, BaseMessageResult? e)
     {
         UApp.OperationStatusResult = e.ToObject<OperationStatusResult>();
     }
@@ -106,14 +106,14 @@ public static class NApp
 
     private static void TimerCheckNetworkState_Callback(object? state)
     {
-        var conn = SystemUtils.IsNetworkConnected();
+        var connected = SystemUtils.IsNetworkConnected();
         // Sent on every tick, including when nothing changed, so listeners receive both the
         // previous and the current state.
-        MApp.Send(new DeviceNetworkState(_isConnectedNetwork, conn));
-        if (_isConnectedNetwork != conn)
+        MApp.Send(new DeviceNetworkState(_isConnectedNetwork, connected));
+        if (_isConnectedNetwork != connected)
         {
-            Logger.Debug($"Device network state {_isConnectedNetwork}->{conn}");
-            _isConnectedNetwork = conn;
+            Logger.Debug($"Device network state {_isConnectedNetwork}->{connected}");
+            _isConnectedNetwork = connected;
             OnNetworkState?.Invoke(null,
                 new ConnectingState(_isConnectedNetwork ? ConnectState.Connected : ConnectState.Fail,
                     _isConnectedNetwork ? ResLanguage.Connected : ResLanguage.Disconnected));
@@ -130,22 +130,22 @@ public static class NApp
     private static void ConnectManager_OnConnected(object? sender, ConnectingState connectingState)
     {
         // A new timer is created on every connect, and its first heartbeat goes out immediately.
-        _messageQueueTimer = new Timer(Timer_Callback, _connectManager, 0, 3000);
+        _heartbeatTimer = new Timer(HeartbeatTimer_Callback, _connectManager, 0, 3000);
         Logger.Debug("Start SendHeartBeat");
     }
 
     private static void ConnectManager_OnClosed(object? sender, ConnectingState connectingState)
     {
-        if (_messageQueueTimer != null)
+        if (_heartbeatTimer != null)
         {
             // Stops further ticks before disposing, so no heartbeat is sent on a closed socket.
-            _messageQueueTimer.Change(Timeout.Infinite, 0);
-            _messageQueueTimer.Dispose();
+            _heartbeatTimer.Change(Timeout.Infinite, 0);
+            _heartbeatTimer.Dispose();
             Logger.Debug("Stop SendHeartBeat");
         }
     }
 
-    private static void Timer_Callback(object? state)
+    private static void HeartbeatTimer_Callback(object? state)
     {
         SendHeartBeat();
     }
@@ -192,11 +192,11 @@ public static class NApp
     /// </summary>
     public static void Register<TMessage>(OnMessageHandler<TMessage> action) where TMessage : BaseMessageResult
     {
-        var messageResult = Activator.CreateInstance(typeof(TMessage));
-        if (messageResult != null)
+        var instance = Activator.CreateInstance(typeof(TMessage));
+        if (instance != null)
         {
-            var m = (BaseMessageResult)messageResult;
-            _connectManager?.Register(m.messageType,
+            var message = (BaseMessageResult)instance;
+            _connectManager?.Register(message.messageType,
                 (sender, messageResult) => { action(sender, messageResult.ToObj<TMessage>()); });
         }
     }
@@ -231,12 +231,12 @@ public static class NApp
     /// </summary>
     public static void Register<TMessage>(ObservableObject recipient, OnMessageHandler<TMessage> action) where TMessage : BaseMessageResult
     {
-        var messageResult = Activator.CreateInstance(typeof(TMessage));
-        if (messageResult != null)
+        var instance = Activator.CreateInstance(typeof(TMessage));
+        if (instance != null)
         {
-            var m = (BaseMessageResult)messageResult;
+            var message = (BaseMessageResult)instance;
 
-            _connectManager?.Register(recipient, m.messageType,
+            _connectManager?.Register(recipient, message.messageType,
                 (sender, messageResult) => { action(sender, messageResult.ToObj<TMessage>()); });
         }
     }
@@ -282,22 +282,22 @@ public static class NApp
         SendMessage(null,new MessageRequest(type, data));
     }
     
-    public static void  SendMessage(object? obj, MessageType type)
+    public static void  SendMessage(object? sender, MessageType type)
     {
-        SendMessage(obj,new MessageRequest(type));
+        SendMessage(sender,new MessageRequest(type));
     }
 
-    public static void SendMessage<TData>(object? obj, MessageType type, TData data)
+    public static void SendMessage<TData>(object? sender, MessageType type, TData data)
     {
-        SendMessage(obj,new MessageRequest(type, data));
+        SendMessage(sender,new MessageRequest(type, data));
     }
     
     /// <summary>
     /// Fire-and-forget: the async send is not awaited, so failures do not surface here.
     /// </summary>
-    public static void SendMessage(object? obj, MessageRequest messageRequest)
+    public static void SendMessage(object? sender, MessageRequest messageRequest)
     {
-        _connectManager.SendMessageAsync(obj, messageRequest);
+        _connectManager.SendMessageAsync(sender, messageRequest);
     }
 
 
@@ -308,10 +308,10 @@ public static class NApp
 
     public static void ResetConnectUrl()
     {
-        var app = ConfigUtils.GetAppConfig();
-        var scheme = app.UseSsl ? "wss" : "ws";
+        var config = ConfigUtils.GetAppConfig();
+        var scheme = config.UseSsl ? "wss" : "ws";
         string url =
-            $"{scheme}://{app.ServerUrl}:{app.ServerPort}/station?stationType={app.StationType}&session={SystemUtils.GetDeviceSessionId()}";
+            $"{scheme}://{config.ServerUrl}:{config.ServerPort}/station?stationType={config.StationType}&session={SystemUtils.GetDeviceSessionId()}";
         _connectManager?.ResetConnectUrl(url);
     }
 
