@@ -12,12 +12,12 @@ namespace WmsServer.Core;
 /// </summary>
 public static class MApp
 {
-    public static void Send<TMessage>(TMessage messenger)
+    public static void Send<TMessage>(TMessage message)
         where TMessage : class
     {
         // Delivery is synchronous on the sender's thread, except for handlers registered through
         // RegisterUI.
-        WeakReferenceMessenger.Default.Send(messenger);
+        WeakReferenceMessenger.Default.Send(message);
     }
 
     public static void Register<T>(ObservableObject recipient, MessageHandler<ObservableObject, T> handler)
@@ -34,7 +34,7 @@ public static class MApp
     {
         // Registering the same recipient twice for the same T throws, as with any direct Register.
         WeakReferenceMessenger.Default.Register<ObservableObject, T>(recipient,
-            (a, b) => { Dispatcher.UIThread.Post(() => { handler(a, b); }); });
+            (receiver, message) => { Dispatcher.UIThread.Post(() => { handler(receiver, message); }); });
     }
 
     public static void Register<T>(UserControl recipient, MessageHandler<UserControl, T> handler)
@@ -47,6 +47,6 @@ public static class MApp
         where T : BaseMessage
     {
         WeakReferenceMessenger.Default.Register<UserControl, T>(recipient,
-            (a, b) => { Dispatcher.UIThread.Post(() => { handler(a, b); }); });
+            (receiver, message) => { Dispatcher.UIThread.Post(() => { handler(receiver, message); }); });
     }
 }

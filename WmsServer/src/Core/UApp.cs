@@ -41,9 +41,9 @@ public static class UApp
     public static List<string> GetTaskStatus()
     {
         var list = new List<string>();
-        foreach (var t in TaskStatusMap.Values)
+        foreach (var taskStatus in TaskStatusMap.Values)
         {
-            list.Add(t.Status);
+            list.Add(taskStatus.Status);
         }
 
         return list;
@@ -53,9 +53,9 @@ public static class UApp
     /// An unknown work type or missing data returns a new empty list. A key present with a null
     /// value returns null.
     /// </summary>
-    public static List<StationGroup> GetStationGroups(OrderType workTypeId)
+    public static List<StationGroup> GetStationGroups(OrderType orderType)
     {
-        if (StationGroups != null && StationGroups.TryGetValue((int)workTypeId, out var list))
+        if (StationGroups != null && StationGroups.TryGetValue((int)orderType, out var list))
         {
             return list;
         }

@@ -9,22 +9,22 @@ public delegate void OnMessageHandler<T>(object sender, T e);
 
 /// <summary>
 /// Pairs a typed message handler with the view model that receives it; TMessage must derive from
-/// MessageResult and TObj from ObservableObject.
+/// MessageResult and TRecipient from ObservableObject.
 /// </summary>
-public class MessageHandlerItem<TMessage, TObj> 
+public class MessageHandlerItem<TMessage, TRecipient> 
     where TMessage : MessageResult 
-    where TObj : ObservableObject
+    where TRecipient : ObservableObject
 {
     public MessageHandlerItem()
     {
     }
 
-    public MessageHandlerItem(TObj recipient, OnMessageHandler<TMessage> handler)
+    public MessageHandlerItem(TRecipient recipient, OnMessageHandler<TMessage> handler)
     {
         Recipient = recipient;
         Handler = handler;
     }
     public OnMessageHandler<TMessage> Handler { get; set; }
 
-    public TObj Recipient { get; set; }
+    public TRecipient Recipient { get; set; }
 }
