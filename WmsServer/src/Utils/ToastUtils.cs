@@ -16,11 +16,11 @@ public static class ToastUtils
     /// <summary>
     /// Call before any Show; until then both managers are null and every Show call does nothing.
     /// </summary>
-    public static void Register(WindowToastManager windowToastManager, WindowNotificationManager notificationManager, ToastType notificationType)
+    public static void Register(WindowToastManager windowToastManager, WindowNotificationManager notificationManager, ToastType toastType)
     {
         ToastManager = windowToastManager;
         NotificationManager = notificationManager;
-        ToastType = notificationType;
+        ToastType = toastType;
         notificationManager.Position = NotificationPosition.TopRight;
     }
 
@@ -29,9 +29,9 @@ public static class ToastUtils
 
     private static ToastType ToastType { get; set; }
 
-    public static void SetNotificationType(ToastType notificationType)
+    public static void SetNotificationType(ToastType toastType)
     {
-        ToastType = notificationType;
+        ToastType = toastType;
     }
 
     /// <summary>

@@ -20,14 +20,14 @@ public static class VoiceUtils
         // The asset stream is opened on every call even when the file already exists.
         using Stream stream = AssetLoader.Open(assetUri);
                             
-        string? baseDirectory =
+        string? filePath =
             Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets"), "success.wav");
         // Only existence is checked; a failed copy leaves no file, so the next call copies again.
-        if (File.Exists(baseDirectory) == false)
+        if (File.Exists(filePath) == false)
         {
-            SaveStreamToFile(stream, baseDirectory);
+            SaveStreamToFile(stream, filePath);
         }
-        WmsVoice.PlayAudio(baseDirectory);
+        WmsVoice.PlayAudio(filePath);
     }
     
     public static void PlayError()
@@ -35,13 +35,13 @@ public static class VoiceUtils
         var assetUri = new Uri("avares://WmsStationUI/Assets/error.wav");
         using Stream stream = AssetLoader.Open(assetUri);
                             
-        string? baseDirectory =
+        string? filePath =
             Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets"), "error.wav");
-        if (File.Exists(baseDirectory) == false)
+        if (File.Exists(filePath) == false)
         {
-            SaveStreamToFile(stream, baseDirectory);
+            SaveStreamToFile(stream, filePath);
         }
-        WmsVoice.PlayAudio(baseDirectory);
+        WmsVoice.PlayAudio(filePath);
     }
     
     /// <summary>
