@@ -79,9 +79,9 @@ public static class UApp
         }
     }
 
-    public static void NavUserControl(UserControlView userControlView,object? obj =null)
+    public static void NavUserControl(UserControlView userControlView,object? data =null)
     {
-        MApp.Send(new NavUserControl(userControlView,obj));
+        MApp.Send(new NavUserControl(userControlView,data));
     }
     
     public static string GetDeliveryPrintTemplate()
