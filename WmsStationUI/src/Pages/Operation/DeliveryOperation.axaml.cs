@@ -35,7 +35,7 @@ public partial class DeliveryOperation : UserControl
     }
     private void DeliveryPickingItemDesc_handler(UserControl recipient, DeliveryPickingItemDesc message)
     {
-        int findex = 0;
+        int tabIndex = 0;
         // Only tabs added below have a StackPanel header, named after the request number. The two
         // fixed tabs have text headers and never match.
         for (int index = 0; index < TabOperationControl.Items.Count; index++)
@@ -43,31 +43,31 @@ public partial class DeliveryOperation : UserControl
             TabItem item = TabOperationControl.Items[index] as TabItem;
             if (item.Header is StackPanel && (item.Header as StackPanel).Name == message.RequestNo)
             {
-                findex = index;
+                tabIndex = index;
                 break;
             }
         }
         // Index 0 is the fixed status tab, so 0 also means no tab is open for this request.
-        if (findex > 0)
+        if (tabIndex > 0)
         {
-            TabOperationControl.SelectedIndex = findex;
-            itemDetails = (TabOperationControl.Items[findex] as TabItem).Content as DeliveryTabItemDetails;
+            TabOperationControl.SelectedIndex = tabIndex;
+            itemDetails = (TabOperationControl.Items[tabIndex] as TabItem).Content as DeliveryTabItemDetails;
             itemDetails.UpdateParameter(message.RequestNo, message.ArchiveType,0);
         }
         else
         {
             itemDetails = new DeliveryTabItemDetails();
-            TabItem itemDetailsViewModel = new TabItem { Content = itemDetails };
+            TabItem detailsTab = new TabItem { Content = itemDetails };
 
             // The panel's Name holds the request number that the lookup above matches on.
-            StackPanel sp = new StackPanel { Name = message.RequestNo, Height = 12, Orientation = Orientation.Horizontal };
+            StackPanel header = new StackPanel { Name = message.RequestNo, Height = 12, Orientation = Orientation.Horizontal };
             var title = new TextBlock
             {
                 Text = message.RequestNo,
                 Margin = new Avalonia.Thickness(0, 0, 0, 0),
                 VerticalAlignment = VerticalAlignment.Center
             };
-            sp.Children.Add(title);
+            header.Children.Add(title);
             var close = new Button
             {
                 Content = "X",
@@ -82,11 +82,11 @@ public partial class DeliveryOperation : UserControl
             // Removes the tab from whichever TabControl holds it when the button is clicked.
             close.Click += (sender, e) =>
             {
-                (itemDetailsViewModel.Parent as TabControl).Items.Remove(itemDetailsViewModel);
+                (detailsTab.Parent as TabControl).Items.Remove(detailsTab);
             };
-            sp.Children.Add(close);
-            itemDetailsViewModel.Header = sp;
-            TabOperationControl.Items.Add(itemDetailsViewModel);
+            header.Children.Add(close);
+            detailsTab.Header = header;
+            TabOperationControl.Items.Add(detailsTab);
             // The new tab was added last, so this selects it.
             TabOperationControl.SelectedIndex = TabOperationControl.Items.Count - 1;
             itemDetails.UpdateParameter(message.RequestNo, message.ArchiveType,0);

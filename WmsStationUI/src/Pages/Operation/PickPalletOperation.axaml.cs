@@ -48,24 +48,24 @@ public partial class PickPalletOperation : UserControl
         // Clearing first drops the placeholder buttons from the markup, so each message replaces
         // the whole bin list.
         BinListPanel.Children.Clear();
-        foreach (var i in message.StationBins)
+        foreach (var bin in message.StationBins)
         {
             // Only the assigned picking bin sends DeliveryOperationBinClick; tapping any other bin
             // does nothing.
-            var test = new Ursa.Controls.IconButton { Content = $"{WmsLocalization.Assets.ResLanguage.Bin.ToUpper()} {i}", Command = new RelayCommand(() => { if (i == message.InfoResult.DeliveryItemAssignPicking.BinLocation) { MApp.Send(new DeliveryOperationBinClick(i)); } }), FontSize = 32, IconPlacement = Ursa.Common.Position.Left, IsLoading = false };
+            var binButton = new Ursa.Controls.IconButton { Content = $"{WmsLocalization.Assets.ResLanguage.Bin.ToUpper()} {bin}", Command = new RelayCommand(() => { if (bin == message.InfoResult.DeliveryItemAssignPicking.BinLocation) { MApp.Send(new DeliveryOperationBinClick(bin)); } }), FontSize = 32, IconPlacement = Ursa.Common.Position.Left, IsLoading = false };
             var binIcon = new PathIcon() { Width = 32, Height = 32 };
             binIcon.Bind(PathIcon.DataProperty, this.Resources.GetResourceObservable("BinIcon2"));
-            test.Icon = binIcon;
-            if (i == message.InfoResult.DeliveryItemAssignPicking.BinLocation)
+            binButton.Icon = binIcon;
+            if (bin == message.InfoResult.DeliveryItemAssignPicking.BinLocation)
             {
                 // BinColor must hold at least three comma-separated integers from 0 to 255, for
                 // example "255,128,0"; otherwise Convert.ToByte or the indexing throws.
-                string[] textc = message.InfoResult.DeliveryItemAssignPicking.BinColor.Split(",");
-                test.Background = new SolidColorBrush(Color.FromRgb(Convert.ToByte(textc[0]), Convert.ToByte(textc[1]), Convert.ToByte(textc[2])));
-                test.Foreground = Brushes.Yellow;
+                string[] rgb = message.InfoResult.DeliveryItemAssignPicking.BinColor.Split(",");
+                binButton.Background = new SolidColorBrush(Color.FromRgb(Convert.ToByte(rgb[0]), Convert.ToByte(rgb[1]), Convert.ToByte(rgb[2])));
+                binButton.Foreground = Brushes.Yellow;
             }
 
-            BinListPanel.Children.Add(test);
+            BinListPanel.Children.Add(binButton);
         }
     }
 

@@ -38,10 +38,10 @@ namespace WmsStationUI.Pages.Operation
         /// </summary>
         private void OnUnLoaded(object? sender, RoutedEventArgs e)
         {
-            var Vm = this.DataContext as ReceiveOperationViewModel;
-            if (Vm is not null)
+            var viewModel = this.DataContext as ReceiveOperationViewModel;
+            if (viewModel is not null)
             {
-                NApp.SendMessage(MessageType.DELIVERY_REMOVE_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(Vm.StationGroupId));
+                NApp.SendMessage(MessageType.DELIVERY_REMOVE_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(viewModel.StationGroupId));
             }
         }
         /// <summary>
@@ -71,7 +71,7 @@ namespace WmsStationUI.Pages.Operation
                 return;
             }
             itemDetails = new DeliveryTabItemDetails();
-            var itemDetailsViewModel = new TabItem()
+            var detailsTab = new TabItem()
             {
                 Content = itemDetails,
             };
@@ -81,24 +81,24 @@ namespace WmsStationUI.Pages.Operation
                 Height = 12.0,
                 Orientation = Orientation.Horizontal
             };
-            TextBlock textBox = new TextBlock()
+            TextBlock title = new TextBlock()
             {
                 Text = message.RequestNo,
                 Margin = new Thickness(0, 0, 0, 0),
                 VerticalAlignment = VerticalAlignment.Center
             };
-            stackPanel.Children.Add(textBox);
+            stackPanel.Children.Add(title);
             Button closeButton = new Button { Content = "X", Width = 35, Height = 10, FontSize = 8.0, Background = Brushes.Transparent, BorderBrush = Brushes.Transparent, BorderThickness = new Thickness(0), HorizontalAlignment = HorizontalAlignment.Right };
             // The handler holds this TabItem itself, so it closes the right tab after other tabs
             // shift the indices.
             closeButton.Click += (sender, e) =>
             {
-                var tabControl = (TabControl)itemDetailsViewModel.Parent!;
-                tabControl.Items.Remove(itemDetailsViewModel);
+                var tabControl = (TabControl)detailsTab.Parent!;
+                tabControl.Items.Remove(detailsTab);
             };
             stackPanel.Children.Add(closeButton);
-            itemDetailsViewModel.Header = stackPanel;
-            TabOperationControl.Items.Add(itemDetailsViewModel);
+            detailsTab.Header = stackPanel;
+            TabOperationControl.Items.Add(detailsTab);
             TabOperationControl.SelectedIndex = TabOperationControl.Items.Count - 1;
             itemDetails.UpdateParameter(message.RequestNo, message.ArchiveType, 0);
         }
@@ -108,13 +108,13 @@ namespace WmsStationUI.Pages.Operation
         /// </summary>
         private void OnLoaded(object? sender, RoutedEventArgs e)
         {
-            var Vm = this.DataContext as ReceiveOperationViewModel;
-            if (Vm is not null)
+            var viewModel = this.DataContext as ReceiveOperationViewModel;
+            if (viewModel is not null)
             {
-                NApp.SendMessage(MessageType.DELIVERY_ADD_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(Vm.StationGroupId));
-                Vm.Register(this);
-                ReceiveOperationStationStatus.SetCurrentStationGroup(Vm.StationGroupId);
-                this.ReceivePalletOperation.SetCurrentStationGroup(Vm.StationGroupId);
+                NApp.SendMessage(MessageType.DELIVERY_ADD_ADMIN_USER_SESSION_TO_STATION_GROUP, new StationGroupIdRequest(viewModel.StationGroupId));
+                viewModel.Register(this);
+                ReceiveOperationStationStatus.SetCurrentStationGroup(viewModel.StationGroupId);
+                this.ReceivePalletOperation.SetCurrentStationGroup(viewModel.StationGroupId);
             }
         }
     }

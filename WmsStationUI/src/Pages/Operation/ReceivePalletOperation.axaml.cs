@@ -74,12 +74,12 @@ public partial class ReceivePalletOperation : UserControl
                 // BinColor must be "r,g,b" with decimal parts 0–255, e.g. "255,128,0" gives an
                 // opaque Color(255, 255, 128, 0). Fewer than three parts or a part outside 0–255
                 // throws here.
-                var SplitColor = message.InfoResult.DeliveryItemAssignPicking.BinColor.Split(",");
+                var rgb = message.InfoResult.DeliveryItemAssignPicking.BinColor.Split(",");
                 iconButton.Background =
                     new SolidColorBrush(new Color(
-                        255, Convert.ToByte(SplitColor[0]),
-                        Convert.ToByte(SplitColor[1]),
-                        Convert.ToByte(SplitColor[2])
+                        255, Convert.ToByte(rgb[0]),
+                        Convert.ToByte(rgb[1]),
+                        Convert.ToByte(rgb[2])
                     ));
                 iconButton.Foreground = Brushes.Yellow;
             }

@@ -141,14 +141,14 @@ public partial class ReceiveStationStatus :UserControl
     {
         Dispatcher.UIThread.Post(() =>
         {
-            var errStatusCount = message.ErrStatus;
+            var errStatus = message.ErrStatus;
 
             // Example: three entries show as "BotStatus(3)". A null or empty list shows the plain
             // label.
-            if (message.ErrStatus != null && errStatusCount.Count > 0)
+            if (message.ErrStatus != null && errStatus.Count > 0)
             {
                 StatusBotStatusButton.Background = Brushes.Chartreuse;
-                StatusBotStatusButton.Content = ResLanguage.BotStatus + $"({errStatusCount.Count})";
+                StatusBotStatusButton.Content = ResLanguage.BotStatus + $"({errStatus.Count})";
             }
             else
             {
