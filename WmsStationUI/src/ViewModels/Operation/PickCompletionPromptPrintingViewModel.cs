@@ -177,8 +177,8 @@ public partial class PickCompletionPromptPrintingViewModel : ViewModelBase, IDia
             // only its own record.
             foreach (DeliveryPrint item in deliveryPrints)
             {
-                PickPrintItem pickprinerItem = new PickPrintItem();
-                var tabPage = new TabItem() { Content = pickprinerItem };
+                PickPrintItem printItem = new PickPrintItem();
+                var tabPage = new TabItem() { Content = printItem };
         
                 var header = new StackPanel
                 {
@@ -194,7 +194,7 @@ public partial class PickCompletionPromptPrintingViewModel : ViewModelBase, IDia
                 header.Children.Add(tabText);
                 tabPage.Header = header;
                 (this.Control as PickCompletionPromptPrinting).TabPickCompletePrintControl.Items.Add(tabPage);
-                (pickprinerItem.DataContext as PickPrintItemViewModel).UpdateInfo(item);
+                (printItem.DataContext as PickPrintItemViewModel).UpdateInfo(item);
             }
         }
     }

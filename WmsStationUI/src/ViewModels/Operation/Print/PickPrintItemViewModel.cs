@@ -46,7 +46,7 @@ public partial class PickPrintItemViewModel : ViewModelBase
     public PickPrintItemViewModel()
     {
         PrintPickCompleteCommand = new RelayCommand(this.PrintPickCompleteCommand_handler);
-        CopyPickBinBarcodeToClipboardCommand = new RelayCommand(CopyRequestNoToClipboardCommand_Handler);
+        CopyPickBinBarcodeToClipboardCommand = new RelayCommand(CopyPickBinBarcodeToClipboardCommand_Handler);
         this._isPrintLoading = false;
     }
 
@@ -88,7 +88,7 @@ public partial class PickPrintItemViewModel : ViewModelBase
         this.DeliveryPrintId = confirmOrder.DeliveryPrintID;
         this.PrintFlag = confirmOrder.PrintFlag;
     }
-    private void CopyRequestNoToClipboardCommand_Handler()
+    private void CopyPickBinBarcodeToClipboardCommand_Handler()
     {
     }
 
