@@ -56,11 +56,11 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
     /// </summary>
     private void TransportOrderTordatraMessage_Handler(object sender, TransportOrderTordatraMessage e)
     {
-        var transportModeStationStatus = e.GetData();
+        var reply = e.GetData();
 
-        if (transportModeStationStatus.TaskParams != null)
+        if (reply.TaskParams != null)
         {
-            if (transportModeStationStatus.TaskParams.TryGetValue("result", out var result))
+            if (reply.TaskParams.TryGetValue("result", out var result))
             {
                 // The reply carries the outcome as a string. Only the exact lowercase "true"
                 // counts as accepted; "True" or any other value is shown as a failure.
@@ -72,7 +72,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
                 {
                     // A failed reply may carry its own reason under "message". Without one, the
                     // generic failure text is shown.
-                    if (transportModeStationStatus.TaskParams.TryGetValue("message",
+                    if (reply.TaskParams.TryGetValue("message",
                             out var message))
                     {
                         ToastUtils.ShowError(message);
@@ -213,7 +213,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
         if (iconButton!.Background!.Equals(Brushes.Red))
             return;
 
-        if (iconButton.Tag is PodStation item1)
+        if (iconButton.Tag is PodStation podStation)
         {
             foreach (Control child in Control.PodListPanel.Children)
             {
@@ -222,9 +222,9 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
                         b.Background = Brushes.DarkGray;
             }
 
-            // item1 cannot be null after the type pattern matches, so -1 is never stored in
+            // podStation cannot be null after the type pattern matches, so -1 is never stored in
             // practice.
-            SelectPodId = item1 != null ? item1.PodId : -1;
+            SelectPodId = podStation != null ? podStation.PodId : -1;
         }
 
         if (iconButton.Tag is Station station)
@@ -276,11 +276,11 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
             if (podsChanged || botsChanged)
             {
                 Control.PodListPanel.Children.Clear();
-                foreach (var item1 in transportModeStationStatus.PodList)
+                foreach (var pod in transportModeStationStatus.PodList)
                 {
-                    var iconButton = CreateIconButton($"{item1.PodId}:{item1.StationId}", "Pallet");
-                    iconButton.Tag = item1;
-                    iconButton.Background = item1.PodId == SelectPodId ? Brushes.Green : Brushes.DarkGray;
+                    var iconButton = CreateIconButton($"{pod.PodId}:{pod.StationId}", "Pallet");
+                    iconButton.Tag = pod;
+                    iconButton.Background = pod.PodId == SelectPodId ? Brushes.Green : Brushes.DarkGray;
                     // 添加到布局中
                     Control.PodListPanel.Children.Add(iconButton);
                 }
@@ -297,16 +297,16 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
             {
                 //更新Bot列表
                 Control.BotListPanel.Children.Clear();
-                foreach (var item1 in transportModeStationStatus.BotTaskStatus)
+                foreach (var bot in transportModeStationStatus.BotTaskStatus)
                 {
-                    var iconButton = CreateIconButton($"{item1.BotId}", "AgvIcon");
-                    iconButton.Tag = item1;
-                    iconButton.Background = item1.BotId == SelectBotId ? Brushes.Green : Brushes.DarkGray;
+                    var iconButton = CreateIconButton($"{bot.BotId}", "AgvIcon");
+                    iconButton.Tag = bot;
+                    iconButton.Background = bot.BotId == SelectBotId ? Brushes.Green : Brushes.DarkGray;
                     // A TaskPodID above zero means the bot is busy, so its button turns red and
                     // cannot be picked.
-                    if (item1.TaskPodID > 0)
+                    if (bot.TaskPodID > 0)
                         iconButton.Background = Brushes.Red;
-                    if (item1.TaskPodID > 0)
+                    if (bot.TaskPodID > 0)
                     {
                         //循环检查是否有匹配的节点
                         foreach (Control child in Control.PodListPanel.Children)
@@ -314,10 +314,10 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
                             var childButton = child as IconButton;
                             if (childButton != null)
                             {
-                                var iconButtonTag = childButton.Tag as PodStation;
-                                if (iconButtonTag != null)
+                                var pod = childButton.Tag as PodStation;
+                                if (pod != null)
                                 {
-                                    if (iconButtonTag.PodId == item1.TaskPodID)
+                                    if (pod.PodId == bot.TaskPodID)
                                     {
                                         childButton.Background = Brushes.Red;
                                     }
@@ -342,13 +342,13 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
                         .SequenceEqual(Control.CurrentTaskPodPanel.Children.Select(c => (c.Tag as BotTaskStatus)?.TaskPodID ?? 0)))
                 {
                     Control.CurrentTaskPodPanel.Children.Clear();
-                    foreach (var item1 in botTaskStatusList)
-                        if (item1.TaskPodID > 0)
+                    foreach (var bot in botTaskStatusList)
+                        if (bot.TaskPodID > 0)
                         {
-                            var iconButton = CreateIconButton($"{item1.TaskPodID}", "Pallet");
-                            iconButton.Tag = item1;
+                            var iconButton = CreateIconButton($"{bot.TaskPodID}", "Pallet");
+                            iconButton.Tag = bot;
                             iconButton.Background = Brushes.DarkGray;
-                            if (item1.TaskPodID > 0)
+                            if (bot.TaskPodID > 0)
                                 iconButton.Background = Brushes.Red;
 
                             // 添加到布局中
@@ -409,7 +409,7 @@ public partial class TransportModeOperationViewModel : BaseUIViewModel<Transport
 
     public override void OnUnLoaded()
     {
-        // 第一步：如果有多次执行，直接停止
+        // 如果有多次执行，直接停止
         _callRequestOperationTimer.Change(Timeout.Infinite, 0);
         _callRequestOperationTimer.Dispose();
         NApp.UnRegister(this);
