@@ -247,7 +247,7 @@ public partial class StationGroupDesktop : UserControl
         var recentList = new ListBox
         {
             MaxHeight = 300,
-            ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildStationRow())
+            ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildRecentOperationRow())
         };
         recentList.Bind(ItemsControl.ItemsSourceProperty, new Binding("RecentOperations"));
 
@@ -275,7 +275,7 @@ public partial class StationGroupDesktop : UserControl
         var announcementList = new ListBox
         {
             MaxHeight = 300,
-            ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildStationCard())
+            ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildAnnouncementCard())
         };
         announcementList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Announcements"));
 
@@ -472,7 +472,7 @@ public partial class StationGroupDesktop : UserControl
     /// DataContext. That item must expose Description, Operator, Time, StatusColor and StatusText
     /// (a RecentOperationItem).
     /// </summary>
-    private static Control BuildStationRow()
+    private static Control BuildRecentOperationRow()
     {
         var root = new Border
         {
@@ -487,36 +487,36 @@ public partial class StationGroupDesktop : UserControl
         };
         root.Child = grid;
 
-        var nameText = new TextBlock
+        var descriptionText = new TextBlock
         {
             FontSize = 14,
             VerticalAlignment = VerticalAlignment.Center
         };
-        Grid.SetColumn(nameText, 0);
-        nameText.Bind(TextBlock.TextProperty, new Binding("Description"));
-        grid.Children.Add(nameText);
+        Grid.SetColumn(descriptionText, 0);
+        descriptionText.Bind(TextBlock.TextProperty, new Binding("Description"));
+        grid.Children.Add(descriptionText);
 
-        var codeText = new TextBlock
+        var operatorText = new TextBlock
         {
             FontSize = 13,
             Margin = new Thickness(15, 0, 15, 0),
             VerticalAlignment = VerticalAlignment.Center
         };
-        Grid.SetColumn(codeText, 1);
-        codeText.Bind(TextBlock.TextProperty, new Binding("Operator"));
-        BindResourceBrush(codeText, TextBlock.ForegroundProperty, "SemiGrey6Color");
-        grid.Children.Add(codeText);
+        Grid.SetColumn(operatorText, 1);
+        operatorText.Bind(TextBlock.TextProperty, new Binding("Operator"));
+        BindResourceBrush(operatorText, TextBlock.ForegroundProperty, "SemiGrey6Color");
+        grid.Children.Add(operatorText);
 
-        var remarkText = new TextBlock
+        var timeText = new TextBlock
         {
             FontSize = 13,
             Margin = new Thickness(15, 0, 15, 0),
             VerticalAlignment = VerticalAlignment.Center
         };
-        Grid.SetColumn(remarkText, 2);
-        remarkText.Bind(TextBlock.TextProperty, new Binding("Time"));
-        BindResourceBrush(remarkText, TextBlock.ForegroundProperty, "SemiGrey5Color");
-        grid.Children.Add(remarkText);
+        Grid.SetColumn(timeText, 2);
+        timeText.Bind(TextBlock.TextProperty, new Binding("Time"));
+        BindResourceBrush(timeText, TextBlock.ForegroundProperty, "SemiGrey5Color");
+        grid.Children.Add(timeText);
 
         var statusBadge = new Border
         {
@@ -541,7 +541,7 @@ public partial class StationGroupDesktop : UserControl
     /// <summary>
     /// The card binds Title and Time on its DataContext (an AnnouncementItem).
     /// </summary>
-    private static Control BuildStationCard()
+    private static Control BuildAnnouncementCard()
     {
         var root = new Border
         {
@@ -566,13 +566,13 @@ public partial class StationGroupDesktop : UserControl
         titleText.Bind(TextBlock.TextProperty, new Binding("Title"));
         panel.Children.Add(titleText);
 
-        var descriptionText = new TextBlock
+        var timeText = new TextBlock
         {
             FontSize = 12
         };
-        descriptionText.Bind(TextBlock.TextProperty, new Binding("Time"));
-        BindResourceBrush(descriptionText, TextBlock.ForegroundProperty, "SemiGrey5Color");
-        panel.Children.Add(descriptionText);
+        timeText.Bind(TextBlock.TextProperty, new Binding("Time"));
+        BindResourceBrush(timeText, TextBlock.ForegroundProperty, "SemiGrey5Color");
+        panel.Children.Add(timeText);
 
         return root;
     }
