@@ -72,8 +72,8 @@ namespace WmsStationUI.Dialogs
         private List<string> GetAllLanguage()
         {
             List<string> list = [];
-            var lan = Enum.GetValues(typeof(RegionCode));
-            foreach (RegionCode item in lan)
+            var regionCodes = Enum.GetValues(typeof(RegionCode));
+            foreach (RegionCode item in regionCodes)
             {
                 list.Add(item.GetDes());
             }
@@ -111,7 +111,7 @@ namespace WmsStationUI.Dialogs
         {
             return LanguageCode;
         }
-        public bool GetUserSSL()
+        public bool GetUseSSL()
         {
             return UseSSL;
         }

@@ -162,7 +162,7 @@ public partial class UserLoginViewModel : BaseUIViewModel<UserLogin>
             ToastUtils.ShowWarningIsNotNull();
             return;
         }
-        ConfigUtils.SaveWmsServer(setting.GetServerIp(), port, setting.GetUserSSL(), groupId,
+        ConfigUtils.SaveWmsServer(setting.GetServerIp(), port, setting.GetUseSSL(), groupId,
             setting.GetSelectStationType(), setting.GetLanguageCode());
         LanguageManager.SetLanguage(setting.GetLanguageCode());
         NApp.ResetConnectUrl();
