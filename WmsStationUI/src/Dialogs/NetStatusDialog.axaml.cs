@@ -8,10 +8,10 @@ public partial class NetStatusDialog : UserControl
     public NetStatusDialog()
     {
         InitializeComponent();
-        Loaded += loaded_handler;
+        Loaded += OnLoaded;
     }
 
-    private void loaded_handler(object? sender, RoutedEventArgs e)
+    private void OnLoaded(object? sender, RoutedEventArgs e)
     {
         // Registration waits for Loaded, so status messages sent before the dialog is shown never
         // reach it. The handler writes to the named text block directly.

@@ -25,7 +25,7 @@ public partial class OperationChangeQtyDialog : UserControl
         }
     }
 
-    private void FontChangedNumericByteUpDown_OnValueChanged(object? sender, Ursa.Controls.ValueChangedEventArgs<byte> e)
+    private void EnterQtyNumericByteUpDown_OnValueChanged(object? sender, Ursa.Controls.ValueChangedEventArgs<byte> e)
     {
         
     }

@@ -106,13 +106,13 @@ namespace WmsStationUI.Dialogs
             }
             else
             {
-                // Integer division into quarters: qty 10 gives num 2, so the choices are 6, 4, 2
+                // Integer division into quarters: qty 10 gives quarter 2, so the choices are 6, 4, 2
                 // and 0.
-                var num = qty / 4;
-                _enter0Qty = 3 * num;
-                _enter1Qty = 2 * num;
-                _enter2Qty = 1 * num;
-                _enter3Qty = 0 * num;
+                var quarter = qty / 4;
+                _enter0Qty = 3 * quarter;
+                _enter1Qty = 2 * quarter;
+                _enter2Qty = 1 * quarter;
+                _enter3Qty = 0 * quarter;
                 _isEnter0Qty = true;
                 _isEnter1Qty = true;
                 _isEnter2Qty = true;
@@ -146,11 +146,11 @@ namespace WmsStationUI.Dialogs
         /// A quick choice is recorded, sent as the short-pick amount and closes the dialog without
         /// a confirm step.
         /// </summary>
-        private void EnterCommand_handler(int obj)
+        private void EnterCommand_handler(int qty)
         {
-            EnterQty = obj;
+            EnterQty = qty;
 
-            WmsServer.Core.MApp.Send(new OperationEnterQtyCutShortMessage(obj));
+            WmsServer.Core.MApp.Send(new OperationEnterQtyCutShortMessage(qty));
             Close();
         }
 
