@@ -1,4 +1,3 @@
-using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Notifications;
@@ -26,7 +25,7 @@ public partial class StationGroupDesktop : UserControl
 {
     public StationGroupDesktop()
     {
-        BuildContent(null!, this);
+        BuildContent(this);
     }
 
     protected override void OnAttachedToLogicalTree(LogicalTreeAttachmentEventArgs e)
@@ -45,7 +44,7 @@ public partial class StationGroupDesktop : UserControl
     /// announcements lists. Text values come from bindings resolved against the DataContext, so the
     /// property names passed as strings must exist on it or the fields stay blank.
     /// </summary>
-    private static void BuildContent(IServiceProvider serviceProvider, StationGroupDesktop root)
+    private static void BuildContent(StationGroupDesktop root)
     {
         // These styles are added to the root before any child is created, so every Badge,
         // DualBadge and matching Border or TextBlock in the page picks them up.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Avalonia.Media;
 using WmsCircle.Config;
@@ -82,12 +83,12 @@ namespace WmsStationUI.ViewModels.Home
         [ObservableProperty]
         private ObservableCollection<AnnouncementItem> _announcements;
 
-        public global::System.Windows.Input.ICommand NavigateToReceiveCommand { get; }
-        public global::System.Windows.Input.ICommand NavigateToDeliveryCommand { get; }
-        public global::System.Windows.Input.ICommand NavigateToCycleCommand { get; }
-        public global::System.Windows.Input.ICommand NavigateToInventoryCommand { get; }
-        public global::System.Windows.Input.ICommand NavigateToOperationCommand { get; }
-        public global::System.Windows.Input.ICommand ViewAllRecordsCommand { get; }
+        public ICommand NavigateToReceiveCommand { get; }
+        public ICommand NavigateToDeliveryCommand { get; }
+        public ICommand NavigateToCycleCommand { get; }
+        public ICommand NavigateToInventoryCommand { get; }
+        public ICommand NavigateToOperationCommand { get; }
+        public ICommand ViewAllRecordsCommand { get; }
 
         /// <summary>
         /// Every property is filled synchronously before the view can bind, so bindings see values
