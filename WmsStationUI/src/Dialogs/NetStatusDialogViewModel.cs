@@ -30,19 +30,19 @@ namespace WmsStationUI.Dialogs
             switch (value)
             {
                 case WmsServer.Core.WebSocket.ConnectState.Start:
-                    WmsServerConnectStateValue = (ResLanguage.ConnectStateStart) ?? "";
+                    WmsServerConnectStateValue = ResLanguage.ConnectStateStart ?? "";
                     break;
                 case WmsServer.Core.WebSocket.ConnectState.ConnectFail:
-                    WmsServerConnectStateValue = (ResLanguage.ConnectStateConnectFail) ?? "";
+                    WmsServerConnectStateValue = ResLanguage.ConnectStateConnectFail ?? "";
                     break;
                 case WmsServer.Core.WebSocket.ConnectState.Connected:
-                    WmsServerConnectStateValue = (ResLanguage.ConnectStateConnected) ?? "";
+                    WmsServerConnectStateValue = ResLanguage.ConnectStateConnected ?? "";
                     break;
                 case WmsServer.Core.WebSocket.ConnectState.Close:
-                    WmsServerConnectStateValue = (ResLanguage.ConnectStateClose) ?? "";
+                    WmsServerConnectStateValue = ResLanguage.ConnectStateClose ?? "";
                     break;
                 case WmsServer.Core.WebSocket.ConnectState.Fail:
-                    WmsServerConnectStateValue = (ResLanguage.ConnectStateFail) ?? "";
+                    WmsServerConnectStateValue = ResLanguage.ConnectStateFail ?? "";
                     break;
                 default:
                     WmsServerConnectStateValue = "";

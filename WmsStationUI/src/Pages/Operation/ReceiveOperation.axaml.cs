@@ -56,7 +56,7 @@ namespace WmsStationUI.Pages.Operation
                 var item = TabOperationControl.Items[i] as TabItem;
                 // Only detail tabs have a StackPanel header, named after their RequestNo, so the
                 // fixed tabs never match.
-                if (item.Header is StackPanel && ((item.Header as StackPanel)).Name == message.RequestNo)
+                if (item.Header is StackPanel && (item.Header as StackPanel).Name == message.RequestNo)
                 {
                     tabIndex = i;
                     break;

@@ -25,7 +25,7 @@ public partial class ReceivePalletOperation : UserControl
         MApp.RegisterUI<OperationOrderPauseStatus>(this, OperationOrderPauseStatusToOperation);
         MApp.RegisterUI<DeliveryOperationStationBins>(this, DeliveryOperationStationBins_Event);
         Loaded += LoadedEvent;
-        MApp.Register<PauseStatus>(this, (that, message) => PauseStatus_handler(that, message));
+        MApp.Register<PauseStatus>(this, PauseStatus_handler);
     }
 
     private void PauseStatus_handler(UserControl recipient, PauseStatus message)

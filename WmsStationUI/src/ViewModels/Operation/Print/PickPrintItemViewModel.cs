@@ -84,7 +84,7 @@ public partial class PickPrintItemViewModel : ViewModelBase
         this.Qty = confirmOrder.Qty;
         // A pick is full only when UsableQty equals Qty exactly. For example, Qty 10 with
         // UsableQty 7 is short. The printed Status uses the same rule.
-        this.IsFullPick = confirmOrder.UsableQty == confirmOrder.Qty ? true : false;
+        this.IsFullPick = confirmOrder.UsableQty == confirmOrder.Qty;
         this.DeliveryPrintId = confirmOrder.DeliveryPrintID;
         this.PrintFlag = confirmOrder.PrintFlag;
     }
@@ -117,7 +117,7 @@ public partial class PickPrintItemViewModel : ViewModelBase
         });
         // The server is notified after the local print call returns, so its answer can end the
         // busy state.
-        NApp.SendMessage<DeliveryPrintRequest>(MessageType.DELIVERY_COMPLETE_PRINT,
+        NApp.SendMessage(MessageType.DELIVERY_COMPLETE_PRINT,
              new DeliveryPrintRequest(deliveryPrint.StationGroupId, deliveryPrint.DeliveryPrintID));
     }
 }
