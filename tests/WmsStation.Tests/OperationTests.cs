@@ -93,7 +93,7 @@ public class OperationTests
         await Station.Until(() => status.DeliveryPickingStatistics.Count == 2 && !status.StartTaskButtonIsLoading);
         Assert.Equal(10, status.PendingOrderCount);
         Assert.Equal(["DO-1001", "DO-1009"], status.DeliveryPickingStatistics.Select(s => s.RequestNo));
-        Assert.Equal(4, status.CurrentRequestNoRequireCount);
+        Assert.Equal(4, status.ItemCount);
         Assert.Equal("OrderPickingStatusGrid", border.Child!.Name);
         Assert.Equal(Brushes.Green, status.StartTaskButtonBackgroundBrush);
 
@@ -204,7 +204,7 @@ public class OperationTests
         }
         dialog = await Shown<PickCompletionPromptPrinting>(view);
         Assert.Equal("DO-1009", ((PickCompletionPromptPrintingViewModel)dialog.DataContext!).PickCompleteOrderNo);
-        await Station.Until(() => status.CurrentRequestNoProductCount == 0 && operation.SelectedTabIndex == 1);
+        await Station.Until(() => status.RemainingItemCount == 0 && operation.SelectedTabIndex == 1);
         // No pick is left: no bin is shown.
         await Station.Until(() => bins.Children.Count == 0);
         Assert.Equal("COMPLETE", station.Server.State.DeliveryOrders.First(o => o.Order.RequestNo == "DO-1009").Order.Status);

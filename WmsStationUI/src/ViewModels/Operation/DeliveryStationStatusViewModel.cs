@@ -17,13 +17,13 @@ public partial class DeliveryStationStatusViewModel : StationStatusViewModel
     [ObservableProperty] private string? _now;
     [ObservableProperty] private bool _startTaskButtonIsLoading;
     [ObservableProperty] private IBrush _startTaskButtonBackgroundBrush = Brushes.Chartreuse;
-    [ObservableProperty] private int _currentRequestNoCount;
-    [ObservableProperty] private int _requireCount;
-    [ObservableProperty] private int _currentRequestNoRequireCount;
-    [ObservableProperty] private int _currentRequestNoCompletedCount;
-    [ObservableProperty] private int _requireProductCount;
-    [ObservableProperty] private int _currentRequestNoProductCount;
-    [ObservableProperty] private int _currentRequestNoRequire;
+    [ObservableProperty] private int _orderCount;
+    [ObservableProperty] private int _productCount;
+    [ObservableProperty] private int _itemCount;
+    [ObservableProperty] private int _qty;
+    [ObservableProperty] private int _remainingProductCount;
+    [ObservableProperty] private int _remainingItemCount;
+    [ObservableProperty] private int _remainingQty;
     [ObservableProperty] private double _orderPickingStatusGridHeight = 400;
     [ObservableProperty] private ObservableCollection<DeliveryPickingRequestNoStatistics> _deliveryPickingStatistics = new();
 
@@ -50,13 +50,13 @@ public partial class DeliveryStationStatusViewModel : StationStatusViewModel
         DeliveryPickingStatistics = new ObservableCollection<DeliveryPickingRequestNoStatistics>(orders);
         if (picking != null)
         {
-            CurrentRequestNoCount = picking.Orders;
-            RequireCount = picking.Products;
-            CurrentRequestNoRequireCount = picking.Items;
-            CurrentRequestNoCompletedCount = picking.Qty;
-            RequireProductCount = picking.UnAssignProducts;
-            CurrentRequestNoProductCount = picking.UnAssignItems;
-            CurrentRequestNoRequire = picking.UnAssignQty;
+            OrderCount = picking.Orders;
+            ProductCount = picking.Products;
+            ItemCount = picking.Items;
+            Qty = picking.Qty;
+            RemainingProductCount = picking.UnAssignProducts;
+            RemainingItemCount = picking.UnAssignItems;
+            RemainingQty = picking.UnAssignQty;
         }
         return DeliveryPickingStatistics.Count > 0;
     }
