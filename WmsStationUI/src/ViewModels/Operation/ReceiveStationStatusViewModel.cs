@@ -21,9 +21,9 @@ public partial class ReceiveStationStatusViewModel : StationStatusViewModel
     [ObservableProperty] private int _productCount;
     [ObservableProperty] private int _itemCount;
     [ObservableProperty] private int _qty;
-    [ObservableProperty] private int _pickedProductCount;
-    [ObservableProperty] private int _pickedItemCount;
-    [ObservableProperty] private int _pickedQty;
+    [ObservableProperty] private int _remainingProductCount;
+    [ObservableProperty] private int _remainingItemCount;
+    [ObservableProperty] private int _remainingQty;
     [ObservableProperty] private double _dataGridHeight = 400;
     [ObservableProperty] private ObservableCollection<DeliveryPickingRequestNoStatistics> _requestNoStatistics = new();
 
@@ -54,9 +54,9 @@ public partial class ReceiveStationStatusViewModel : StationStatusViewModel
             ProductCount = picking.Products;
             ItemCount = picking.Items;
             Qty = picking.Qty;
-            PickedProductCount = picking.UnAssignProducts;
-            PickedItemCount = picking.UnAssignItems;
-            PickedQty = picking.UnAssignQty;
+            RemainingProductCount = picking.UnAssignProducts;
+            RemainingItemCount = picking.UnAssignItems;
+            RemainingQty = picking.UnAssignQty;
         }
         return RequestNoStatistics.Count > 0;
     }
