@@ -59,7 +59,7 @@ public class OperationTests
         var status = (DeliveryStationStatusViewModel)Status(page).DataContext!;
         await Station.Until(() => !status.IsLoading);
         status.BtnStartTaskCommand.Execute(null);
-        await Station.Until(() => !status.StartTaskButtonIsLoading && status.DeliveryPickingStatistics.Count > 0);
+        await Station.Until(() => !status.StartTaskButtonIsLoading && status.RequestNoStatistics.Count > 0);
         return (page, status);
     }
 
@@ -90,9 +90,9 @@ public class OperationTests
 
         status.BtnStartTaskCommand.Execute(null);
         Assert.True(status.StartTaskButtonIsLoading);
-        await Station.Until(() => status.DeliveryPickingStatistics.Count == 2 && !status.StartTaskButtonIsLoading);
+        await Station.Until(() => status.RequestNoStatistics.Count == 2 && !status.StartTaskButtonIsLoading);
         Assert.Equal(10, status.PendingOrderCount);
-        Assert.Equal(["DO-1001", "DO-1009"], status.DeliveryPickingStatistics.Select(s => s.RequestNo));
+        Assert.Equal(["DO-1001", "DO-1009"], status.RequestNoStatistics.Select(s => s.RequestNo));
         Assert.Equal(4, status.ItemCount);
         Assert.Equal("OrderPickingStatusGrid", border.Child!.Name);
         Assert.Equal(Brushes.Green, status.StartTaskButtonBackgroundBrush);
@@ -148,13 +148,13 @@ public class OperationTests
         tabs.SelectedIndex = 0;
         grid.SelectedIndex = 0;
         Assert.Equal((3, 2), (tabs.Items.Count, tabs.SelectedIndex));
-        Assert.Equal(status.DeliveryPickingStatistics[0].RequestNo, ((StackPanel)((TabItem)tabs.Items[2]!).Header!).Name);
+        Assert.Equal(status.RequestNoStatistics[0].RequestNo, ((StackPanel)((TabItem)tabs.Items[2]!).Header!).Name);
         // Two rows chosen in the Qty column, then one deselected with Ctrl in the RequestNo column:
         // the row still selected opens its order.
         tabs.SelectedIndex = 0;
         void Click(int row, int column, RawInputModifiers modifiers)
         {
-            var cell = grid.GetVisualDescendants().OfType<DataGridRow>().First(r => r.DataContext == status.DeliveryPickingStatistics[row])
+            var cell = grid.GetVisualDescendants().OfType<DataGridRow>().First(r => r.DataContext == status.RequestNoStatistics[row])
                 .GetVisualDescendants().OfType<DataGridCell>().ElementAt(column);
             PrinterTemplateTests.Click(station.Window, cell, new Point(cell.Bounds.Width / 2, cell.Bounds.Height / 2), modifiers);
         }
@@ -163,7 +163,7 @@ public class OperationTests
         Click(0, 4, RawInputModifiers.Control);
         Click(0, 0, RawInputModifiers.Control);
         await Station.Until(() => tabs.Items.Count == 4);
-        Assert.Equal(status.DeliveryPickingStatistics[1].RequestNo, ((StackPanel)((TabItem)tabs.Items[3]!).Header!).Name);
+        Assert.Equal(status.RequestNoStatistics[1].RequestNo, ((StackPanel)((TabItem)tabs.Items[3]!).Header!).Name);
     }
 
     [AvaloniaFact]

@@ -25,7 +25,7 @@ public partial class DeliveryStationStatusViewModel : StationStatusViewModel
     [ObservableProperty] private int _remainingItemCount;
     [ObservableProperty] private int _remainingQty;
     [ObservableProperty] private double _orderPickingStatusGridHeight = 400;
-    [ObservableProperty] private ObservableCollection<DeliveryPickingRequestNoStatistics> _deliveryPickingStatistics = new();
+    [ObservableProperty] private ObservableCollection<DeliveryPickingRequestNoStatistics> _requestNoStatistics = new();
 
     public ICommand BtnShowStatusPauseCommand { get; }
     public ICommand BtnOrderCompletePauseStatusCommand { get; }
@@ -47,7 +47,7 @@ public partial class DeliveryStationStatusViewModel : StationStatusViewModel
 
     protected override bool ShowPicking(List<DeliveryPickingRequestNoStatistics> orders, DeliveryPickingStatistics picking)
     {
-        DeliveryPickingStatistics = new ObservableCollection<DeliveryPickingRequestNoStatistics>(orders);
+        RequestNoStatistics = new ObservableCollection<DeliveryPickingRequestNoStatistics>(orders);
         if (picking != null)
         {
             OrderCount = picking.Orders;
@@ -58,6 +58,6 @@ public partial class DeliveryStationStatusViewModel : StationStatusViewModel
             RemainingItemCount = picking.UnAssignItems;
             RemainingQty = picking.UnAssignQty;
         }
-        return DeliveryPickingStatistics.Count > 0;
+        return RequestNoStatistics.Count > 0;
     }
 }

@@ -14,7 +14,7 @@ namespace WmsStationUI.ViewModels.Operation;
 /// </summary>
 public partial class ReceiveStationStatusViewModel : StationStatusViewModel
 {
-    [ObservableProperty] private string? _stationInfo;
+    [ObservableProperty] private string? _now;
     [ObservableProperty] private bool _startTaskIsLoading;
     [ObservableProperty] private IBrush _startTaskBackground = Brushes.Chartreuse;
     [ObservableProperty] private int _orderCount;
@@ -38,7 +38,7 @@ public partial class ReceiveStationStatusViewModel : StationStatusViewModel
         StartTaskCommand = new RelayCommand(StartTask);
     }
 
-    protected override void ShowClock(string time) => StationInfo = time;
+    protected override void ShowClock(string time) => Now = time;
 
     protected override void ShowStartTaskLoading(bool isLoading) => StartTaskIsLoading = isLoading;
 
