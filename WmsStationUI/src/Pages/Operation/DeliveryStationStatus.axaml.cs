@@ -155,11 +155,11 @@ public partial class DeliveryStationStatus : UserControl
             StatusPauseButton.IsLoading = false;
             StatusBotStatusButton.IsLoading = false;
 
-            UpdateStartTaskButtonBackColor();
+            UpdateMaintenanceStatus();
         });
     }
 
-    private void UpdateStartTaskButtonBackColor()
+    private void UpdateMaintenanceStatus()
     {
         // Maintenance is read from the shared UApp.Heartbeat, not from the message passed to
         // HeartBeatToOperation.

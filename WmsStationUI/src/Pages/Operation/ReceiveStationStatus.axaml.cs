@@ -160,11 +160,11 @@ public partial class ReceiveStationStatus :UserControl
             StatusPauseButton.IsLoading = false;
             StatusBotStatusButton.IsLoading = false;
 
-            UpdateStartTaskButtonBackColor();
+            UpdateMaintenanceStatus();
         });
     }
 
-    private void UpdateStartTaskButtonBackColor()
+    private void UpdateMaintenanceStatus()
     {
         // This reads the shared UApp.Heartbeat, not the message passed to the heartbeat handler.
         if (UApp.Heartbeat.Maintenance)

@@ -75,9 +75,9 @@ public partial class PickPalletOperationViewModel : PickCommonOperationViewModel
         IsEnterQtyEnabled = picking != null;
         if (info.BoxColor != null)
         {
-            var color = new SolidColorBrush(Color.FromRgb((byte)info.BoxColor.ColorR, (byte)info.BoxColor.ColorG, (byte)info.BoxColor.ColorB));
-            ProductBackground = color;
-            PodBackground = color;
+            var brush = new SolidColorBrush(Color.FromRgb((byte)info.BoxColor.ColorR, (byte)info.BoxColor.ColorG, (byte)info.BoxColor.ColorB));
+            ProductBackground = brush;
+            PodBackground = brush;
         }
         // After the last pick the bins are empty, which clears the bin bar.
         if (info.Bins != null)
