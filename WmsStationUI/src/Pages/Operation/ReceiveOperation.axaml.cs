@@ -8,7 +8,6 @@ using Avalonia.Media;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Messaging;
 using Irihi.Avalonia.Shared.Contracts;
-using Microsoft.VisualBasic;
 using System.Collections.Generic;
 using WmsCircle.DataPack;
 using WmsCircle.Messaging;

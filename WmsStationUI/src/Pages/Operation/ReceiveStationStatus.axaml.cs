@@ -8,7 +8,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Messaging;
-using NLog;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.DataPack.System;
 using WmsCircle.Enums;
@@ -17,7 +16,6 @@ using WmsLocalization.Assets;
 using WmsServer.Core;
 using WmsStationUI.Pages.System;
 using WmsStationUI.ViewModels.Operation;
-using Logger = NLog.Logger;
 
 namespace WmsStationUI.Pages.Operation;
 
