@@ -8,7 +8,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Messaging;
-using NLog;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.DataPack.System;
 using WmsCircle.Enums;
@@ -17,7 +16,6 @@ using WmsLocalization.Assets;
 using WmsServer.Core;
 using WmsStationUI.Pages.System;
 using WmsStationUI.ViewModels.Operation;
-using Logger = NLog.Logger;
 
 namespace WmsStationUI.Pages.Operation;
 
@@ -141,14 +139,14 @@ public partial class ReceiveStationStatus :UserControl
     {
         Dispatcher.UIThread.Post(() =>
         {
-            var errStatusCount = message.ErrStatus;
+            var errStatus = message.ErrStatus;
 
             // Example: three entries show as "BotStatus(3)". A null or empty list shows the plain
             // label.
-            if (message.ErrStatus != null && errStatusCount.Count > 0)
+            if (message.ErrStatus != null && errStatus.Count > 0)
             {
                 StatusBotStatusButton.Background = Brushes.Chartreuse;
-                StatusBotStatusButton.Content = ResLanguage.BotStatus + $"({errStatusCount.Count})";
+                StatusBotStatusButton.Content = ResLanguage.BotStatus + $"({errStatus.Count})";
             }
             else
             {
@@ -160,11 +158,11 @@ public partial class ReceiveStationStatus :UserControl
             StatusPauseButton.IsLoading = false;
             StatusBotStatusButton.IsLoading = false;
 
-            UpdateStartTaskButtonBackColor();
+            UpdateMaintenanceStatus();
         });
     }
 
-    private void UpdateStartTaskButtonBackColor()
+    private void UpdateMaintenanceStatus()
     {
         // This reads the shared UApp.Heartbeat, not the message passed to the heartbeat handler.
         if (UApp.Heartbeat.Maintenance)

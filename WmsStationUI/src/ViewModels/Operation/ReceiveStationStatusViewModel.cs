@@ -14,16 +14,16 @@ namespace WmsStationUI.ViewModels.Operation;
 /// </summary>
 public partial class ReceiveStationStatusViewModel : StationStatusViewModel
 {
-    [ObservableProperty] private string? _stationInfo;
+    [ObservableProperty] private string? _now;
     [ObservableProperty] private bool _startTaskIsLoading;
     [ObservableProperty] private IBrush _startTaskBackground = Brushes.Chartreuse;
     [ObservableProperty] private int _orderCount;
     [ObservableProperty] private int _productCount;
     [ObservableProperty] private int _itemCount;
     [ObservableProperty] private int _qty;
-    [ObservableProperty] private int _pickedProductCount;
-    [ObservableProperty] private int _pickedItemCount;
-    [ObservableProperty] private int _pickedQty;
+    [ObservableProperty] private int _remainingProductCount;
+    [ObservableProperty] private int _remainingItemCount;
+    [ObservableProperty] private int _remainingQty;
     [ObservableProperty] private double _dataGridHeight = 400;
     [ObservableProperty] private ObservableCollection<DeliveryPickingRequestNoStatistics> _requestNoStatistics = new();
 
@@ -38,7 +38,7 @@ public partial class ReceiveStationStatusViewModel : StationStatusViewModel
         StartTaskCommand = new RelayCommand(StartTask);
     }
 
-    protected override void ShowClock(string time) => StationInfo = time;
+    protected override void ShowClock(string time) => Now = time;
 
     protected override void ShowStartTaskLoading(bool isLoading) => StartTaskIsLoading = isLoading;
 
@@ -54,9 +54,9 @@ public partial class ReceiveStationStatusViewModel : StationStatusViewModel
             ProductCount = picking.Products;
             ItemCount = picking.Items;
             Qty = picking.Qty;
-            PickedProductCount = picking.UnAssignProducts;
-            PickedItemCount = picking.UnAssignItems;
-            PickedQty = picking.UnAssignQty;
+            RemainingProductCount = picking.UnAssignProducts;
+            RemainingItemCount = picking.UnAssignItems;
+            RemainingQty = picking.UnAssignQty;
         }
         return RequestNoStatistics.Count > 0;
     }

@@ -46,7 +46,7 @@ public partial class PickPrintItemViewModel : ViewModelBase
     public PickPrintItemViewModel()
     {
         PrintPickCompleteCommand = new RelayCommand(this.PrintPickCompleteCommand_handler);
-        CopyPickBinBarcodeToClipboardCommand = new RelayCommand(CopyRequestNoToClipboardCommand_Handler);
+        CopyPickBinBarcodeToClipboardCommand = new RelayCommand(CopyPickBinBarcodeToClipboardCommand_Handler);
         this._isPrintLoading = false;
     }
 
@@ -84,11 +84,11 @@ public partial class PickPrintItemViewModel : ViewModelBase
         this.Qty = confirmOrder.Qty;
         // A pick is full only when UsableQty equals Qty exactly. For example, Qty 10 with
         // UsableQty 7 is short. The printed Status uses the same rule.
-        this.IsFullPick = confirmOrder.UsableQty == confirmOrder.Qty ? true : false;
+        this.IsFullPick = confirmOrder.UsableQty == confirmOrder.Qty;
         this.DeliveryPrintId = confirmOrder.DeliveryPrintID;
         this.PrintFlag = confirmOrder.PrintFlag;
     }
-    private void CopyRequestNoToClipboardCommand_Handler()
+    private void CopyPickBinBarcodeToClipboardCommand_Handler()
     {
     }
 
@@ -117,7 +117,7 @@ public partial class PickPrintItemViewModel : ViewModelBase
         });
         // The server is notified after the local print call returns, so its answer can end the
         // busy state.
-        NApp.SendMessage<DeliveryPrintRequest>(MessageType.DELIVERY_COMPLETE_PRINT,
+        NApp.SendMessage(MessageType.DELIVERY_COMPLETE_PRINT,
              new DeliveryPrintRequest(deliveryPrint.StationGroupId, deliveryPrint.DeliveryPrintID));
     }
 }
