@@ -347,9 +347,9 @@ public partial class PrinterTemplate : UserControl
                     // read the Tag as PrintTemplateComponentData, so the Tag has to be set to the
                     // entry.
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     cherry.GetInnerTextBlock().FontSize = componentData.FontSize;
                     cherry.GetInnerTextBlock().Foreground = new ImmutableSolidColorBrush(Color.Parse(componentData.Color));
                     CanvasPanelTemplate.Children.Add(cherry);
@@ -365,9 +365,9 @@ public partial class PrinterTemplate : UserControl
                     cherry.Width = componentData.Width;
                     cherry.Height = componentData.Height;
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     // The inner image is inset by 5 px, the same rule that UpdateSelectObjWidth
                     // and UpdateSelectObjHeight apply.
                     cherry.InnerImage.Width = componentData.Width - 5;
@@ -387,9 +387,9 @@ public partial class PrinterTemplate : UserControl
                     cherry.Width = componentData.Width;
                     cherry.Height = componentData.Height;
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     cherry.InnerImage.Width = componentData.Width - 5;
                     cherry.InnerImage.Height = componentData.Height - 5;
                     CanvasPanelTemplate.Children.Add(cherry);
@@ -405,9 +405,9 @@ public partial class PrinterTemplate : UserControl
                     cherry.Width = componentData.Width;
                     cherry.Height = componentData.Height;
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     cherry.InnerImage.Width = componentData.Width - 5;
                     cherry.InnerImage.Height = componentData.Height - 5;
                     CanvasPanelTemplate.Children.Add(cherry);
@@ -421,7 +421,7 @@ public partial class PrinterTemplate : UserControl
         private Point _startPoint;
         private bool _isDragging;
 
-        private void TextBlock_PointerPressed(object? sender, MouseDownEventArgs e)
+        private void Component_PointerPressed(object? sender, MouseDownEventArgs e)
         {
             Border control;
             if (sender is TextBlockCherry)
@@ -453,7 +453,7 @@ public partial class PrinterTemplate : UserControl
             _isDragging = true;
         }
 
-        private void TextBlock_PointerMoved(object? sender, MouseMoveEventArgs e)
+        private void Component_PointerMoved(object? sender, MouseMoveEventArgs e)
         {
             if (!_isDragging) return;
             Border control;
@@ -481,19 +481,19 @@ public partial class PrinterTemplate : UserControl
             var currentPosition = e.GetPosition(CanvasPanelTemplate);
             var deltaX = currentPosition.X - _startPoint.X;
             var deltaY = currentPosition.Y - _startPoint.Y;
-            var textBlock = sender as Control;
-            if (textBlock == null) return;
+            var element = sender as Control;
+            if (element == null) return;
             // GetLeft and GetTop return the positions set at load time. Each move adds only the
             // change since the last event. Canvas.GetLeft returns NaN when Left has never been
             // set. Every element added here is given Left and Top first.
-            var left = Canvas.GetLeft(textBlock);
-            var top = Canvas.GetTop(textBlock);
+            var left = Canvas.GetLeft(element);
+            var top = Canvas.GetTop(element);
             var setLeft = left + deltaX;
             var setTop = top + deltaY;
             // Controls are kept at least 2 px from the top-left edge of the canvas.
-            Canvas.SetLeft(textBlock, setLeft < 2 ? 2 : setLeft);
-            Canvas.SetTop(textBlock, setTop < 2 ? 2 : setTop);
-            var tag = (PrintTemplateComponentData?)textBlock.Tag;
+            Canvas.SetLeft(element, setLeft < 2 ? 2 : setLeft);
+            Canvas.SetTop(element, setTop < 2 ? 2 : setTop);
+            var tag = (PrintTemplateComponentData?)element.Tag;
             if (tag != null)
             {
                 tag.X = left + deltaX;
@@ -512,7 +512,7 @@ public partial class PrinterTemplate : UserControl
     /// through Tag change the entry stored in Components. Position and size are cut to whole
     /// numbers, so a Left of 100.7 is stored as 100.
     /// </summary>
-    public void PrintTemplateComponentData(Border border)
+    public void StoreComponentData(Border border)
     {
         var printTemplateData = this.ViewModel.PrintTemplateData;
         // An element already in Components is never re-added, so calling this again for the same
@@ -580,7 +580,7 @@ public partial class PrinterTemplate : UserControl
         if (btn.Content.Equals(ResLanguage.Text))
         {
             // Every new element starts at (100, 100) with the same pointer handlers. It has to be
-            // on the canvas and positioned before PrintTemplateComponentData reads its Left, Top,
+            // on the canvas and positioned before StoreComponentData reads its Left, Top,
             // Width and Height.
             var textBlock = new TextBlockCherry
             {
@@ -589,52 +589,52 @@ public partial class PrinterTemplate : UserControl
                 Height = 30,
             };
             textBlock.Click += PanelTemplate_OnClick;
-            textBlock.MouseDown += TextBlock_PointerPressed;
-            textBlock.MouseMove += TextBlock_PointerMoved;
-            textBlock.MouseUp += TextBlock_PointerReleased;
+            textBlock.MouseDown += Component_PointerPressed;
+            textBlock.MouseMove += Component_PointerMoved;
+            textBlock.MouseUp += Component_PointerReleased;
             CanvasPanelTemplate.Children.Add(textBlock);
             Canvas.SetLeft(textBlock, 100);
             Canvas.SetTop(textBlock, 100);
-            PrintTemplateComponentData(textBlock);
+            StoreComponentData(textBlock);
         }
         else if (btn.Content.Equals(ResLanguage.Image))
         {
             var imageCherry = new ImageCherry();
             imageCherry.Click += PanelTemplate_OnClick;
-            imageCherry.MouseDown += TextBlock_PointerPressed;
-            imageCherry.MouseMove += TextBlock_PointerMoved;
-            imageCherry.MouseUp += TextBlock_PointerReleased;
+            imageCherry.MouseDown += Component_PointerPressed;
+            imageCherry.MouseMove += Component_PointerMoved;
+            imageCherry.MouseUp += Component_PointerReleased;
             imageCherry.ImageUrl = "avares://WmsStationUI/Assets/welletra_logo.png";
             CanvasPanelTemplate.Children.Add(imageCherry);
             Canvas.SetLeft(imageCherry, 100);
             Canvas.SetTop(imageCherry, 100);
-            PrintTemplateComponentData(imageCherry);
+            StoreComponentData(imageCherry);
         }
         else if (btn.Content.Equals(ResLanguage.Barcode))
         {
             var barcodeCherry = new BarcodeCherry();
             barcodeCherry.Barcode = "1234567890";
             barcodeCherry.Click += PanelTemplate_OnClick;
-            barcodeCherry.MouseDown += TextBlock_PointerPressed;
-            barcodeCherry.MouseMove += TextBlock_PointerMoved;
-            barcodeCherry.MouseUp += TextBlock_PointerReleased;
+            barcodeCherry.MouseDown += Component_PointerPressed;
+            barcodeCherry.MouseMove += Component_PointerMoved;
+            barcodeCherry.MouseUp += Component_PointerReleased;
             CanvasPanelTemplate.Children.Add(barcodeCherry);
             Canvas.SetLeft(barcodeCherry, 100);
             Canvas.SetTop(barcodeCherry, 100);
-            PrintTemplateComponentData(barcodeCherry);
+            StoreComponentData(barcodeCherry);
         }
         else if (btn.Content.Equals(ResLanguage.Qrcode))
         {
             var qrcodeCherry = new QrcodeCherry();
             qrcodeCherry.Barcode = "1234567890";
             qrcodeCherry.Click += PanelTemplate_OnClick;
-            qrcodeCherry.MouseDown += TextBlock_PointerPressed;
-            qrcodeCherry.MouseMove += TextBlock_PointerMoved;
-            qrcodeCherry.MouseUp += TextBlock_PointerReleased;
+            qrcodeCherry.MouseDown += Component_PointerPressed;
+            qrcodeCherry.MouseMove += Component_PointerMoved;
+            qrcodeCherry.MouseUp += Component_PointerReleased;
             CanvasPanelTemplate.Children.Add(qrcodeCherry);
             Canvas.SetLeft(qrcodeCherry, 100);
             Canvas.SetTop(qrcodeCherry, 100);
-            PrintTemplateComponentData(qrcodeCherry);
+            StoreComponentData(qrcodeCherry);
         }
         else if (btn.Content.Equals(ResLanguage.Delete))
         {
@@ -645,16 +645,16 @@ public partial class PrinterTemplate : UserControl
             }
             // Any element selected through PanelTemplate_OnClick is a Border-derived element, so
             // the cast holds for every type added on this page.
-            Border obj = (Border)_currentClickObj;
-            CanvasPanelTemplate.Children.Remove(obj);
+            Border selected = (Border)_currentClickObj;
+            CanvasPanelTemplate.Children.Remove(selected);
             
             // 从 ViewModel 中移除组件数据
             var printTemplateData = this.ViewModel.PrintTemplateData;
-            printTemplateData.Components.Remove(obj.Name);
+            printTemplateData.Components.Remove(selected.Name);
         }
     }
 
-    private void TextBlock_PointerReleased(object sender, MouseUpEventArgs e)
+    private void Component_PointerReleased(object sender, MouseUpEventArgs e)
     {
         // Dragging stops only when the left button is released.
         if (e.Args.InitialPressMouseButton == MouseButton.Left)
@@ -963,15 +963,15 @@ public partial class PrinterTemplate : UserControl
             {
                 // Each step in font size changes the element's width by 10. Going from 12 to 15
                 // widens it by 30, and going from 15 to 12 narrows it by 30.
-                var temp = e.NewValue - e.OldValue;
-                if (temp > 0)
+                var fontSizeChange = e.NewValue - e.OldValue;
+                if (fontSizeChange > 0)
                 {
-                    textBlockCherry.Width += temp.Value * 10;
+                    textBlockCherry.Width += fontSizeChange.Value * 10;
                 }
-                else if (temp < 0)
+                else if (fontSizeChange < 0)
                 {
-                    temp = -temp;
-                    textBlockCherry.Width -= temp.Value * 10;
+                    fontSizeChange = -fontSizeChange;
+                    textBlockCherry.Width -= fontSizeChange.Value * 10;
                 }
 
                 TextBoxPanelWidth.Text = textBlockCherry.Width.ToString();
@@ -1019,7 +1019,7 @@ public partial class PrinterTemplate : UserControl
             TextBlockCherry textBlockCherry = (TextBlockCherry)_currentClickObj;
             var printTemplateComponentData = textBlockCherry.Tag as PrintTemplateComponentData;
             // Tag is read with 'as' but used without a null check, so this expects the element to
-            // have been through PrintTemplateComponentData.
+            // have been through StoreComponentData.
             printTemplateComponentData.Text = textBox.Text;
             textBlockCherry.Text = textBox.Text;
         }
@@ -1054,14 +1054,14 @@ public partial class PrinterTemplate : UserControl
             // selection.
             if ((_currentClickObj as Border)!.Tag != null)
             {
-                var comData = ((Border)_currentClickObj).Tag as PrintTemplateComponentData;
-                comData!.Bind = e.AddedItems[0].ToString();
-                if (_currentClickObj is TextBlockCherry tc)
+                var componentData = ((Border)_currentClickObj).Tag as PrintTemplateComponentData;
+                componentData!.Bind = e.AddedItems[0].ToString();
+                if (_currentClickObj is TextBlockCherry textBlockCherry)
                 {
                     // A bound text element shows its binding name in brackets, e.g. "[OrderNo]",
                     // and that text is stored back into the template.
-                    tc.Text = "[" + comData.Bind + "]";
-                    comData.Text = tc.Text;
+                    textBlockCherry.Text = "[" + componentData.Bind + "]";
+                    componentData.Text = textBlockCherry.Text;
                 }
             }
         }
