@@ -316,9 +316,8 @@ public partial class PrinterTemplate : UserControl
 
             // Entries are dispatched by their ComponentName string. Names not matched below are
             // skipped without error.
-            foreach (var valueObj in templateData.Components.Values)
+            foreach (var componentData in templateData.Components.Values)
             {
-                PrintTemplateComponentData componentData = (PrintTemplateComponentData)valueObj;
                 // The "PanelCherry" entry does not create a control. It sizes and colours the
                 // existing label background (the panel and the canvas it holds, which the colour
                 // picker changes), and stores the data as its Tag.
@@ -547,27 +546,23 @@ public partial class PrinterTemplate : UserControl
 
             if (border is TextBlockCherry textBlockCherry)
             {
-                var textBlockCherry1 = border as TextBlockCherry;
-                printTemplateComponentData.Text = textBlockCherry1.Text;
+                printTemplateComponentData.Text = textBlockCherry.Text;
                 // The colour is stored as the brush's ToString() text, so its format depends on
                 // the brush type the inner text block holds.
-                printTemplateComponentData.Color = textBlockCherry1.GetInnerTextBlock().Foreground.ToString();
-                printTemplateComponentData.FontSize = (int)textBlockCherry1.GetInnerTextBlock().FontSize;
+                printTemplateComponentData.Color = textBlockCherry.GetInnerTextBlock().Foreground.ToString();
+                printTemplateComponentData.FontSize = (int)textBlockCherry.GetInnerTextBlock().FontSize;
             }
             else if (border is BarcodeCherry barcodeCherry)
             {
-                var barcodeCherry1 = border as BarcodeCherry;
-                printTemplateComponentData.Text = barcodeCherry1.Barcode;
+                printTemplateComponentData.Text = barcodeCherry.Barcode;
             }
             else if (border is ImageCherry imageCherry)
             {
-                var imageCherry1 = border as ImageCherry;
-                printTemplateComponentData.Text = imageCherry1.ImageUrl;
+                printTemplateComponentData.Text = imageCherry.ImageUrl;
             }
             else if (border is QrcodeCherry qrcodeCherry)
             {
-                var qrcodeCherry1 = border as QrcodeCherry;
-                printTemplateComponentData.Text = qrcodeCherry1.Barcode;
+                printTemplateComponentData.Text = qrcodeCherry.Barcode;
             }
         }
     }
@@ -680,9 +675,8 @@ public partial class PrinterTemplate : UserControl
         // the width and font change.
         FontChangedNumericByteUpDown.Value = 2;
         
-        if (sender is PanelCherry)
+        if (sender is PanelCherry panel)
         {
-            var panel = (PanelCherry)sender;
             TextBoxPanelWidth.Text = panel.Width.ToString();
             TextBoxPanelHeight.Text = panel.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(panel).ToString();
@@ -697,9 +691,8 @@ public partial class PrinterTemplate : UserControl
             }
             TextBlockCherryId.Text = panel.Name;
         }
-        else if (sender is TextBlockCherry)
+        else if (sender is TextBlockCherry textBlockCherry)
         {
-            var textBlockCherry = (TextBlockCherry)sender;
             TextBoxPanelWidth.Text = textBlockCherry.Width.ToString();
             TextBoxPanelHeight.Text = textBlockCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(textBlockCherry).ToString();
@@ -739,9 +732,8 @@ public partial class PrinterTemplate : UserControl
             }
             
         }
-        else if (sender is BarcodeCherry)
+        else if (sender is BarcodeCherry barcodeCherry)
         {
-            var barcodeCherry = (BarcodeCherry)sender;
             TextBoxPanelWidth.Text = barcodeCherry.Width.ToString();
             TextBoxPanelHeight.Text = barcodeCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(barcodeCherry).ToString();
@@ -766,9 +758,8 @@ public partial class PrinterTemplate : UserControl
                 }
             }
         }
-        else if (sender is QrcodeCherry)
+        else if (sender is QrcodeCherry qrcodeCherry)
         {
-            var qrcodeCherry = (QrcodeCherry)sender;
             TextBoxPanelWidth.Text = qrcodeCherry.Width.ToString();
             TextBoxPanelHeight.Text = qrcodeCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(qrcodeCherry).ToString();
@@ -793,9 +784,8 @@ public partial class PrinterTemplate : UserControl
                 }
             }
         }
-        else if (sender is ImageCherry)
+        else if (sender is ImageCherry imageCherry)
         {
-            var imageCherry = (ImageCherry)sender;
             TextBoxPanelWidth.Text = imageCherry.Width.ToString();
             TextBoxPanelHeight.Text = imageCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(imageCherry).ToString();
@@ -956,9 +946,8 @@ public partial class PrinterTemplate : UserControl
         {
             return;
         }
-        if (_currentClickObj is TextBlockCherry)
+        if (_currentClickObj is TextBlockCherry textBlockCherry)
         {
-            var textBlockCherry = (TextBlockCherry)_currentClickObj;
             if (e.NewValue != null && e.OldValue != null)
             {
                 // Each step in font size changes the element's width by 10. Going from 12 to 15
@@ -1014,32 +1003,28 @@ public partial class PrinterTemplate : UserControl
         {
             return;
         }
-        if (_currentClickObj is TextBlockCherry)
+        if (_currentClickObj is TextBlockCherry textBlockCherry)
         {
-            TextBlockCherry textBlockCherry = (TextBlockCherry)_currentClickObj;
             var printTemplateComponentData = textBlockCherry.Tag as PrintTemplateComponentData;
             // Tag is read with 'as' but used without a null check, so this expects the element to
             // have been through StoreComponentData.
             printTemplateComponentData.Text = textBox.Text;
             textBlockCherry.Text = textBox.Text;
         }
-        else if (_currentClickObj is BarcodeCherry)
+        else if (_currentClickObj is BarcodeCherry barcodeCherry)
         {
-            BarcodeCherry barcodeCherry = (BarcodeCherry)_currentClickObj;
             var printTemplateComponentData = barcodeCherry.Tag as PrintTemplateComponentData;
             printTemplateComponentData.Text = textBox.Text;
             barcodeCherry.Barcode = textBox.Text;
         }
-        else if (_currentClickObj is QrcodeCherry)
+        else if (_currentClickObj is QrcodeCherry qrcodeCherry)
         {
-            QrcodeCherry qrcodeCherry = (QrcodeCherry)_currentClickObj;
             var printTemplateComponentData = qrcodeCherry.Tag as PrintTemplateComponentData;
             printTemplateComponentData.Text = textBox.Text;
             qrcodeCherry.Barcode = textBox.Text;
         }
-        else if (_currentClickObj is ImageCherry)
+        else if (_currentClickObj is ImageCherry imageCherry)
         {
-            ImageCherry imageCherry = (ImageCherry)_currentClickObj;
             var printTemplateComponentData = imageCherry.Tag as PrintTemplateComponentData;
             printTemplateComponentData.Text = textBox.Text;
             imageCherry.ImageUrl = textBox.Text;
