@@ -1052,11 +1052,11 @@ public partial class PrinterTemplate : UserControl
         }
     }
 
-    private void SelectingItemsControl_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+    private void TemplateComboBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         if (e.AddedItems.Count > 0)
         {
-            ViewModel.SelectingItemsControlChanged(e.AddedItems[0] as PrintTemplateItem);
+            ViewModel.OpenTemplate(e.AddedItems[0] as PrintTemplateItem);
         }
     }
 
@@ -1216,7 +1216,7 @@ public partial class PrinterTemplate : UserControl
         // 第二行：模板选择
         var templateComboBox = new ComboBox { Width = 200 };
         templateComboBox.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedTemplate"));
-        templateComboBox.SelectionChanged += SelectingItemsControl_OnSelectionChanged;
+        templateComboBox.SelectionChanged += TemplateComboBox_OnSelectionChanged;
         templateComboBox.Bind(ComboBox.ItemsSourceProperty, new Binding("TemplateList"));
 
         IconButtonAddTemplate = Named(CreateIconButton(ResLanguage.New, 16, "TemplateIcon"), nameof(IconButtonAddTemplate));

@@ -34,10 +34,10 @@ public partial class SettingPrint : UserControl
         var printerItem = ConfigUtils.GetPrinterItem();
         if (printerItem == null)
         {
-            LocalPrinter_OnClick(WmsCircle.Enums.PrinterType.Local);
+            ShowPrinterType(WmsCircle.Enums.PrinterType.Local);
             return;
         }
-        LocalPrinter_OnClick(printerItem.PrinterType);
+        ShowPrinterType(printerItem.PrinterType);
     }
 
     private void DataGrid_OnSelectionChanged(object? sender, SelectionChangedEventArgs e)
@@ -63,7 +63,7 @@ public partial class SettingPrint : UserControl
     /// Column indices follow the XAML declaration order: 0 type, 1 brand, 2 IP, 3 MAC, 4 name, 5
     /// RSSI. Columns 0 and 4 always stay visible. Reordering the XAML columns breaks this mapping.
     /// </summary>
-    private void LocalPrinter_OnClick(PrinterType type)
+    private void ShowPrinterType(PrinterType type)
     {
         switch (type)
         {
@@ -120,21 +120,21 @@ public partial class SettingPrint : UserControl
 
     private void RadioButtonLocalPrinter_OnClick(object? sender, RoutedEventArgs e)
     {
-        LocalPrinter_OnClick(PrinterType.Local);
+        ShowPrinterType(PrinterType.Local);
     }
 
     private void RadioButtonMiddlewarePrinter_OnClick(object? sender, RoutedEventArgs e)
     {
-        LocalPrinter_OnClick(PrinterType.Middleware);
+        ShowPrinterType(PrinterType.Middleware);
     }
 
     private void RadioButtonNetworkPrinter_OnClick(object? sender, RoutedEventArgs e)
     {
-        LocalPrinter_OnClick(PrinterType.Network);
+        ShowPrinterType(PrinterType.Network);
     }
 
     private void RadioButtonBluetooth_OnClick(object? sender, RoutedEventArgs e)
     {
-        LocalPrinter_OnClick(PrinterType.Bluetooth);
+        ShowPrinterType(PrinterType.Bluetooth);
     }
 }

@@ -138,7 +138,7 @@ public partial class PrinterTemplateViewModel : ViewModelBase
     /// Opens the chosen template on the canvas. It opens read-only unless it is the template just
     /// saved; Edit makes it editable.
     /// </summary>
-    public void SelectingItemsControlChanged(PrintTemplateItem? item)
+    public void OpenTemplate(PrintTemplateItem? item)
     {
         if (item == null)
         {
