@@ -141,7 +141,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         firstControl= Control.MainPanel.Children[0];
         if (firstControl is InitLoading)
         {
-            (firstControl as InitLoading)!.UpdateConnectStateStart(state);
+            (firstControl as InitLoading)!.UpdateCheckState(state);
         }
     }
     
@@ -170,7 +170,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                 firstControl=Control.MainPanel.Children[0];
                 if (firstControl is InitLoading)
                 {
-                    (firstControl as InitLoading)!.UpdateConnectStateStart(e.State);
+                    (firstControl as InitLoading)!.UpdateConnectState(e.State);
                     // On connect the device identifies itself, and the loading text moves on to
                     // the role check.
                     if (e.State == ConnectState.Connected)

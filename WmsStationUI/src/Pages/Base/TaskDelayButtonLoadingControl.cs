@@ -65,7 +65,7 @@ public class TaskDelayButtonLoadingControl
     /// True while a loading state is active; it also shows the "other operation in progress" toast,
     /// so call it only when about to start work.
     /// </summary>
-    public bool isUse()
+    public bool IsBusy()
     {
         if (_loadingCancellationTokenSource != null)
         {

@@ -14,7 +14,7 @@ public partial class InitLoading : UserControl
         InitializeComponent();
     }
 
-    public void UpdateConnectStateStart(string text)
+    public void UpdateCheckState(string text)
     {
         TextBlockCheckState.Text = text;
     }
@@ -22,7 +22,7 @@ public partial class InitLoading : UserControl
     /// <summary>
     /// Shows the state in the words the network-status dialog uses.
     /// </summary>
-    public void UpdateConnectStateStart(ConnectState state)
+    public void UpdateConnectState(ConnectState state)
     {
         var status = new NetStatusDialogViewModel();
         status.UpdateConnectState(state);

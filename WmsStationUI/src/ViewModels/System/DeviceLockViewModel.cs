@@ -62,14 +62,14 @@ public partial class DeviceLockViewModel : BaseUIViewModel<DeviceLock>
         }
     }
 
-    private void CopyIpToClipboardCommand_handler(string obj)
+    private void CopyIpToClipboardCommand_handler(string text)
     {
-        this.CopyToClipboard(obj);
+        this.CopyToClipboard(text);
     }
 
-    private void CopyRequestToClipboardCommand_handler(string parm)
+    private void CopyRequestToClipboardCommand_handler(string text)
     {
-        this.CopyToClipboard(parm);
+        this.CopyToClipboard(text);
     }
 
     private void CloseApplicationCommand_handler()
@@ -81,7 +81,7 @@ public partial class DeviceLockViewModel : BaseUIViewModel<DeviceLock>
     {
         // While the button is loading a request is already pending, so a second press sends
         // nothing.
-        if (!ButtonLoading.isUse())
+        if (!ButtonLoading.IsBusy())
         {
             // Desktop and mobile use different loading controls; other platforms start none, but
             // the request is still sent.
@@ -91,7 +91,7 @@ public partial class DeviceLockViewModel : BaseUIViewModel<DeviceLock>
             }
             else if (WApp.CurrentPlatform == OsPlatform.Android || WApp.CurrentPlatform == OsPlatform.Ios)
             {
-                ButtonLoading.StartTaskAfter10S(Control.ApplyDeviceRequest2);
+                ButtonLoading.StartTaskAfter10S(Control.ApplyDeviceRequestMobile);
             }
 
             // Sends the same id and IP that OnLoaded shows on screen.

@@ -28,7 +28,7 @@ namespace WmsStationUI.ViewModels.User
         public ICommand CloseApplicationCommand { get; }
         public ICommand CopyIpToClipboardCommand { get; }
         public ICommand CopyRequestToClipboardCommand { get; }
-        private LoginResult loginResult;
+        private LoginResult _loginResult;
         public ForceUserLoginViewModel()
         {
             RequestForceLoginCommand = new RelayCommand(RequestForceLoginCommand_handler);
@@ -44,33 +44,33 @@ namespace WmsStationUI.ViewModels.User
 
         private void WebSocket_LoginResult(object sender, LoginResultMessage e)
         {
-            LoginResult Result = e.GetData();
+            LoginResult result = e.GetData();
             // The outer status decides success or warning. UApp.LoginResult is replaced only when
             // the inner result is also LoginSucceed. Other successful replies still show a success
             // toast.
             if (e.result.Equals(ResultStatus.SUCCESS.ToString()))
             {
-                if (Result.Result.Equals(StationTaskStatus.LOGIN_SUCCESS.ToString()))
+                if (result.Result.Equals(StationTaskStatus.LOGIN_SUCCESS.ToString()))
                 {
-                    UApp.LoginResult = Result;
+                    UApp.LoginResult = result;
                 }
-                ToastUtils.ShowSuccess(Result.Result);
+                ToastUtils.ShowSuccess(result.Result);
             }
             else
             {
-                ToastUtils.ShowWarning(Result.Result);
+                ToastUtils.ShowWarning(result.Result);
             }
         }
-        private void CopyIpToClipboardCommand_handler(string obj) => CopyToClipboard(obj);
+        private void CopyIpToClipboardCommand_handler(string text) => CopyToClipboard(text);
 
-        private void CopyRequestToClipboardCommand_handler(string parm) => CopyToClipboard(parm);
+        private void CopyRequestToClipboardCommand_handler(string text) => CopyToClipboard(text);
 
         private void CloseApplicationCommand_handler() => SystemUtils.Shutdown();
 
         private void RequestForceLoginCommand_handler()
         {
-            // Does nothing while ButtonLoading.isUse() is true.
-            if (ButtonLoading.isUse()) return;
+            // Does nothing while ButtonLoading.IsBusy() is true.
+            if (ButtonLoading.IsBusy()) return;
             // Sets the force flag on the shared login request before navigating back to the Login
             // view.
             UApp.LoginRequest.Force = 1;
@@ -83,10 +83,10 @@ namespace WmsStationUI.ViewModels.User
             base.OnLoaded();
             // Control.Tag must hold a LoginResult. Otherwise the `as` yields null and reading
             // SelfSessionId throws.
-            loginResult = Control.Tag as LoginResult;
-            SelfIpAddress = loginResult.SelfSessionId;
+            _loginResult = Control.Tag as LoginResult;
+            SelfIpAddress = _loginResult.SelfSessionId;
             // When there is no online session, the UnAssign text is shown in place of an id.
-            OnlineIpAddress = loginResult.OnlineSessionId == null ? ResLanguage.UnAssign : loginResult.OnlineSessionId;
+            OnlineIpAddress = _loginResult.OnlineSessionId == null ? ResLanguage.UnAssign : _loginResult.OnlineSessionId;
         }
 
     }
