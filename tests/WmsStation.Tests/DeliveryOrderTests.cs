@@ -44,7 +44,7 @@ public class DeliveryOrderTests
     {
         var page = await Open<DeliveryList>(station, "DeliveryList");
         var viewModel = (DeliveryListViewModel)page.DataContext!;
-        await Station.Until(() => viewModel.GridData2?.Count > 0 && viewModel.IsLoadingOrder != true);
+        await Station.Until(() => viewModel.GridData?.Count > 0 && viewModel.IsLoadingOrder != true);
         return (page, viewModel);
     }
 
@@ -56,7 +56,7 @@ public class DeliveryOrderTests
         .Select(o => o.RequestNo).ToList();
 
     private static List<string> Shown(DeliveryListViewModel viewModel) =>
-        viewModel.GridData2!.Select(o => o.RequestNo).ToList();
+        viewModel.GridData!.Select(o => o.RequestNo).ToList();
 
     private static void Click(DeliveryList page, string text) =>
         page.GetVisualDescendants().OfType<PaginationButton>()
@@ -125,22 +125,22 @@ public class DeliveryOrderTests
     {
         await using var station = await Station.StartAsync(deviceActive: true);
         var (page, viewModel) = await OpenList(station);
-        var details = WindowHelper.tabItemDetailsViewModel;
+        var details = WindowHelper.TabItemDetailsViewModel;
         // After a load the first order is shown.
-        await Station.Until(() => details.GridData1?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, viewModel.GridData2![0].RequestNo)) == true);
+        await Station.Until(() => details.GridData?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, viewModel.GridData![0].RequestNo)) == true);
 
         // A click on a card's header chooses it.
-        var chosen = viewModel.GridData2![1];
+        var chosen = viewModel.GridData![1];
         page.FindControl<ListBox>("DeliveryListBox")!.GetVisualDescendants().OfType<Expander>()
             .First(x => x.DataContext == chosen).GetVisualDescendants().OfType<ToggleButton>().First()
             .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Assert.Same(chosen, page.FindControl<ListBox>("DeliveryListBox")!.SelectedItem);
 
-        await Station.Until(() => details.GridData1?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, chosen.RequestNo)) == true);
+        await Station.Until(() => details.GridData?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, chosen.RequestNo)) == true);
         Assert.Equal(chosen.RequestNo, details.OrderDeliveryItemTitle.Id);
         Assert.Same(details, page.FindControl<Control>("DeliveryTabItemDetails")!.DataContext);
-        details.SelectedItem = details.GridData1![0];
-        Assert.Equal(details.GridData1[0].ProductBarcode, details.OrderDeliveryItem!.Barcode);
+        details.SelectedItem = details.GridData![0];
+        Assert.Equal(details.GridData[0].ProductBarcode, details.OrderDeliveryItem!.Barcode);
     }
 
     [AvaloniaFact]
@@ -190,7 +190,7 @@ public class DeliveryOrderTests
         Assert.Equal(expected, Shown(viewModel).Order(StringComparer.Ordinal));
 
         MApp.Send(new DeliveryPageSearch(new DeliveryPageRequest { StationGroupId = 1 }, "DeliveryListHost"));
-        await Station.Until(() => viewModel.DeliveryPageTotalCount == 3 && viewModel.GridData2!.Count == 10);
+        await Station.Until(() => viewModel.DeliveryPageTotalCount == 3 && viewModel.GridData!.Count == 10);
         // The pager keeps the last search's filters and changes only the page.
         Click(page, "尾页");
         await Station.Until(() => viewModel.DeliveryPageIndex == 3 && Shown(viewModel).SequenceEqual(GroupOneOrders(station).Skip(20)));
@@ -204,7 +204,7 @@ public class DeliveryOrderTests
         var archived = GroupOneOrders(station, archived: true);
 
         viewModel.IsArchive = true;
-        Assert.Empty(viewModel.GridData2!);
+        Assert.Empty(viewModel.GridData!);
         viewModel.ArchiveMoreCommand.Execute(null);
         Assert.Equal("取消", viewModel.ArchiveOrderStateListSelectItem);
         viewModel.ArchiveOrderStateListSelectItem = null;
@@ -213,8 +213,8 @@ public class DeliveryOrderTests
         Assert.Equal(archived, Shown(viewModel));
         Assert.Equal(string.Format(ResLanguage.PaginationDividerContest, archived.Count, 1), viewModel.ArchiveDeliveryDividerContent);
         Assert.Equal(1, viewModel.ArchiveDeliveryPageTotalCount);
-        var details = WindowHelper.tabItemDetailsViewModel;
-        await Station.Until(() => details.GridData1?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, archived[0], archived: true)) == true);
+        var details = WindowHelper.TabItemDetailsViewModel;
+        await Station.Until(() => details.GridData?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, archived[0], archived: true)) == true);
 
         // Cancelled archived orders only.
         viewModel.ArchiveOrderStateListSelectItem = "取消";
@@ -240,19 +240,19 @@ public class DeliveryOrderTests
     {
         await using var station = await Station.StartAsync(deviceActive: true);
         var (_, viewModel) = await OpenItemPage(station);
-        Assert.NotSame(WindowHelper.tabItemDetailsViewModel, viewModel);
+        Assert.NotSame(WindowHelper.TabItemDetailsViewModel, viewModel);
 
         viewModel.RequestNo = "do-1003";
         viewModel.SearchCommand.Execute(null);
 
-        await Station.Until(() => viewModel.GridData1?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, "DO-1003")) == true);
+        await Station.Until(() => viewModel.GridData?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, "DO-1003")) == true);
         Assert.Equal("DO-1003", viewModel.OrderDeliveryItemTitle.Id);
         Assert.NotEqual(true, viewModel.IsLoadingOrder);
 
         // An unknown number shows no lines.
         viewModel.RequestNo = "DO-0000";
         viewModel.SearchCommand.Execute(null);
-        await Station.Until(() => viewModel.GridData1?.Count == 0 && viewModel.IsLoadingOrder == false);
+        await Station.Until(() => viewModel.GridData?.Count == 0 && viewModel.IsLoadingOrder == false);
     }
 
     [AvaloniaFact]
@@ -263,12 +263,12 @@ public class DeliveryOrderTests
         var archivedNo = station.Server.State.ArchivedDeliveryOrders[0].Order.RequestNo;
 
         control.UpdateParameter("DO-1001", DeliveryArchiveType.UnPicking, 0);
-        await Station.Until(() => viewModel.GridData1?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, "DO-1001")) == true);
+        await Station.Until(() => viewModel.GridData?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, "DO-1001")) == true);
         control.UpdateParameter(archivedNo, DeliveryArchiveType.ArchiveDelivery, 0);
-        await Station.Until(() => viewModel.GridData1?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, archivedNo, archived: true)) == true);
+        await Station.Until(() => viewModel.GridData?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, archivedNo, archived: true)) == true);
         // The same control and view model show the next order again.
         control.UpdateParameter("DO-1001", DeliveryArchiveType.DeliveryPicking, 0);
-        await Station.Until(() => viewModel.GridData1?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, "DO-1001")) == true);
+        await Station.Until(() => viewModel.GridData?.Select(i => i.ProductCode).SequenceEqual(LinesOf(station, "DO-1001")) == true);
         Assert.Same(viewModel, control.DataContext);
     }
 
@@ -278,7 +278,7 @@ public class DeliveryOrderTests
         await using var station = await Station.StartAsync(deviceActive: true);
         var (control, viewModel) = await OpenItemPage(station);
         control.UpdateParameter("DO-1003", DeliveryArchiveType.Delivery, 0);
-        await Station.Until(() => viewModel.GridData1?.Count == 3);
+        await Station.Until(() => viewModel.GridData?.Count == 3);
         var grid = control.GetDataGrid();
         Assert.True(grid.Focus());
         var window = station.Window;
@@ -292,14 +292,14 @@ public class DeliveryOrderTests
             }
         }
 
-        var byBarcode = viewModel.GridData1![1];
+        var byBarcode = viewModel.GridData![1];
         Type(byBarcode.ProductBarcode);
         window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, "\r");
         await Station.Until(() => viewModel.SelectedItem == byBarcode);
 
         // Without the closing Enter the scan ends after the pause; the code matches in any case. A
         // stall of the test host longer than the pause splits a scan, so it is tried again then.
-        var byCode = viewModel.GridData1[2];
+        var byCode = viewModel.GridData[2];
         for (var attempt = 0; attempt < 3 && viewModel.SelectedItem != byCode; attempt++)
         {
             Type(byCode.ProductCode.ToLowerInvariant());

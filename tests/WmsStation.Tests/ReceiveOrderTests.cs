@@ -87,21 +87,21 @@ public class ReceiveOrderTests
         await Answered(() => vm.IsLoadingOrder);
 
         Assert.Equal(["RO-2008", "RO-2003", "RO-2001", "RO-2002", "RO-2005", "RO-2006", "RO-2009", "RO-2010"],
-            vm.GridData1.Select(r => r.RequestNo));
-        Assert.Same(vm.GridData1, page.FindControl<DataGrid>("ReceiveGrid")!.ItemsSource);
+            vm.GridData.Select(r => r.RequestNo));
+        Assert.Same(vm.GridData, page.FindControl<DataGrid>("ReceiveGrid")!.ItemsSource);
         Assert.Equal(Divider(8, 1), page.FindControl<TextBlock>("ReceiveDividerText")!.Text);
         Assert.Equal(1, vm.ReceivePageTotalCount);
 
         vm.RequestNo = "2003";
         vm.SearchCommand.Execute(null);
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2003"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2003"], vm.GridData.Select(r => r.RequestNo));
 
         vm.RequestNo = null;
         vm.ProductCode = "PRD-004";
         vm.SearchCommand.Execute(null);
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2001", "RO-2006"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2001", "RO-2006"], vm.GridData.Select(r => r.RequestNo));
         Assert.Equal(Divider(2, 1), vm.ReceiveDividerContent);
     }
 
@@ -123,7 +123,7 @@ public class ReceiveOrderTests
         drawer.SearchCommand.Execute(null);
 
         await Station.Until(() => !view.GetVisualDescendants().OfType<ReceiveListDrawer>().Any());
-        await Station.Until(() => vm.GridData1.Select(r => r.RequestNo).SequenceEqual(["RO-2003", "RO-2005", "RO-2006"]));
+        await Station.Until(() => vm.GridData.Select(r => r.RequestNo).SequenceEqual(["RO-2003", "RO-2005", "RO-2006"]));
         Assert.Equal(Divider(3, 1), vm.ReceiveDividerContent);
     }
 
@@ -143,14 +143,14 @@ public class ReceiveOrderTests
         // A click in the request number column of the grid.
         var grid = page.FindControl<DataGrid>("ReceiveGrid")!;
         // The first column (the request number) becomes current with the row.
-        grid.SelectedItem = vm.GridData1.First(r => r.RequestNo == "RO-2003");
+        grid.SelectedItem = vm.GridData.First(r => r.RequestNo == "RO-2003");
 
         Assert.Equal(2, tabs.ItemCount);
         Assert.Equal(1, tabs.SelectedIndex);
         var details = (ReceiveTabItemDetails)((TabItem)tabs.Items[1]!).Content!;
         var lines = (ReceiveTabItemDetailsViewModel)details.DataContext!;
-        await Station.Until(() => lines.GridData1.Count == 3);
-        Assert.Equal(["PRD-003", "PRD-005", "PRD-006"], lines.GridData1.Select(l => l.ProductCode).Order());
+        await Station.Until(() => lines.GridData.Count == 3);
+        Assert.Equal(["PRD-003", "PRD-005", "PRD-006"], lines.GridData.Select(l => l.ProductCode).Order());
         Assert.Equal("RO-2003", lines.RequestNo);
     }
 
@@ -167,8 +167,8 @@ public class ReceiveOrderTests
         details.FindControl<Button>("SearchButton")!.Command!.Execute(null);
 
         await Answered(() => lines.IsLoadingOrder);
-        Assert.Equal(["PRD-001", "PRD-004"], lines.GridData1.Select(l => l.ProductCode).Order());
-        Assert.Same(lines.GridData1, details.FindControl<DataGrid>("ItemGrid")!.ItemsSource);
+        Assert.Equal(["PRD-001", "PRD-004"], lines.GridData.Select(l => l.ProductCode).Order());
+        Assert.Same(lines.GridData, details.FindControl<DataGrid>("ItemGrid")!.ItemsSource);
     }
 
     [AvaloniaFact]
@@ -182,19 +182,19 @@ public class ReceiveOrderTests
 
         Click(page, "SearchButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2008", "RO-2003", "RO-2001"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2008", "RO-2003", "RO-2001"], vm.GridData.Select(r => r.RequestNo));
         Assert.Equal((4, Divider(11, 1)), (vm.ReceivePageTotalCount, page.FindControl<TextBlock>("ReceiveDividerText")!.Text));
 
         Click(page, "PageNextButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2002", "RO-2004", "RO-2005"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2002", "RO-2004", "RO-2005"], vm.GridData.Select(r => r.RequestNo));
         Click(page, "PageLastButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2010", "RO-2011"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2010", "RO-2011"], vm.GridData.Select(r => r.RequestNo));
         Assert.Equal(Divider(11, 4), vm.ReceiveDividerContent);
         Click(page, "PagePreviousButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2006", "RO-2007", "RO-2009"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2006", "RO-2007", "RO-2009"], vm.GridData.Select(r => r.RequestNo));
         Click(page, "PageFirstButton");
         await Answered(() => vm.IsLoadingOrder);
         Assert.Equal(Divider(11, 1), vm.ReceiveDividerContent);
@@ -202,7 +202,7 @@ public class ReceiveOrderTests
         vm.ProductBarcode = "6901234567893";
         vm.SearchCommand.Execute(null);
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2001", "RO-2006"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2001", "RO-2006"], vm.GridData.Select(r => r.RequestNo));
         PageSize(10);
     }
 
@@ -223,7 +223,7 @@ public class ReceiveOrderTests
         drawer.ProductCode = "PRD-005";
         drawerView.GetVisualDescendants().OfType<Button>().First(b => Equals(b.Content, ResLanguage.Search)).Command!.Execute(null);
 
-        await Station.Until(() => vm.GridData1.Select(r => r.RequestNo).SequenceEqual(["RO-2003", "RO-2007"]));
+        await Station.Until(() => vm.GridData.Select(r => r.RequestNo).SequenceEqual(["RO-2003", "RO-2007"]));
         Assert.False(view.GetVisualDescendants().OfType<ReceiveUnAssignListDrawer>().Any());
     }
 
@@ -238,18 +238,18 @@ public class ReceiveOrderTests
         vm.SearchCommand.Execute(null);
         await Answered(() => vm.IsLoadingOrder);
 
-        vm.SelectItemCommand(vm.GridData1.First(r => r.RequestNo == "RO-2006"), ResLanguage.RequestNo);
+        vm.SelectItemCommand(vm.GridData.First(r => r.RequestNo == "RO-2006"), ResLanguage.RequestNo);
         var tabs = page.FindControl<TabControl>("ReceiveUnAssignTabControl")!;
         Assert.Equal((2, 1), (tabs.ItemCount, tabs.SelectedIndex));
         var lines = (ReceiveTabItemDetailsViewModel)((ReceiveUnAssignTabItemDetails)((TabItem)tabs.Items[1]!).Content!).DataContext!;
-        await Station.Until(() => lines.GridData1.Count == 4);
+        await Station.Until(() => lines.GridData.Count == 4);
 
         var item = await Open<ReceiveUnAssignItemDetails>(view, "UnAssignReceiveItem");
         var details = item.GetVisualDescendants().OfType<ReceiveUnAssignTabItemDetails>().First();
         details.UpdateParameter("RO-2005");
         var typed = (ReceiveTabItemDetailsViewModel)details.DataContext!;
         await Answered(() => typed.IsLoadingOrder);
-        Assert.Equal(["PRD-001", "PRD-008"], typed.GridData1.Select(l => l.ProductCode).Order());
+        Assert.Equal(["PRD-001", "PRD-008"], typed.GridData.Select(l => l.ProductCode).Order());
     }
 
     [AvaloniaFact]
@@ -263,19 +263,19 @@ public class ReceiveOrderTests
 
         Click(page, "SearchButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["DO-1005", "DO-1001", "DO-1003", "DO-1004"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["DO-1005", "DO-1001", "DO-1003", "DO-1004"], vm.GridData.Select(r => r.RequestNo));
         Assert.Equal((3, Divider(11, 1)), (vm.DeliveryPageTotalCount, page.FindControl<TextBlock>("DeliveryDividerText")!.Text));
         Click(page, "PageNextButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["DO-1007", "DO-1008", "DO-1010", "DO-1011"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["DO-1007", "DO-1008", "DO-1010", "DO-1011"], vm.GridData.Select(r => r.RequestNo));
         Click(page, "PageLastButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["DO-1012", "DO-1013", "DO-1014"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["DO-1012", "DO-1013", "DO-1014"], vm.GridData.Select(r => r.RequestNo));
 
         vm.AccountNumber = "ACC-001";
         vm.SearchCommand.Execute(null);
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["DO-1001", "DO-1004", "DO-1013"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["DO-1001", "DO-1004", "DO-1013"], vm.GridData.Select(r => r.RequestNo));
         Assert.Equal(Divider(3, 1), vm.DeliveryDividerContent);
         PageSize(10);
     }
@@ -298,7 +298,7 @@ public class ReceiveOrderTests
         drawer.EndDate = new DateTime(2025, 1, 10);
         drawer.SearchCommand.Execute(null);
 
-        await Station.Until(() => vm.GridData1.Select(r => r.RequestNo).SequenceEqual(["DO-1002", "DO-1006", "DO-1015"]));
+        await Station.Until(() => vm.GridData.Select(r => r.RequestNo).SequenceEqual(["DO-1002", "DO-1006", "DO-1015"]));
         Assert.Equal(Divider(3, 1), vm.DeliveryDividerContent);
     }
 
@@ -313,11 +313,11 @@ public class ReceiveOrderTests
         vm.SearchCommand.Execute(null);
         await Answered(() => vm.IsLoadingOrder);
 
-        vm.SelectItemCommand(vm.GridData1.First(r => r.RequestNo == "DO-1007"), ResLanguage.RequestNo);
+        vm.SelectItemCommand(vm.GridData.First(r => r.RequestNo == "DO-1007"), ResLanguage.RequestNo);
         var tabs = page.FindControl<TabControl>("DeliveryTabControl")!;
         Assert.Equal((2, 1), (tabs.ItemCount, tabs.SelectedIndex));
         var lines = (DeliveryUnAssignTabItemDetailsViewModel)((DeliveryUnAssignTabItemDetails)((TabItem)tabs.Items[1]!).Content!).DataContext!;
-        await Station.Until(() => lines.GridData1.Count == 4);
+        await Station.Until(() => lines.GridData.Count == 4);
 
         var item = await Open<DeliveryUnAssignItemDetails>(view, "UnAssignDeliveryItem");
         var details = item.GetVisualDescendants().OfType<DeliveryUnAssignTabItemDetails>().First();
@@ -325,7 +325,7 @@ public class ReceiveOrderTests
         details.FindControl<Button>("SearchButton")!.Command!.Execute(null);
         var typed = (DeliveryUnAssignTabItemDetailsViewModel)details.DataContext!;
         await Answered(() => typed.IsLoadingOrder);
-        Assert.Equal(["PRD-004", "PRD-005", "PRD-006"], typed.GridData1.Select(l => l.ProductCode).Order());
+        Assert.Equal(["PRD-004", "PRD-005", "PRD-006"], typed.GridData.Select(l => l.ProductCode).Order());
     }
 
     // ---- rules ----
@@ -342,7 +342,7 @@ public class ReceiveOrderTests
         vm.SearchCommand.Execute(null);
         await Answered(() => vm.IsLoadingOrder);
         var tabs = page.FindControl<TabControl>("ReceiveTabControl")!;
-        VReceive Row(string no) => vm.GridData1.First(r => r.RequestNo == no);
+        VReceive Row(string no) => vm.GridData.First(r => r.RequestNo == no);
 
         vm.SelectItemCommand(Row("RO-2001"), ResLanguage.Status);
         Assert.Equal(1, tabs.ItemCount);
@@ -356,7 +356,7 @@ public class ReceiveOrderTests
         Assert.Same(first, ((TabItem)tabs.Items[1]!).Content);
         var lines = (ReceiveTabItemDetailsViewModel)((Control)first!).DataContext!;
         await Answered(() => lines.IsLoadingOrder);
-        Assert.Equal(2, lines.GridData1.Count);
+        Assert.Equal(2, lines.GridData.Count);
 
         var header = (StackPanel)((TabItem)tabs.Items[1]!).Header!;
         header.Children.OfType<Button>().Single().RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
@@ -378,17 +378,17 @@ public class ReceiveOrderTests
         await Task.Delay(200);
         Avalonia.Threading.Dispatcher.UIThread.RunJobs();
         Assert.Null(vm.IsLoadingOrder);
-        Assert.Empty(vm.GridData1);
+        Assert.Empty(vm.GridData);
 
         WeakReferenceMessenger.Default.Send(new ReceivePageSearch(request, "ReceiveUnAssignListHost"));
         await Answered(() => vm.IsLoadingOrder);
         // PRD-001 in unassigned receive orders: RO-2001, RO-2005, RO-2010.
-        Assert.Equal(["RO-2001", "RO-2005"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2001", "RO-2005"], vm.GridData.Select(r => r.RequestNo));
         Assert.Equal(Divider(3, 1), vm.ReceiveDividerContent);
 
         Click(page, "PageNextButton");
         await Answered(() => vm.IsLoadingOrder);
-        Assert.Equal(["RO-2010"], vm.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2010"], vm.GridData.Select(r => r.RequestNo));
         Assert.Equal(Divider(3, 2), vm.ReceiveDividerContent);
         PageSize(10);
     }
@@ -410,16 +410,16 @@ public class ReceiveOrderTests
         unassigned.SearchCommand.Execute(null);
         await Answered(() => unassigned.IsLoadingOrder);
         Assert.Equal(Divider(11, 1), unassigned.ReceiveDividerContent);
-        Assert.Equal(["RO-2003"], receive.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2003"], receive.GridData.Select(r => r.RequestNo));
 
         var second = await Open<ReceiveList>(view, "ReceiveList");
         Assert.Same(receive, second.DataContext);
         receive.RequestNo = "RO-2005";
         receive.SearchCommand.Execute(null);
         await Answered(() => receive.IsLoadingOrder);
-        Assert.Equal(["RO-2005"], receive.GridData1.Select(r => r.RequestNo));
+        Assert.Equal(["RO-2005"], receive.GridData.Select(r => r.RequestNo));
         Assert.Equal(Divider(11, 1), unassigned.ReceiveDividerContent);
-        receive.SelectItemCommand(receive.GridData1[0], ResLanguage.RequestNo);
+        receive.SelectItemCommand(receive.GridData[0], ResLanguage.RequestNo);
         Assert.Equal(2, second.FindControl<TabControl>("ReceiveTabControl")!.ItemCount);
     }
 }

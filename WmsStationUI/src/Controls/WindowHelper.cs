@@ -21,14 +21,14 @@ public static class WindowHelper
     /// <summary>
     /// Details pane of the delivery list; the list writes the chosen order into it.
     /// </summary>
-    public static DeliveryTabItemDetailsViewModel tabItemDetailsViewModel { get; } = new();
+    public static DeliveryTabItemDetailsViewModel TabItemDetailsViewModel { get; } = new();
 
     /// <summary>
     /// Number of scans that have been handled.
     /// </summary>
     public static int ProcessCount { get; private set; }
 
-    public static void SetProcessCount()
+    public static void IncrementProcessCount()
     {
         ProcessCount++;
     }

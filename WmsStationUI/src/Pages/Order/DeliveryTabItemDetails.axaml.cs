@@ -40,7 +40,7 @@ namespace WmsStationUI.Pages.Order
         /// <summary>
         /// The open order's lines; null while none are shown.
         /// </summary>
-        private IList<DeliveryItem>? Item => (DataContext as DeliveryTabItemDetailsViewModel)?.GridData1;
+        private IList<DeliveryItem>? Item => (DataContext as DeliveryTabItemDetailsViewModel)?.GridData;
 
         /// <summary>
         /// Static, so one scan session is shared across all instances of this view.
@@ -86,10 +86,10 @@ namespace WmsStationUI.Pages.Order
                 _scanGunHelper = new ScanGunHelper(800, (res) =>
                 {
                     if (res.Item1 == ScanStatus.Success) {
-                        WindowHelper.SetProcessCount();
+                        WindowHelper.IncrementProcessCount();
                         // Matches barcode or product code without regard to case and selects the
                         // first hit. An unmatched scan does nothing.
-                        var line = tabItemDetailsViewModel.GridData1?.FirstOrDefault(x =>
+                        var line = tabItemDetailsViewModel.GridData?.FirstOrDefault(x =>
                                 string.Equals(x.ProductBarcode, res.Item2,
                                     StringComparison.InvariantCultureIgnoreCase) || string.Equals(x.ProductCode, res.Item2,
                                     StringComparison.InvariantCultureIgnoreCase));

@@ -27,14 +27,14 @@ public partial class DeliveryListViewModel : ViewModelBase
     /// Backing field for the order list; the setter always raises a change notice, even when the
     /// same collection is assigned again.
     /// </summary>
-    private ObservableCollection<VDelivery>? _gridData2;
+    private ObservableCollection<VDelivery>? _gridData;
 
-    public ObservableCollection<VDelivery>? GridData2
+    public ObservableCollection<VDelivery>? GridData
     {
-        get => _gridData2;
+        get => _gridData;
         set
         {
-            _gridData2 = value;
+            _gridData = value;
             OnPropertyChanged();
         }
     }
@@ -109,12 +109,12 @@ public partial class DeliveryListViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// Live and archive lists share GridData2: a switch empties it, and back in live mode the live
+    /// Live and archive lists share GridData: a switch empties it, and back in live mode the live
     /// page is loaded again; the archive list fills on its search.
     /// </summary>
     partial void OnIsArchiveChanged(bool? value)
     {
-        GridData2 = new ObservableCollection<VDelivery>();
+        GridData = new ObservableCollection<VDelivery>();
         if (value != true)
             LoadPageCommand.Execute(null);
     }
@@ -127,7 +127,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         NApp.Register<ArchiveDeliveryPageResultMessage>(this, (_, e) => PageResult(e.GetData(), true));
         ArchiveStationGroupList = new ObservableCollection<StationGroup>(UApp.GetStationGroups(OrderType.DELIVERY) ?? new List<StationGroup>());
         // The first visit shows the first page.
-        if (GridData2 == null)
+        if (GridData == null)
             LoadPageCommand.Execute(null);
     }
 
@@ -263,7 +263,7 @@ public partial class DeliveryListViewModel : ViewModelBase
     private void PageResult(DeliveryPageResult? result, bool archive)
     {
         if (_pageResultSource == null || result == null || archive != (IsArchive == true)) return;
-        GridData2 = new ObservableCollection<VDelivery>(result.Items ?? new List<VDelivery>());
+        GridData = new ObservableCollection<VDelivery>(result.Items ?? new List<VDelivery>());
         var text = string.Format(ResLanguage.PaginationDividerContest, result.Total, result.CurrentPage);
         if (archive)
         {
@@ -308,8 +308,8 @@ public partial class DeliveryListViewModel : ViewModelBase
             Description = item.OrderDate,
             BizState = item.ReceiptStatus
         };
-        WindowHelper.tabItemDetailsViewModel.OrderDeliveryItemTitle = rs;
-        WindowHelper.tabItemDetailsViewModel.UpdateParameter(item.RequestNo,
+        WindowHelper.TabItemDetailsViewModel.OrderDeliveryItemTitle = rs;
+        WindowHelper.TabItemDetailsViewModel.UpdateParameter(item.RequestNo,
             IsArchive == true ? DeliveryArchiveType.ArchiveDelivery : DeliveryArchiveType.Delivery);
     }
     
@@ -338,7 +338,7 @@ public partial class DeliveryListViewModel : ViewModelBase
             {
                 // Only the first line with this product code is reset, so duplicate codes keep
                 // their counts.
-                var d = WindowHelper.tabItemDetailsViewModel.GridData1!.FirstOrDefault(n => n.ProductCode == item);
+                var d = WindowHelper.TabItemDetailsViewModel.GridData!.FirstOrDefault(n => n.ProductCode == item);
                 if (d == null) continue;
                 d.IsChecked = false;
                 d.ProductBarcodeScanQuantity = 0;
@@ -360,19 +360,19 @@ public partial class DeliveryListViewModel : ViewModelBase
 
         IsBusy = true;
         // The lists are cleared before reloading so the old rows never show beside the new page.
-        if (GridData2 != null)
-            GridData2?.Clear();
-        if (WindowHelper.tabItemDetailsViewModel.GridData1 != null)
-            WindowHelper.tabItemDetailsViewModel.GridData1?.Clear();
+        if (GridData != null)
+            GridData?.Clear();
+        if (WindowHelper.TabItemDetailsViewModel.GridData != null)
+            WindowHelper.TabItemDetailsViewModel.GridData?.Clear();
         await LoadOrderGridDataAsync();
         // After loading, selects the last order when browsing in reverse and the first otherwise.
         // When _isReverseOrderDetails is null, nothing is selected.
         if (_isReverseOrderDetails != null)
             if ((bool)_isReverseOrderDetails)
-                DeliverySelectionChangedCommand.Execute(GridData2?.LastOrDefault());
+                DeliverySelectionChangedCommand.Execute(GridData?.LastOrDefault());
             else
             {
-                DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());
+                DeliverySelectionChangedCommand.Execute(GridData?.FirstOrDefault());
             }
 
         IsBusy = false;
@@ -397,7 +397,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         // A new search starts from the first page.
         ArchiveDeliveryPageIndex = 1;
         await LoadArchivePage();
-        DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());        
+        DeliverySelectionChangedCommand.Execute(GridData?.FirstOrDefault());        
     }
 
     /// <summary>
@@ -406,10 +406,10 @@ public partial class DeliveryListViewModel : ViewModelBase
     async Task LoadArchivePage()
     {
         IsBusy = true;
-        if (GridData2 != null)
-            GridData2?.Clear();
-        if (WindowHelper.tabItemDetailsViewModel.GridData1 != null)
-            WindowHelper.tabItemDetailsViewModel.GridData1?.Clear();
+        if (GridData != null)
+            GridData?.Clear();
+        if (WindowHelper.TabItemDetailsViewModel.GridData != null)
+            WindowHelper.TabItemDetailsViewModel.GridData?.Clear();
         await LoadOrderGridDataAsync();
         IsBusy = false;
     }
@@ -473,10 +473,10 @@ public partial class DeliveryListViewModel : ViewModelBase
             await LoadArchivePage();
             if (_isReverseOrderDetails != null)
                 if ((bool)_isReverseOrderDetails)
-                    DeliverySelectionChangedCommand.Execute(GridData2?.LastOrDefault());
+                    DeliverySelectionChangedCommand.Execute(GridData?.LastOrDefault());
                 else
                 {
-                    DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());
+                    DeliverySelectionChangedCommand.Execute(GridData?.FirstOrDefault());
                 }
         }
         else

@@ -49,18 +49,18 @@ public partial class DeliveryTabItemDetailsViewModel : ViewModelBase
     /// </summary>
     private string? _loadingRequestNo;
 
-    private ObservableCollection<DeliveryItem>? _gridData1;
+    private ObservableCollection<DeliveryItem>? _gridData;
 
     /// <summary>
     /// Detail lines of the open order; scanning matches barcodes or codes against this list.
     /// </summary>
-    public ObservableCollection<DeliveryItem>? GridData1
+    public ObservableCollection<DeliveryItem>? GridData
     {
-        get => _gridData1;
+        get => _gridData;
 
         set
         {
-            _gridData1 = value;
+            _gridData = value;
             OnPropertyChanged();
         }
     }
@@ -130,7 +130,7 @@ public partial class DeliveryTabItemDetailsViewModel : ViewModelBase
             OrderDeliveryItemTitle = new OrderItem { Id = requestNo, RequestNo = requestNo };
         }
         _loadingRequestNo = null;
-        GridData1 = new ObservableCollection<DeliveryItem>(items ?? new List<DeliveryItem>());
+        GridData = new ObservableCollection<DeliveryItem>(items ?? new List<DeliveryItem>());
         IsLoadingOrder = false;
     }
 

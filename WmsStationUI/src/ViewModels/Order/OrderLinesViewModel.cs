@@ -18,7 +18,7 @@ public abstract partial class OrderLinesViewModel<TItem, TMessage> : ViewModelBa
 {
     [ObservableProperty] private string? _requestNo;
 
-    [ObservableProperty] private ObservableCollection<TItem> _gridData1;
+    [ObservableProperty] private ObservableCollection<TItem> _gridData;
 
     [ObservableProperty] private TItem? _selectedItem;
 
@@ -30,7 +30,7 @@ public abstract partial class OrderLinesViewModel<TItem, TMessage> : ViewModelBa
 
     protected OrderLinesViewModel()
     {
-        GridData1 = [];
+        GridData = [];
         SearchCommand = new RelayCommand(SearchCommandTask);
     }
 
@@ -58,7 +58,7 @@ public abstract partial class OrderLinesViewModel<TItem, TMessage> : ViewModelBa
             return;
         }
 
-        GridData1.Clear();
+        GridData.Clear();
         var request = new MessageRequest(new TMessage().messageType, new OrderRequestNo(RequestNo.Trim()));
         // The reply carries the request's msgId; other controls' replies are left to them.
         _msgId = request.msgId;
@@ -73,8 +73,8 @@ public abstract partial class OrderLinesViewModel<TItem, TMessage> : ViewModelBa
             return;
         }
 
-        GridData1.Clear();
-        e.GetData()?.ForEach(a => GridData1.Add(a));
+        GridData.Clear();
+        e.GetData()?.ForEach(a => GridData.Add(a));
         IsLoadingOrder = false;
     }
 }

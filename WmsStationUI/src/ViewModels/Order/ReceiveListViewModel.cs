@@ -34,7 +34,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     [ObservableProperty] private string? _orderStateListSelectItem;
 
 
-    [ObservableProperty] private ObservableCollection<VReceive> _gridData1;
+    [ObservableProperty] private ObservableCollection<VReceive> _gridData;
 
     [ObservableProperty] private bool _isStationGroupVisible;
 
@@ -77,7 +77,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     {
         OrderStateList = new ObservableCollection<string?>(UApp.GetTaskStatus());
         StationGroupList = [];
-        GridData1 = new ObservableCollection<VReceive>();
+        GridData = new ObservableCollection<VReceive>();
 
         SearchCommand = new RelayCommand(SearchCommandTask);
         MoreCommand = new AsyncRelayCommand(MoreCommandTask);
@@ -126,8 +126,8 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     {
         var page = message.GetData();
         // Each result replaces the grid contents with that page's items only.
-        GridData1.Clear();
-        page.Items.ForEach(a => { GridData1.Add(a); });
+        GridData.Clear();
+        page.Items.ForEach(a => { GridData.Add(a); });
         IsLoadingOrder = false;
         ReceivePageTotalCount = page.TotalPage;
         ReceivePageIndex = page.CurrentPage;

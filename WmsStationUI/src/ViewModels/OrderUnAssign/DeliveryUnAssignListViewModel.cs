@@ -29,7 +29,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
 {
     public DeliveryUnAssignListViewModel()
     {
-        this.GridData1 = new ObservableCollection<VDelivery>();
+        this.GridData = new ObservableCollection<VDelivery>();
 
         this.SearchCommand = new RelayCommand(this.SearchCommandTask);
 
@@ -40,7 +40,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         this._deliveryDividerContent = ResLanguage.None;
     }
 
-    [ObservableProperty] private ObservableCollection<VDelivery> _gridData1;
+    [ObservableProperty] private ObservableCollection<VDelivery> _gridData;
 
     [ObservableProperty] private string _accountNumber;
 
@@ -114,9 +114,9 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
     {
         var deliveryPageResult = e.GetData();
 
-        this.GridData1.Clear();
+        this.GridData.Clear();
 
-        deliveryPageResult.Items.ForEach(a => { GridData1.Add(a); });
+        deliveryPageResult.Items.ForEach(a => { GridData.Add(a); });
 
         IsLoadingOrder = false;
         // The pager gets the number of pages, not the number of items.

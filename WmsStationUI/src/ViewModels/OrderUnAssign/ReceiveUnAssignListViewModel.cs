@@ -25,7 +25,7 @@ namespace WmsStationUI.ViewModels.OrderUnAssign;
 
 public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseViewModel<Pages.OrderUnAssign.ReceiveUnAssignList>
 {
-    [ObservableProperty] private ObservableCollection<VReceive> _gridData1;
+    [ObservableProperty] private ObservableCollection<VReceive> _gridData;
     [ObservableProperty] private string? _productBarcode;
     [ObservableProperty] private string? _productCode;
     [ObservableProperty] private string? _requestNo;
@@ -45,7 +45,7 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
 
     public ReceiveUnAssignListViewModel()
     {
-        GridData1 = [];
+        GridData = [];
         SearchCommand = new RelayCommand(SearchCommandTask);
         MoreCommand = new AsyncRelayCommand(MoreCommandTask);
         ReceiveLoadPageCommand = new RelayCommand<int?>(ReceiveLoadPage);
@@ -95,8 +95,8 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
     {
         ReceivePageResult response = e.GetData();
         // Each result replaces the grid contents with the received page.
-        GridData1.Clear();
-        response.Items.ForEach(a => GridData1.Add(a));
+        GridData.Clear();
+        response.Items.ForEach(a => GridData.Add(a));
         IsLoadingOrder = false;
         ReceivePageTotalCount = response.TotalPage;
         ReceivePageIndex = response.CurrentPage;
