@@ -49,7 +49,7 @@ public partial class DeliveryList : UserControlBase<DeliveryListViewModel>
     /// Handles both pagers by the button text (首页 first, 上一页 previous, 下一页 next, 尾页 last); the
     /// archive mode decides which list pages.
     /// </summary>
-    private async void Btn_OnClick(object? sender, RoutedEventArgs e)
+    private async void Pager_OnClick(object? sender, RoutedEventArgs e)
     {
         var vm = ViewModel;
         if (vm == null || sender is not Button { Content: string text }) return;
@@ -107,14 +107,14 @@ public partial class DeliveryList : UserControlBase<DeliveryListViewModel>
         if (vm == null) return;
         if (vm.IsArchive != true)
         {
-            CloseAppPopup.IsOpen = true;
+            SearchPopup.IsOpen = true;
             return;
         }
         if (e.Source is Visual source && source.GetSelfAndVisualAncestors().Contains(ArchiveListBox))
         {
-            CloseAppPopup2.IsOpen = true;
+            ArchiveListPopup.IsOpen = true;
             return;
         }
-        CloseAppPopup1.IsOpen = true;
+        ArchiveFilterPopup.IsOpen = true;
     }
 }

@@ -26,7 +26,7 @@ namespace WmsStationUI.Pages.Order
 
             // AddHandler sees key presses inside the grid cells, where the scanner's keystrokes
             // arrive.
-            this.AddHandler(InputElement.KeyDownEvent, KeyDown);
+            this.AddHandler(InputElement.KeyDownEvent, Scanner_OnKeyDown);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace WmsStationUI.Pages.Order
         /// <summary>
         /// The open order's lines; null while none are shown.
         /// </summary>
-        private IList<DeliveryItem>? Item => (DataContext as DeliveryTabItemDetailsViewModel)?.GridData;
+        private IList<DeliveryItem>? Lines => (DataContext as DeliveryTabItemDetailsViewModel)?.GridData;
 
         /// <summary>
         /// Static, so one scan session is shared across all instances of this view.
@@ -53,12 +53,12 @@ namespace WmsStationUI.Pages.Order
         /// an 800 interval; later keys are fed to it until it ends. Enter stops and clears the
         /// session.
         /// </summary>
-        private void KeyDown(object? sender, KeyEventArgs e)
+        private void Scanner_OnKeyDown(object? sender, KeyEventArgs e)
         {
-            if (e.Source is not Visual source || source.FindAncestorOfType<DataGrid>(true) != DataGrid1) return;
-            if (Item == null) return;
+            if (e.Source is not Visual source || source.FindAncestorOfType<DataGrid>(true) != LinesGrid) return;
+            if (Lines == null) return;
             
-            var tabItemDetailsViewModel = (DeliveryTabItemDetailsViewModel)DataContext!;
+            var viewModel = (DeliveryTabItemDetailsViewModel)DataContext!;
             var key = e.Key;
             if (key == Key.Enter)
             {
@@ -83,19 +83,19 @@ namespace WmsStationUI.Pages.Order
                 _cancelTokenSource = new CancellationTokenSource();
                 var cancelToken = _cancelTokenSource.Token;
                 _scanGunHelper?.Stop();
-                _scanGunHelper = new ScanGunHelper(800, (res) =>
+                _scanGunHelper = new ScanGunHelper(800, (scan) =>
                 {
-                    if (res.Item1 == ScanStatus.Success) {
+                    if (scan.Item1 == ScanStatus.Success) {
                         WindowHelper.IncrementProcessCount();
                         // Matches barcode or product code without regard to case and selects the
                         // first hit. An unmatched scan does nothing.
-                        var line = tabItemDetailsViewModel.GridData?.FirstOrDefault(x =>
-                                string.Equals(x.ProductBarcode, res.Item2,
-                                    StringComparison.InvariantCultureIgnoreCase) || string.Equals(x.ProductCode, res.Item2,
+                        var line = viewModel.GridData?.FirstOrDefault(x =>
+                                string.Equals(x.ProductBarcode, scan.Item2,
+                                    StringComparison.InvariantCultureIgnoreCase) || string.Equals(x.ProductCode, scan.Item2,
                                     StringComparison.InvariantCultureIgnoreCase));
                         if (line == null) return;
-                        tabItemDetailsViewModel.SelectedItem = line;
-                        DataGrid1.ScrollIntoView(line, null);
+                        viewModel.SelectedItem = line;
+                        LinesGrid.ScrollIntoView(line, null);
                     }
                 }, cancelToken);
                 _scanGunHelper.InputKey(e.KeySymbol[0]);
@@ -104,6 +104,6 @@ namespace WmsStationUI.Pages.Order
             }
         }
 
-        public DataGrid GetDataGrid() => DataGrid1;
+        public DataGrid GetDataGrid() => LinesGrid;
     }
 }

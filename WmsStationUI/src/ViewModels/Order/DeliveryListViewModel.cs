@@ -282,7 +282,7 @@ public partial class DeliveryListViewModel : ViewModelBase
     /// Records the paging direction of a pager button: Previous selects the last order of the new
     /// page, any other button the first.
     /// </summary>
-    private void SetClassesInternalDeliveryLoadPageCommand(string param)
+    private void SetPagingDirection(string param)
     {
         _isReverseOrderDetails = param == "Previous";
     }
@@ -298,7 +298,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         if (item == null)
             return;
         // Id and RequestNo both take the request number, and Description repeats RequestDate.
-        var rs = new WmsCircle.Entity.OrderItem
+        var title = new WmsCircle.Entity.OrderItem
         {
             Id = item.RequestNo,
             Status = item.Status,
@@ -308,7 +308,7 @@ public partial class DeliveryListViewModel : ViewModelBase
             Description = item.OrderDate,
             BizState = item.ReceiptStatus
         };
-        WindowHelper.TabItemDetailsViewModel.OrderDeliveryItemTitle = rs;
+        WindowHelper.TabItemDetailsViewModel.OrderDeliveryItemTitle = title;
         WindowHelper.TabItemDetailsViewModel.UpdateParameter(item.RequestNo,
             IsArchive == true ? DeliveryArchiveType.ArchiveDelivery : DeliveryArchiveType.Delivery);
     }
@@ -316,11 +316,11 @@ public partial class DeliveryListViewModel : ViewModelBase
     /// <summary>
     /// Product codes of the lines that have been picked.
     /// </summary>
-    private HashSet<string> _set;
+    private HashSet<string> _pickedProductCodes;
     
     /// <summary>
     /// Unticks every selected order, then zeroes the scan count on the detail line of each product
-    /// code in _set. A code with no matching line is skipped.
+    /// code in _pickedProductCodes. A code with no matching line is skipped.
     /// </summary>
     [RelayCommand]
     void ClearSelectItem()
@@ -333,15 +333,15 @@ public partial class DeliveryListViewModel : ViewModelBase
                 item.IsSelect = false;
             }
 
-        if (_set != null)
-            foreach (var item in _set)
+        if (_pickedProductCodes != null)
+            foreach (var item in _pickedProductCodes)
             {
                 // Only the first line with this product code is reset, so duplicate codes keep
                 // their counts.
-                var d = WindowHelper.TabItemDetailsViewModel.GridData!.FirstOrDefault(n => n.ProductCode == item);
-                if (d == null) continue;
-                d.IsChecked = false;
-                d.ProductBarcodeScanQuantity = 0;
+                var line = WindowHelper.TabItemDetailsViewModel.GridData!.FirstOrDefault(n => n.ProductCode == item);
+                if (line == null) continue;
+                line.IsChecked = false;
+                line.ProductBarcodeScanQuantity = 0;
             }
     }
 
@@ -421,7 +421,7 @@ public partial class DeliveryListViewModel : ViewModelBase
     public IAsyncRelayCommand<string> ArchiveDeliveryLoadPageCommand => DeliveryLoadPageCommand;
 
     /// <summary>
-    /// Deliveryskip
+    /// Turns the archive list to another page; the live list only reloads on Fn-Enter.
     /// </summary>
     [RelayCommand]
     async Task DeliveryLoadPage(string param)
@@ -469,7 +469,7 @@ public partial class DeliveryListViewModel : ViewModelBase
 
             ArchiveIsLoadingOrder = true;
             // Substring(7) strips the "Archive" prefix, so "ArchiveNext" becomes "Next".
-            SetClassesInternalDeliveryLoadPageCommand(param.Substring(7));
+            SetPagingDirection(param.Substring(7));
             await LoadArchivePage();
             if (_isReverseOrderDetails != null)
                 if ((bool)_isReverseOrderDetails)
@@ -485,7 +485,7 @@ public partial class DeliveryListViewModel : ViewModelBase
             if (param != WindowHelper.BUTTON_EVENT_TYPE_FN_ENTER) return;
             if (0 >= DeliveryPageTotalCount) return;
             IsLoadingOrder = true;
-            SetClassesInternalDeliveryLoadPageCommand(param);
+            SetPagingDirection(param);
             await LoadPageCommand.ExecuteAsync(param);
         }
     }
@@ -502,7 +502,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         }
 
         DeliveryPageIndex = DeliveryPageTotalCount;
-        SetClassesInternalDeliveryLoadPageCommand("Last");
+        SetPagingDirection("Last");
         await LoadPageCommand.ExecuteAsync(null);
     }
 
@@ -516,7 +516,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         }
 
         DeliveryPageIndex = 1;
-        SetClassesInternalDeliveryLoadPageCommand("First");
+        SetPagingDirection("First");
         await LoadPageCommand.ExecuteAsync(null);
     }
 

@@ -55,14 +55,14 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     // The last request sent, so paging keeps the filters of the search (toolbar or drawer) it pages.
     private ReceivePageRequest? _lastRequest;
 
-    #region ???tab
+    #region Detail tabs
 
     private TabControl? _tabControl;
 
     [ObservableProperty] private int _selectedTabIndex;
 
 
-    private ReceiveTabItemDetails? itemDetails;
+    private ReceiveTabItemDetails? _itemDetails;
 
 
     #endregion
@@ -144,17 +144,17 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
             return;
         }
 
-        int visibleTabItem = 0;
+        int openTabIndex = 0;
         for (int i = 0; i < _tabControl!.Items.Count; i++)
         {
-            if (_tabControl.Items[i] is TabItem tabHeader)
+            if (_tabControl.Items[i] is TabItem tab)
             {
                 // Detail tabs are identified by the header panel's Name, which is set to the
                 // request number when the tab is built below.
-                if (tabHeader.Header is StackPanel && (tabHeader.Header as StackPanel)!.Name == item.RequestNo)
+                if (tab.Header is StackPanel && (tab.Header as StackPanel)!.Name == item.RequestNo)
                 {
-                    visibleTabItem = i;
-                    itemDetails = tabHeader.Content as ReceiveTabItemDetails;
+                    openTabIndex = i;
+                    _itemDetails = tab.Content as ReceiveTabItemDetails;
                     break;
                 }
             }
@@ -163,18 +163,18 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         // Zero doubles as "not found", so only tabs after the first can be matched. A match
         // reselects that tab and refreshes it rather than adding a duplicate tab for the same
         // request.
-        if (visibleTabItem > 0)
+        if (openTabIndex > 0)
         {
-            SelectedTabIndex = visibleTabItem;
-            itemDetails?.UpdateParameter(item.RequestNo);
+            SelectedTabIndex = openTabIndex;
+            _itemDetails?.UpdateParameter(item.RequestNo);
             return;
         }
 
 
         ReceiveTabItemDetails tabItemDetails = new ReceiveTabItemDetails();
 
-        TabItem itemDetailsViewModel = new TabItem();
-        itemDetailsViewModel.Content = tabItemDetails;
+        TabItem detailsTab = new TabItem();
+        detailsTab.Content = tabItemDetails;
 
 
         StackPanel headStackPanel = new StackPanel() { Name = item.RequestNo, Height = 12, Orientation = Avalonia.Layout.Orientation.Horizontal };
@@ -197,19 +197,19 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         {
             // The parent is looked up at click time, so the handler removes the tab from whichever
             // TabControl holds it.
-            var tabControl = itemDetailsViewModel.Parent as TabControl;
-            tabControl!.Items.Remove(itemDetailsViewModel);
+            var tabControl = detailsTab.Parent as TabControl;
+            tabControl!.Items.Remove(detailsTab);
         };
 
         headStackPanel.Children.Add(closeButton);
 
-        itemDetailsViewModel.Header = headStackPanel;
+        detailsTab.Header = headStackPanel;
 
 
-        _tabControl!.Items.Add(itemDetailsViewModel);
+        _tabControl!.Items.Add(detailsTab);
         // The new tab was appended last, so Count - 1 selects it.
         SelectedTabIndex = _tabControl.Items.Count - 1;
-        itemDetails = tabItemDetails;
+        _itemDetails = tabItemDetails;
         tabItemDetails.UpdateParameter(item.RequestNo);
     }
 
@@ -302,21 +302,21 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         {
             IsStationGroupVisible = true;
             StationGroupList.Clear();
-            StationGroup? isSystemGroupId = null;
+            StationGroup? systemGroup = null;
             data.ForEach(p =>
             {
                 StationGroupList.Add(p);
                 if (p.StationGroupID == SystemConfig.GroupId)
                 {
-                    isSystemGroupId = p;
+                    systemGroup = p;
                 }
             });
 
             // The configured system group is preferred. Otherwise the first listed group becomes
             // the default.
-            if (isSystemGroupId != null)
+            if (systemGroup != null)
             {
-                StationGroupListSelectItem = isSystemGroupId;
+                StationGroupListSelectItem = systemGroup;
             }
             else
             {
