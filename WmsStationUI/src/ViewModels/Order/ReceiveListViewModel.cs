@@ -102,8 +102,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
             CanResize = false
         };
         var name = "ReceiveListHost";
-        var  result =
-            await Drawer.ShowCustomModal<ReceiveListDrawer, ReceiveListDrawerViewModel, object>(
+        await Drawer.ShowCustomModal<ReceiveListDrawer, ReceiveListDrawerViewModel, object>(
                 new ReceiveListDrawerViewModel(name), name, options);
     }
 
@@ -151,7 +150,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
             {
                 // Detail tabs are identified by the header panel's Name, which is set to the
                 // request number when the tab is built below.
-                if (tab.Header is StackPanel && (tab.Header as StackPanel)!.Name == item.RequestNo)
+                if (tab.Header is StackPanel headerPanel && headerPanel.Name == item.RequestNo)
                 {
                     openTabIndex = i;
                     _itemDetails = tab.Content as ReceiveTabItemDetails;
