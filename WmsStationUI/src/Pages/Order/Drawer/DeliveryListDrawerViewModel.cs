@@ -122,10 +122,10 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
 
         // The picked dates are sent as they are shown: from the start of the first day to the end
         // of the last day.
-        string startTimeUtcStr= StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
+        string startTime= StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
         
         
-        string endTimeUtcStr= EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
+        string endTime= EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
 
 
         DeliveryPageRequest searchReq = new DeliveryPageRequest();
@@ -146,13 +146,13 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
             searchReq.OrderStatusId = (int)taskV2Status;
         }
 
-        searchReq.StartTime = startTimeUtcStr;
-        searchReq.EndTime = endTimeUtcStr;
+        searchReq.StartTime = startTime;
+        searchReq.EndTime = endTime;
 
         if (DeliveryTypeListSelectItem != null)
         {
-            var deliveryTypel = DeliveryTypeListSelectItem;
-            searchReq.DeliveryTypeID = deliveryTypel.DeliveryTypeID;
+            var deliveryType = DeliveryTypeListSelectItem;
+            searchReq.DeliveryTypeID = deliveryType.DeliveryTypeID;
         }
 
         searchReq.AccountNumber = AccountNumber;

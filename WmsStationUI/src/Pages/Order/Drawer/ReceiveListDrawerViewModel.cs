@@ -31,7 +31,7 @@ namespace WmsStationUI.Pages.Order.Drawer
         [ObservableProperty] private string _requestNo;
         [ObservableProperty] private bool? _isStationGroupVisible;
         
-        private string HostId;
+        private string _hostId;
 
         public ICommand SearchCommand { get; }
         public ICommand CancelCommand { get; }
@@ -42,7 +42,7 @@ namespace WmsStationUI.Pages.Order.Drawer
             // opens.
             _orderStateListSelectItem = _orderStateList[0];
             _stationGroupList = new ObservableCollection<StationGroup>();
-            HostId = hostId;
+            _hostId = hostId;
             _startDate = DateTime.Today.AddDays(-4);
             _endDate = DateTime.Today;
             _receiveSearchDrawerTitle = "Receive Search";
@@ -65,7 +65,7 @@ namespace WmsStationUI.Pages.Order.Drawer
             {
                 return;
             }
-            MApp.Send(new ReceivePageSearch(pageRequest,HostId));
+            MApp.Send(new ReceivePageSearch(pageRequest,_hostId));
             Close();
         }
 
@@ -80,38 +80,38 @@ namespace WmsStationUI.Pages.Order.Drawer
             DateTime dateTimeStart = StartDate.Value;
             // The picked local dates are sent as whole days: from the start day's midnight to the
             // end of the end day, so the end day's orders are included.
-            string date1 = dateTimeStart.ToString("yyyy-MM-dd 00:00:00");
+            string startTime = dateTimeStart.ToString("yyyy-MM-dd 00:00:00");
             DateTime dateTimeEnd = EndDate.Value;
-            string date2 = dateTimeEnd.ToString("yyyy-MM-dd 23:59:59");
-            ReceivePageRequest page = new ReceivePageRequest();
+            string endTime = dateTimeEnd.ToString("yyyy-MM-dd 23:59:59");
+            ReceivePageRequest request = new ReceivePageRequest();
             StationGroup stationGroup = StationGroupListSelectItem;
             // With no group chosen (no groups offered for receive orders), the configured station
             // group is sent.
             if (StationGroupListSelectItem == null)
             {
-                page.StationGroupId = SystemConfig.GroupId;
+                request.StationGroupId = SystemConfig.GroupId;
             }
             else
             {
-                page.StationGroupId = stationGroup.StationGroupID;
+                request.StationGroupId = stationGroup.StationGroupID;
             }
             // status
             bool statusTry = Enum.TryParse(OrderStateListSelectItem, out TaskV2Status status);
             if (statusTry)
             {
-                page.OrderStatusId = (int)status;
+                request.OrderStatusId = (int)status;
             }
             // others
-            page.StartTime = date1;
-            page.EndTime = date2;
+            request.StartTime = startTime;
+            request.EndTime = endTime;
             
-            page.ProductBarcode = ProductBarcode;
-            page.RequestNo = RequestNo;
-            page.ProductCode = ProductCode;
+            request.ProductBarcode = ProductBarcode;
+            request.RequestNo = RequestNo;
+            request.ProductCode = ProductCode;
             // Every new search starts at the first page.
-            page.CurrentPage = 1;
-            page.EveryPageCount = WmsConfig.GetReceiveListPage();
-            return page;
+            request.CurrentPage = 1;
+            request.EveryPageCount = WmsConfig.GetReceiveListPage();
+            return request;
         }
 
         private void CheckRole()

@@ -25,7 +25,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
 
     [ObservableProperty] private DeliveryType? _deliveryTypeListSelectItem;
 
-    private string HostId;
+    private string _hostId;
 
     [ObservableProperty] private DateTime? _startDate;
 
@@ -47,7 +47,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
 
     public DeliveryUnAssignListDrawerViewModel(string hostId)
     {
-        HostId = hostId;
+        _hostId = hostId;
         DeliveryTypeList = new ObservableCollection<DeliveryType>();
         // Register before sending the request below, so the reply cannot arrive before the handler
         // exists.
@@ -86,7 +86,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
             return;
         }
 
-        MApp.Send(new DeliveryPageSearch(GetDeliveryPageRequest()!, HostId));
+        MApp.Send(new DeliveryPageSearch(GetDeliveryPageRequest()!, _hostId));
         Close();
     }
 

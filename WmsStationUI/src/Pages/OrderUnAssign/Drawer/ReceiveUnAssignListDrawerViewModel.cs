@@ -13,7 +13,7 @@ namespace WmsStationUI.Pages.OrderUnAssign.Drawer;
 
 public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDialogContext
 {
-    private string HostId;
+    private string _hostId;
 
     [ObservableProperty] private string _receiveSearchDrawerTitle;
     [ObservableProperty] private DateTime? _startDate;
@@ -28,7 +28,7 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
 
     public ReceiveUnAssignListDrawerViewModel(string hostId)
     {
-        HostId = hostId;
+        _hostId = hostId;
 
         // The default range runs from four days before today through today.
         _startDate = DateTime.Today.AddDays(-4);
@@ -49,11 +49,11 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
 
     private void SearchCommand_Handler()
     {
-        var q = GetReceivePageRequest();
-        if (q == null) return;
+        var request = GetReceivePageRequest();
+        if (request == null) return;
 
         // The request is sent with the host id, then the drawer closes.
-        MApp.Send(new ReceivePageSearch(q, HostId));
+        MApp.Send(new ReceivePageSearch(request, _hostId));
         
         this.Close();
     }
@@ -80,7 +80,7 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
 
         // Always requests the first page. StationGroupId -1 and OrderStatusId 0 are fixed here,
         // not taken from the drawer.
-        var q = new ReceivePageRequest()
+        var request = new ReceivePageRequest()
         {
             StationGroupId = -1,
             OrderStatusId = 0,
@@ -93,7 +93,7 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
             EveryPageCount = WmsCircle.Config.WmsConfig.GetReceiveListPage()
         };
 
-        return q;
+        return request;
     }
 
     private void CheckRole()
