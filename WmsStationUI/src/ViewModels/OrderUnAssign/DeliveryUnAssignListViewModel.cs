@@ -128,7 +128,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
     
     private TabControl _tabControl;
     [ObservableProperty] private int _selectedTabIndex;
-    private DeliveryUnAssignTabItemDetails itemDetails;
+    private DeliveryUnAssignTabItemDetails _itemDetails;
     
     public void SelectItemCommand(VDelivery item, string columnName)
     {
@@ -136,7 +136,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
             return;
         
         // Zero means not found, so the first tab is never treated as a request tab.
-        var _existTabItemIndex = 0;
+        var openTabIndex = 0;
         // _tabControl is set in OnLoaded, so this method needs OnLoaded to have run.
         for (var i = 0; i < _tabControl.Items.Count; i++)
         {
@@ -145,24 +145,24 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
             // below, giving one tab per request.
             if (tabItem.Header is StackPanel stackPanel && stackPanel.Name == item.RequestNo)
             {
-                _existTabItemIndex = i;
+                openTabIndex = i;
                 break;
             }
         }
 
-        if (_existTabItemIndex > 0)
+        if (openTabIndex > 0)
         {
-            SelectedTabIndex = _existTabItemIndex;
-            if (((TabItem)_tabControl.Items[_existTabItemIndex]).Content is DeliveryUnAssignTabItemDetails existDetails)
-                itemDetails = existDetails;
-            itemDetails.UpdateParameter(item.RequestNo);
+            SelectedTabIndex = openTabIndex;
+            if (((TabItem)_tabControl.Items[openTabIndex]).Content is DeliveryUnAssignTabItemDetails existDetails)
+                _itemDetails = existDetails;
+            _itemDetails.UpdateParameter(item.RequestNo);
             return;
         }
         
-        itemDetails = new DeliveryUnAssignTabItemDetails(); 
-        var itemDetailsViewModel = new TabItem()
+        _itemDetails = new DeliveryUnAssignTabItemDetails(); 
+        var detailsTab = new TabItem()
         {
-            Content = itemDetails
+            Content = _itemDetails
         };
         
         var panel = new StackPanel()
@@ -194,19 +194,19 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         // The tab is removed from whichever TabControl holds it at click time.
         closeButton.Click += (sender, e) =>
         {
-            ((TabControl)itemDetailsViewModel.Parent).Items.Remove(itemDetailsViewModel);
+            ((TabControl)detailsTab.Parent).Items.Remove(detailsTab);
         };
         
         panel.Children.Add(closeButton);
         
-        itemDetailsViewModel.Header = panel;
-        _tabControl.Items.Add(itemDetailsViewModel);
+        detailsTab.Header = panel;
+        _tabControl.Items.Add(detailsTab);
         
         // Selects the tab just added at the end.
         SelectedTabIndex = _tabControl.Items.Count - 1;
         
         // Details load only after the tab is added and selected.
-        itemDetails.UpdateParameter(item.RequestNo);
+        _itemDetails.UpdateParameter(item.RequestNo);
     }
 
     private void SearchCommandTask(int page)

@@ -41,7 +41,7 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
     private TabControl _tabControl;
     [ObservableProperty] private int _selectedTabIndex;
 
-    private ReceiveUnAssignTabItemDetails itemDetails;
+    private ReceiveUnAssignTabItemDetails _itemDetails;
 
     public ReceiveUnAssignListViewModel()
     {
@@ -108,51 +108,51 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
     {
         // Only clicks on the request-number column open a detail tab.
         if (columnName != ResLanguage.RequestNo) return;
-        int selectIndex = 0;
+        int openTabIndex = 0;
         for (int index = 0; index < _tabControl.Items.Count; index++)
         {
             TabItem? tabItem = _tabControl.Items[index] as TabItem;
             if (tabItem.Header is StackPanel panel && panel.Name == item.RequestNo)
             {
-                selectIndex = index;
-                if (tabItem.Content is ReceiveUnAssignTabItemDetails details) itemDetails = details;
+                openTabIndex = index;
+                if (tabItem.Content is ReceiveUnAssignTabItemDetails details) _itemDetails = details;
                 break;
             }
         }
 
-        // selectIndex stays 0 when no header matches, so only a position above 0 counts as an
+        // openTabIndex stays 0 when no header matches, so only a position above 0 counts as an
         // already open tab.
-        if (selectIndex > 0)
+        if (openTabIndex > 0)
         {
-            SelectedTabIndex = selectIndex;
-            // itemDetails was taken from the matched tab, so the existing view is refreshed rather
+            SelectedTabIndex = openTabIndex;
+            // _itemDetails was taken from the matched tab, so the existing view is refreshed rather
             // than replaced.
-            itemDetails.UpdateParameter(item.RequestNo);
+            _itemDetails.UpdateParameter(item.RequestNo);
             return;
         }
 
-        itemDetails = new ReceiveUnAssignTabItemDetails();
-        TabItem itemDetailsViewModel = new()
+        _itemDetails = new ReceiveUnAssignTabItemDetails();
+        TabItem detailsTab = new()
         {
-            Content = itemDetails
+            Content = _itemDetails
         };
 
         // The header's Name carries the request number; the lookup loop above matches on it to
         // reuse this tab instead of opening a duplicate.
-        StackPanel headCustom = new()
+        StackPanel headerPanel = new()
         {
             Name = item.RequestNo,
             Height = 12,
             Orientation = Orientation.Horizontal
         };
-        TextBlock content = new()
+        TextBlock headerText = new()
         {
             Text = item.RequestNo,
             Margin = new Avalonia.Thickness(0, 0, 0, 0),
             VerticalAlignment = VerticalAlignment.Center
         };
-        headCustom.Children.Add(content);
-        Button button = new()
+        headerPanel.Children.Add(headerText);
+        Button closeButton = new()
         {
             Content = "X",
             Width = 35,
@@ -165,13 +165,13 @@ public partial class ReceiveUnAssignListViewModel : WmsCherry.BaseModel.BaseView
         };
         // Looks up the parent at click time, so the tab is removed from whichever TabControl holds
         // it then.
-        button.Click += delegate(object? sender, RoutedEventArgs e) { ((TabControl)itemDetailsViewModel.Parent).Items.Remove(itemDetailsViewModel); };
-        headCustom.Children.Add(button);
-        itemDetailsViewModel.Header = headCustom;
-        _tabControl.Items.Add(itemDetailsViewModel);
+        closeButton.Click += delegate(object? sender, RoutedEventArgs e) { ((TabControl)detailsTab.Parent).Items.Remove(detailsTab); };
+        headerPanel.Children.Add(closeButton);
+        detailsTab.Header = headerPanel;
+        _tabControl.Items.Add(detailsTab);
         // The new tab was just appended, so it sits at the last index.
         SelectedTabIndex = _tabControl.Items.Count - 1;
-        itemDetails.UpdateParameter(item.RequestNo);
+        _itemDetails.UpdateParameter(item.RequestNo);
     }
 
     private void SearchCommandTask(int page)
