@@ -28,9 +28,9 @@ public partial class DeliveryTabItemDetailsViewModel : ViewModelBase
     [ObservableProperty] private bool? _isLoadingOrder;
     [ObservableProperty] private bool? _isLoadingImage;
     /// <summary>
-    /// Holds a decoded bitmap, not a URL, despite the name.
+    /// The chosen line's product picture, decoded.
     /// </summary>
-    [ObservableProperty] private Bitmap? _productImageUrl;
+    [ObservableProperty] private Bitmap? _productImage;
     /// <summary>
     /// Bound to the detail grid height; null leaves the height automatic.
     /// </summary>
