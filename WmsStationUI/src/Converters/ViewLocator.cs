@@ -23,19 +23,19 @@ public class ViewLocator : IDataTemplate
             .Replace("WmsStationUI.ViewModels.", "")
             .Replace(param.GetType().Name,"")   
             .Replace(".", "");
-        var lastName = "";
+        var pageTypeName = "";
         if (string.IsNullOrEmpty(subNameSpacePath))
         {
-             lastName = "WmsStationUI.Pages." + name;
+             pageTypeName = "WmsStationUI.Pages." + name;
             
         }
         else
         {
-             lastName = "WmsStationUI.Pages." + subNameSpacePath + "."+name;
+             pageTypeName = "WmsStationUI.Pages." + subNameSpacePath + "."+name;
         }
         // Type.GetType with a bare name searches only the calling assembly and core library, so
         // pages must live in this assembly.
-        var type = Type.GetType(lastName);
+        var type = Type.GetType(pageTypeName);
 
 
 

@@ -66,16 +66,16 @@ public partial class MainViewViewModel : ViewModelBase
         MApp.Register<MenuStatusUpdate>(this, MenuStatusUpdate_Handler);
     }
 
-    private void OnNavigation(MainViewViewModel vm, string s)
+    private void OnNavigation(MainViewViewModel vm, string key)
     {
-        if (_navViewModelDictionary.TryGetValue(s, out var model))
+        if (_navViewModelDictionary.TryGetValue(key, out var viewModel))
         {
-            Content = model;
+            Content = viewModel;
         }
         else
         {
             // A key with no page leaves Content unchanged.
-            Logger.Warn("No page for menu key {0}", s);
+            Logger.Warn("No page for menu key {0}", key);
         }
     }
 

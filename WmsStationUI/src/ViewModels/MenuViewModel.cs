@@ -116,52 +116,52 @@ namespace WmsStationUI.ViewModels
                 {
                     // Delivery station groups are the ones fetched with OrderType.DELIVERY; receive
                     // groups use RECEIVE, as in the navigation dictionary.
-                    var projectList = UApp.GetStationGroups(OrderType.DELIVERY);
-                    var receiveList = UApp.GetStationGroups(OrderType.RECEIVE);
+                    var deliveryGroups = UApp.GetStationGroups(OrderType.DELIVERY);
+                    var receiveGroups = UApp.GetStationGroups(OrderType.RECEIVE);
 
-                    MenuItemViewModel PMenu = null;
-                    MenuItemViewModel TMenu = null;
+                    MenuItemViewModel deliveryParent = null;
+                    MenuItemViewModel receiveParent = null;
 
                     // Intermediate Delivery and Receive nodes are added only when both lists are
                     // non-empty. Otherwise the station entries hang directly under Operation. For
                     // example, 2 delivery groups and 0 receive groups give two direct children.
-                    if (projectList.Count > 0 && receiveList.Count > 0)
+                    if (deliveryGroups.Count > 0 && receiveGroups.Count > 0)
                     {
-                        PMenu = new();
-                        PMenu.MenuHeader = ResLanguage.Delivery;
-                        item.Children.Add(PMenu);
+                        deliveryParent = new();
+                        deliveryParent.MenuHeader = ResLanguage.Delivery;
+                        item.Children.Add(deliveryParent);
 
-                        TMenu = new();
-                        TMenu.MenuHeader = ResLanguage.Receive;
-                        item.Children.Add(TMenu);
+                        receiveParent = new();
+                        receiveParent.MenuHeader = ResLanguage.Receive;
+                        item.Children.Add(receiveParent);
                     }
 
-                    if (projectList.Count > 0)
+                    if (deliveryGroups.Count > 0)
                     {
-                        foreach (StationGroup project in projectList)
+                        foreach (StationGroup deliveryGroup in deliveryGroups)
                         {
                             MenuItemViewModel menuItemViewModel = new();
                             // The header and key share the StationGroupID suffix. For example,
                             // group 3 gives key "{DeliveryOperation}-3" and header
                             // "{StationGroup}-3".
-                            menuItemViewModel.MenuHeader = $"{MenuKeys.StationGroup}-{project.StationGroupID}";
-                            menuItemViewModel.Key = $"{MenuKeys.MenuKeyDeliveryOperation}-{project.StationGroupID}";
-                            // PMenu is non-null only in the both-lists case above.
-                            if (PMenu != null)
-                                PMenu.Children.Add(menuItemViewModel);
+                            menuItemViewModel.MenuHeader = $"{MenuKeys.StationGroup}-{deliveryGroup.StationGroupID}";
+                            menuItemViewModel.Key = $"{MenuKeys.MenuKeyDeliveryOperation}-{deliveryGroup.StationGroupID}";
+                            // deliveryParent is non-null only in the both-lists case above.
+                            if (deliveryParent != null)
+                                deliveryParent.Children.Add(menuItemViewModel);
                             else item.Children.Add(menuItemViewModel);
                         }
                     }
-                    if (receiveList.Count > 0)
+                    if (receiveGroups.Count > 0)
                     {
-                        foreach (var receive in receiveList)
+                        foreach (var receiveGroup in receiveGroups)
                         {
                             MenuItemViewModel receiveMenu = new();
-                            receiveMenu.MenuHeader = $"{MenuKeys.StationGroup}-{receive.StationGroupID}";
-                            receiveMenu.Key = $"{MenuKeys.MenuKeyReceiveOperation}-{receive.StationGroupID}";
-                            // TMenu is non-null only in the both-lists case above.
-                            if (TMenu != null)
-                                TMenu.Children.Add(receiveMenu);
+                            receiveMenu.MenuHeader = $"{MenuKeys.StationGroup}-{receiveGroup.StationGroupID}";
+                            receiveMenu.Key = $"{MenuKeys.MenuKeyReceiveOperation}-{receiveGroup.StationGroupID}";
+                            // receiveParent is non-null only in the both-lists case above.
+                            if (receiveParent != null)
+                                receiveParent.Children.Add(receiveMenu);
                             else item.Children.Add(receiveMenu);
                         }
                     }
@@ -243,12 +243,12 @@ namespace WmsStationUI.ViewModels
                     // Receive groups are not added here, unlike the default set.
                     if (item.MenuKey == "DeliveryOperation")
                     {
-                        var op = UApp.GetStationGroups(OrderType.DELIVERY);
-                        foreach (var link in op)
+                        var stationGroups = UApp.GetStationGroups(OrderType.DELIVERY);
+                        foreach (var stationGroup in stationGroups)
                         {
                             MenuItemViewModel menuItemViewModel = new();
-                            menuItemViewModel.MenuHeader = $"{MenuKeys.StationGroup}-{link.StationGroupID}";
-                            menuItemViewModel.Key = $"{MenuKeys.MenuKeyDeliveryOperation}-{link.StationGroupID}";
+                            menuItemViewModel.MenuHeader = $"{MenuKeys.StationGroup}-{stationGroup.StationGroupID}";
+                            menuItemViewModel.Key = $"{MenuKeys.MenuKeyDeliveryOperation}-{stationGroup.StationGroupID}";
                             root.Children.Add(menuItemViewModel);
                         }
                     }
