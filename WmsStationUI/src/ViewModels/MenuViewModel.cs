@@ -112,7 +112,7 @@ namespace WmsStationUI.ViewModels
             // the station groups the app reports.
             foreach (var item in MenuItems)
             {
-                if (item.Key == "DeliveryOperation")
+                if (item.Key == MenuKeys.MenuKeyDeliveryOperation)
                 {
                     // Delivery station groups are the ones fetched with OrderType.DELIVERY; receive
                     // groups use RECEIVE, as in the navigation dictionary.
@@ -241,7 +241,7 @@ namespace WmsStationUI.ViewModels
                     }
                     // Only delivery station groups (OrderType.DELIVERY) are appended in the role path.
                     // Receive groups are not added here, unlike the default set.
-                    if (item.MenuKey == "DeliveryOperation")
+                    if (item.MenuKey == MenuKeys.MenuKeyDeliveryOperation)
                     {
                         var stationGroups = UApp.GetStationGroups(OrderType.DELIVERY);
                         foreach (var stationGroup in stationGroups)
