@@ -138,7 +138,6 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         if (Control.MainPanel.Children.Count == 0) return;
         var firstControl= Control.MainPanel.Children[0];
         if(firstControl is UserLogin) return;
-        firstControl= Control.MainPanel.Children[0];
         if (firstControl is InitLoading)
         {
             (firstControl as InitLoading)!.UpdateCheckState(state);

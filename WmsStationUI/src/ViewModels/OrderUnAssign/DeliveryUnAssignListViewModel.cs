@@ -250,7 +250,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         // SelectItemCommand depends on this lookup. Each visit builds a new page whose only tab is
         // the list.
         SelectedTabIndex = 0;
-        _tabControl = (TabControl)FindControl<TabControl>("DeliveryTabControl");
+        _tabControl = FindControl<TabControl>("DeliveryTabControl");
 
         CheckRole();
     }

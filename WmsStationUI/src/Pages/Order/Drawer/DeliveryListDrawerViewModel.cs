@@ -136,8 +136,7 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
         }
         else
         {
-            var nowGroup = StationGroupListSelectItem;
-            searchReq.StationGroupId = nowGroup.StationGroupID;
+            searchReq.StationGroupId = StationGroupListSelectItem.StationGroupID;
         }
 
         // If the selected text is not a TaskV2Status name, OrderStatusId keeps its default value.
@@ -151,8 +150,7 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
 
         if (DeliveryTypeListSelectItem != null)
         {
-            var deliveryType = DeliveryTypeListSelectItem;
-            searchReq.DeliveryTypeID = deliveryType.DeliveryTypeID;
+            searchReq.DeliveryTypeID = DeliveryTypeListSelectItem.DeliveryTypeID;
         }
 
         searchReq.AccountNumber = AccountNumber;

@@ -77,14 +77,11 @@ namespace WmsStationUI.Pages.Order.Drawer
                 return null;
             }
             //time
-            DateTime dateTimeStart = StartDate.Value;
             // The picked local dates are sent as whole days: from the start day's midnight to the
             // end of the end day, so the end day's orders are included.
-            string startTime = dateTimeStart.ToString("yyyy-MM-dd 00:00:00");
-            DateTime dateTimeEnd = EndDate.Value;
-            string endTime = dateTimeEnd.ToString("yyyy-MM-dd 23:59:59");
+            string startTime = StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
+            string endTime = EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
             ReceivePageRequest request = new ReceivePageRequest();
-            StationGroup stationGroup = StationGroupListSelectItem;
             // With no group chosen (no groups offered for receive orders), the configured station
             // group is sent.
             if (StationGroupListSelectItem == null)
@@ -93,11 +90,10 @@ namespace WmsStationUI.Pages.Order.Drawer
             }
             else
             {
-                request.StationGroupId = stationGroup.StationGroupID;
+                request.StationGroupId = StationGroupListSelectItem.StationGroupID;
             }
             // status
-            bool statusTry = Enum.TryParse(OrderStateListSelectItem, out TaskV2Status status);
-            if (statusTry)
+            if (Enum.TryParse(OrderStateListSelectItem, out TaskV2Status status))
             {
                 request.OrderStatusId = (int)status;
             }

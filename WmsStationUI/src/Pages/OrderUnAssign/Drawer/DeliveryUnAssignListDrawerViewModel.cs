@@ -114,8 +114,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
         deliveryPageRequest.EndTime = endDateStr;
         if (DeliveryTypeListSelectItem != null)
         {
-            var temp = DeliveryTypeListSelectItem;
-            deliveryPageRequest.DeliveryTypeID = temp.DeliveryTypeID;
+            deliveryPageRequest.DeliveryTypeID = DeliveryTypeListSelectItem.DeliveryTypeID;
         }
 
 

@@ -71,12 +71,10 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
         }
 
         // The picked local dates are sent as whole days, starting at the start day's midnight.
-        DateTime? start = StartDate.Value;
-        var startStr = start.Value.ToString("yyyy-MM-dd 00:00:00");
+        var startStr = StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
         
         // The end date is sent as the end of that day, so the end day's orders are included.
-        DateTime? end = EndDate.Value;
-        var endStr = end.Value.ToString("yyyy-MM-dd 23:59:59");
+        var endStr = EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
 
         // Always requests the first page. StationGroupId -1 and OrderStatusId 0 are fixed here,
         // not taken from the drawer.
