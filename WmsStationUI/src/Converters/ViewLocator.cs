@@ -1,8 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using CommunityToolkit.Mvvm.ComponentModel;
-using WmsStationUI.ViewModels;
-using System;
 
 namespace WmsStationUI.Converters;
 

@@ -1,14 +1,7 @@
-using System;
-using System.Net.WebSockets;
-using System.Threading;
-using System.Threading.Tasks;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Messaging;
-using NLog;
 using Ursa.Controls;
 using WmsCherry.BaseModel;
-using WmsCircle;
 using WmsCircle.Config;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Login;

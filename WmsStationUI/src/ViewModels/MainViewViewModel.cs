@@ -1,15 +1,9 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using Avalonia.Styling;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using NLog;
 using Semi.Avalonia;
-using WmsCherry.BaseModel;
-using WmsCircle.Entity;
 using WmsCircle.Enums;
 using WmsCircle.Messaging;
 using WmsLocalization.Assets;

@@ -1,8 +1,6 @@
 using System.Collections.ObjectModel;
-using System.Linq;
 using WmsCircle.Enums;
 using WmsCircle.Messaging;
-using WmsCherry.BaseModel;
 using WmsCircle.Entity;
 using WmsLocalization.Assets;
 using WmsServer.Core;

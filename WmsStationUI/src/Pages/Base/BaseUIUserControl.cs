@@ -1,8 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Interactivity;
-using Avalonia.Markup.Xaml;
-using Avalonia.Platform.Storage;
-using Avalonia.Rendering.SceneGraph;
 
 namespace WmsStationUI.Pages.Base;
 

@@ -1,15 +1,9 @@
-using System.Timers;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
-using Avalonia.Interactivity;
-using Avalonia.Media.Imaging;
 using Avalonia.VisualTree;
-using CommunityToolkit.Mvvm.Input;
-using NLog;
 using WmsCherry.BaseControl;
 using WmsCircle.DataPack.Delivery;
-using WmsCircle.Entity;
 using WmsCircle.Enums;
 using WmsStationUI.Controls;
 using WmsStationUI.ViewModels.Order;

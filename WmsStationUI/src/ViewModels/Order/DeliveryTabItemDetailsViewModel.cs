@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
-using Avalonia.Controls;
 using Avalonia.Media.Imaging;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using NLog;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.Entity;

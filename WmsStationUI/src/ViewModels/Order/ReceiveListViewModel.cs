@@ -17,10 +17,8 @@ using WmsCircle.Enums;
 using WmsLocalization.Assets;
 using WmsCircle.Messaging;
 using WmsServer.Core;
-using WmsStationUI.Pages;
 using WmsStationUI.Pages.Order;
 using WmsStationUI.Pages.Order.Drawer;
-using WmsStationUI.Pages.OrderUnAssign;
 
 namespace WmsStationUI.ViewModels.Order;
 

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
 using System.Windows.Input;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
@@ -17,7 +16,6 @@ using WmsCircle.DataPack.Receive;
 using WmsCircle.Messaging;
 using WmsLocalization.Assets;
 using WmsServer.Core;
-using WmsServer.Core.WebSocket;
 using WmsStationUI.Pages.OrderUnAssign;
 using WmsStationUI.Pages.OrderUnAssign.Drawer;
 

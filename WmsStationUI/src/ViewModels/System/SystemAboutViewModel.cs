@@ -1,5 +1,3 @@
-using WmsCherry.BaseModel;
-
 namespace WmsStationUI.ViewModels.System;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using System;
 using System.Windows.Input;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Login;

@@ -1,7 +1,4 @@
 using Avalonia.Controls;
-using CommunityToolkit.Mvvm.Input;
-using Ursa.Common;
-using Ursa.Controls;
 
 namespace WmsStationUI.Pages.Order.Drawer;
 

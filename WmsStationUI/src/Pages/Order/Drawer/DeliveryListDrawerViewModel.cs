@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -9,10 +7,8 @@ using WmsCircle.DataPack.Delivery;
 using WmsCircle.Enums;
 using WmsCircle.Messaging;
 using WmsServer.Core;
-using WmsServer.Core.WebSocket;
 using WmsServer.Utils;
 using WmsLocalization.Assets;
-using Object = System.Object;
 using WmsCircle;
 using WmsCircle.Config;
 using WmsCircle.DataPack;

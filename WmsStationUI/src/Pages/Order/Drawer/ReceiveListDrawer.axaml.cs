@@ -1,5 +1,4 @@
 using Avalonia.Controls;
-using WmsLocalization.Assets;
 
 namespace WmsStationUI.Pages.Order.Drawer;
 

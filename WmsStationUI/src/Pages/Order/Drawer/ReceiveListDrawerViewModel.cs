@@ -1,8 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Irihi.Avalonia.Shared.Contracts;
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using WmsCircle;
@@ -11,7 +9,6 @@ using WmsCircle.DataPack.Receive;
 using WmsCircle.Entity;
 using WmsCircle.Enums;
 using WmsCircle.Messaging;
-using WmsServer;
 using WmsServer.Core;
 using WmsServer.Utils;
 

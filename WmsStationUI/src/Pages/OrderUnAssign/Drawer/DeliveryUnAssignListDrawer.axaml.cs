@@ -1,5 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Markup.Xaml;
 
 namespace WmsStationUI.Pages.OrderUnAssign.Drawer;
 

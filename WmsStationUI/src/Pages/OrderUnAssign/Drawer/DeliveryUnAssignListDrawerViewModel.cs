@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -12,7 +10,6 @@ using WmsCircle.DataPack.Delivery;
 using WmsCircle.Messaging;
 using WmsLocalization.Assets;
 using WmsServer.Core;
-using WmsServer.Core.WebSocket;
 using WmsServer.Utils;
 
 namespace WmsStationUI.Pages.OrderUnAssign.Drawer;
