@@ -669,7 +669,7 @@ public partial class PrinterTemplate : UserControl
             {
                 this.ColorPickerTemplate.Color = brush.Color;
             }
-            TextBlockCherryId.Text = panel.Name;
+            SelectedComponentName.Text = panel.Name;
         }
         else if (sender is TextBlockCherry textBlockCherry)
         {
@@ -689,7 +689,7 @@ public partial class PrinterTemplate : UserControl
             // The font size is cut to a byte for the numeric control, so a size of 12.6 is shown
             // as 12.
             FontChangedNumericByteUpDown.Value = (byte)textBlockCherry.GetInnerTextBlock().FontSize;
-            TextBlockCherryId.Text = textBlockCherry.Name;
+            SelectedComponentName.Text = textBlockCherry.Name;
             var printTemplateComponentData = textBlockCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -718,7 +718,7 @@ public partial class PrinterTemplate : UserControl
             TextBoxPanelHeight.Text = barcodeCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(barcodeCherry).ToString();
             TextBoxPanelY.Text = Canvas.GetTop(barcodeCherry).ToString();
-            TextBlockCherryId.Text = barcodeCherry.Name;
+            SelectedComponentName.Text = barcodeCherry.Name;
             var printTemplateComponentData = barcodeCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -744,7 +744,7 @@ public partial class PrinterTemplate : UserControl
             TextBoxPanelHeight.Text = qrcodeCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(qrcodeCherry).ToString();
             TextBoxPanelY.Text = Canvas.GetTop(qrcodeCherry).ToString();
-            TextBlockCherryId.Text = qrcodeCherry.Name;
+            SelectedComponentName.Text = qrcodeCherry.Name;
             var printTemplateComponentData = qrcodeCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -770,7 +770,7 @@ public partial class PrinterTemplate : UserControl
             TextBoxPanelHeight.Text = imageCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(imageCherry).ToString();
             TextBoxPanelY.Text = Canvas.GetTop(imageCherry).ToString();
-            TextBlockCherryId.Text = imageCherry.Name;
+            SelectedComponentName.Text = imageCherry.Name;
             var printTemplateComponentData = imageCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -1116,7 +1116,7 @@ public partial class PrinterTemplate : UserControl
     private ScrollViewer ScrollViewerTemplate;
     private PanelCherry PanelTemplate;
     private Canvas CanvasPanelTemplate;
-    private Run TextBlockCherryId;
+    private Run SelectedComponentName;
     private TextBox TextBoxTemplateName;
     private ColorPicker ColorPickerTemplate;
     private NumericByteUpDown FontChangedNumericByteUpDown;
@@ -1307,7 +1307,7 @@ public partial class PrinterTemplate : UserControl
         Grid.SetColumn(StackPanelTemplate, 0);
 
         // 属性面板
-        TextBlockCherryId = Named(new Run { FontSize = 12, Foreground = Brushes.Maroon }, nameof(TextBlockCherryId));
+        SelectedComponentName = Named(new Run { FontSize = 12, Foreground = Brushes.Maroon }, nameof(SelectedComponentName));
 
         TextBoxTemplateName = Named(new TextBox { Width = 220 }, nameof(TextBoxTemplateName));
         FormItem.SetLabel(TextBoxTemplateName, ResLanguage.Name);
@@ -1381,7 +1381,7 @@ public partial class PrinterTemplate : UserControl
                 Centered(new TextBlock
                 {
                     HorizontalAlignment = HorizontalAlignment.Left,
-                    Inlines = { TextBlockCherryId },
+                    Inlines = { SelectedComponentName },
                 }, new Thickness(0, 10, 0, 0)),
                 new Form
                 {
