@@ -1,14 +1,7 @@
-using System;
-using System.Net.WebSockets;
-using System.Threading;
-using System.Threading.Tasks;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Messaging;
-using NLog;
 using Ursa.Controls;
 using WmsCherry.BaseModel;
-using WmsCircle;
 using WmsCircle.Config;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Login;
@@ -138,10 +131,9 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
         if (Control.MainPanel.Children.Count == 0) return;
         var firstControl= Control.MainPanel.Children[0];
         if(firstControl is UserLogin) return;
-        firstControl= Control.MainPanel.Children[0];
         if (firstControl is InitLoading)
         {
-            (firstControl as InitLoading)!.UpdateConnectStateStart(state);
+            (firstControl as InitLoading)!.UpdateCheckState(state);
         }
     }
     
@@ -170,7 +162,7 @@ public partial class MainUIViewModel : BaseViewModel<MainUI>
                 firstControl=Control.MainPanel.Children[0];
                 if (firstControl is InitLoading)
                 {
-                    (firstControl as InitLoading)!.UpdateConnectStateStart(e.State);
+                    (firstControl as InitLoading)!.UpdateConnectState(e.State);
                     // On connect the device identifies itself, and the loading text moves on to
                     // the role check.
                     if (e.State == ConnectState.Connected)

@@ -1,15 +1,9 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using Avalonia.Styling;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using NLog;
 using Semi.Avalonia;
-using WmsCherry.BaseModel;
-using WmsCircle.Entity;
 using WmsCircle.Enums;
 using WmsCircle.Messaging;
 using WmsLocalization.Assets;
@@ -66,16 +60,16 @@ public partial class MainViewViewModel : ViewModelBase
         MApp.Register<MenuStatusUpdate>(this, MenuStatusUpdate_Handler);
     }
 
-    private void OnNavigation(MainViewViewModel vm, string s)
+    private void OnNavigation(MainViewViewModel vm, string key)
     {
-        if (_navViewModelDictionary.TryGetValue(s, out var model))
+        if (_navViewModelDictionary.TryGetValue(key, out var viewModel))
         {
-            Content = model;
+            Content = viewModel;
         }
         else
         {
             // A key with no page leaves Content unchanged.
-            Logger.Warn("No page for menu key {0}", s);
+            Logger.Warn("No page for menu key {0}", key);
         }
     }
 

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Avalonia;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using NLog;
@@ -27,14 +26,14 @@ public partial class DeliveryListViewModel : ViewModelBase
     /// Backing field for the order list; the setter always raises a change notice, even when the
     /// same collection is assigned again.
     /// </summary>
-    private ObservableCollection<VDelivery>? _gridData2;
+    private ObservableCollection<VDelivery>? _gridData;
 
-    public ObservableCollection<VDelivery>? GridData2
+    public ObservableCollection<VDelivery>? GridData
     {
-        get => _gridData2;
+        get => _gridData;
         set
         {
-            _gridData2 = value;
+            _gridData = value;
             OnPropertyChanged();
         }
     }
@@ -109,12 +108,12 @@ public partial class DeliveryListViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// Live and archive lists share GridData2: a switch empties it, and back in live mode the live
+    /// Live and archive lists share GridData: a switch empties it, and back in live mode the live
     /// page is loaded again; the archive list fills on its search.
     /// </summary>
     partial void OnIsArchiveChanged(bool? value)
     {
-        GridData2 = new ObservableCollection<VDelivery>();
+        GridData = new ObservableCollection<VDelivery>();
         if (value != true)
             LoadPageCommand.Execute(null);
     }
@@ -127,7 +126,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         NApp.Register<ArchiveDeliveryPageResultMessage>(this, (_, e) => PageResult(e.GetData(), true));
         ArchiveStationGroupList = new ObservableCollection<StationGroup>(UApp.GetStationGroups(OrderType.DELIVERY) ?? new List<StationGroup>());
         // The first visit shows the first page.
-        if (GridData2 == null)
+        if (GridData == null)
             LoadPageCommand.Execute(null);
     }
 
@@ -263,7 +262,7 @@ public partial class DeliveryListViewModel : ViewModelBase
     private void PageResult(DeliveryPageResult? result, bool archive)
     {
         if (_pageResultSource == null || result == null || archive != (IsArchive == true)) return;
-        GridData2 = new ObservableCollection<VDelivery>(result.Items ?? new List<VDelivery>());
+        GridData = new ObservableCollection<VDelivery>(result.Items ?? new List<VDelivery>());
         var text = string.Format(ResLanguage.PaginationDividerContest, result.Total, result.CurrentPage);
         if (archive)
         {
@@ -282,7 +281,7 @@ public partial class DeliveryListViewModel : ViewModelBase
     /// Records the paging direction of a pager button: Previous selects the last order of the new
     /// page, any other button the first.
     /// </summary>
-    private void SetClassesInternalDeliveryLoadPageCommand(string param)
+    private void SetPagingDirection(string param)
     {
         _isReverseOrderDetails = param == "Previous";
     }
@@ -298,7 +297,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         if (item == null)
             return;
         // Id and RequestNo both take the request number, and Description repeats RequestDate.
-        var rs = new WmsCircle.Entity.OrderItem
+        var title = new WmsCircle.Entity.OrderItem
         {
             Id = item.RequestNo,
             Status = item.Status,
@@ -308,19 +307,19 @@ public partial class DeliveryListViewModel : ViewModelBase
             Description = item.OrderDate,
             BizState = item.ReceiptStatus
         };
-        WindowHelper.tabItemDetailsViewModel.OrderDeliveryItemTitle = rs;
-        WindowHelper.tabItemDetailsViewModel.UpdateParameter(item.RequestNo,
+        WindowHelper.TabItemDetailsViewModel.OrderDeliveryItemTitle = title;
+        WindowHelper.TabItemDetailsViewModel.UpdateParameter(item.RequestNo,
             IsArchive == true ? DeliveryArchiveType.ArchiveDelivery : DeliveryArchiveType.Delivery);
     }
     
     /// <summary>
     /// Product codes of the lines that have been picked.
     /// </summary>
-    private HashSet<string> _set;
+    private HashSet<string> _pickedProductCodes;
     
     /// <summary>
     /// Unticks every selected order, then zeroes the scan count on the detail line of each product
-    /// code in _set. A code with no matching line is skipped.
+    /// code in _pickedProductCodes. A code with no matching line is skipped.
     /// </summary>
     [RelayCommand]
     void ClearSelectItem()
@@ -333,15 +332,15 @@ public partial class DeliveryListViewModel : ViewModelBase
                 item.IsSelect = false;
             }
 
-        if (_set != null)
-            foreach (var item in _set)
+        if (_pickedProductCodes != null)
+            foreach (var item in _pickedProductCodes)
             {
                 // Only the first line with this product code is reset, so duplicate codes keep
                 // their counts.
-                var d = WindowHelper.tabItemDetailsViewModel.GridData1!.FirstOrDefault(n => n.ProductCode == item);
-                if (d == null) continue;
-                d.IsChecked = false;
-                d.ProductBarcodeScanQuantity = 0;
+                var line = WindowHelper.TabItemDetailsViewModel.GridData!.FirstOrDefault(n => n.ProductCode == item);
+                if (line == null) continue;
+                line.IsChecked = false;
+                line.ProductBarcodeScanQuantity = 0;
             }
     }
 
@@ -360,19 +359,19 @@ public partial class DeliveryListViewModel : ViewModelBase
 
         IsBusy = true;
         // The lists are cleared before reloading so the old rows never show beside the new page.
-        if (GridData2 != null)
-            GridData2?.Clear();
-        if (WindowHelper.tabItemDetailsViewModel.GridData1 != null)
-            WindowHelper.tabItemDetailsViewModel.GridData1?.Clear();
+        if (GridData != null)
+            GridData?.Clear();
+        if (WindowHelper.TabItemDetailsViewModel.GridData != null)
+            WindowHelper.TabItemDetailsViewModel.GridData?.Clear();
         await LoadOrderGridDataAsync();
         // After loading, selects the last order when browsing in reverse and the first otherwise.
         // When _isReverseOrderDetails is null, nothing is selected.
         if (_isReverseOrderDetails != null)
             if ((bool)_isReverseOrderDetails)
-                DeliverySelectionChangedCommand.Execute(GridData2?.LastOrDefault());
+                DeliverySelectionChangedCommand.Execute(GridData?.LastOrDefault());
             else
             {
-                DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());
+                DeliverySelectionChangedCommand.Execute(GridData?.FirstOrDefault());
             }
 
         IsBusy = false;
@@ -397,7 +396,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         // A new search starts from the first page.
         ArchiveDeliveryPageIndex = 1;
         await LoadArchivePage();
-        DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());        
+        DeliverySelectionChangedCommand.Execute(GridData?.FirstOrDefault());        
     }
 
     /// <summary>
@@ -406,10 +405,10 @@ public partial class DeliveryListViewModel : ViewModelBase
     async Task LoadArchivePage()
     {
         IsBusy = true;
-        if (GridData2 != null)
-            GridData2?.Clear();
-        if (WindowHelper.tabItemDetailsViewModel.GridData1 != null)
-            WindowHelper.tabItemDetailsViewModel.GridData1?.Clear();
+        if (GridData != null)
+            GridData?.Clear();
+        if (WindowHelper.TabItemDetailsViewModel.GridData != null)
+            WindowHelper.TabItemDetailsViewModel.GridData?.Clear();
         await LoadOrderGridDataAsync();
         IsBusy = false;
     }
@@ -421,7 +420,7 @@ public partial class DeliveryListViewModel : ViewModelBase
     public IAsyncRelayCommand<string> ArchiveDeliveryLoadPageCommand => DeliveryLoadPageCommand;
 
     /// <summary>
-    /// Deliveryskip
+    /// Turns the archive list to another page; the live list only reloads on Fn-Enter.
     /// </summary>
     [RelayCommand]
     async Task DeliveryLoadPage(string param)
@@ -469,14 +468,14 @@ public partial class DeliveryListViewModel : ViewModelBase
 
             ArchiveIsLoadingOrder = true;
             // Substring(7) strips the "Archive" prefix, so "ArchiveNext" becomes "Next".
-            SetClassesInternalDeliveryLoadPageCommand(param.Substring(7));
+            SetPagingDirection(param.Substring(7));
             await LoadArchivePage();
             if (_isReverseOrderDetails != null)
                 if ((bool)_isReverseOrderDetails)
-                    DeliverySelectionChangedCommand.Execute(GridData2?.LastOrDefault());
+                    DeliverySelectionChangedCommand.Execute(GridData?.LastOrDefault());
                 else
                 {
-                    DeliverySelectionChangedCommand.Execute(GridData2?.FirstOrDefault());
+                    DeliverySelectionChangedCommand.Execute(GridData?.FirstOrDefault());
                 }
         }
         else
@@ -485,7 +484,7 @@ public partial class DeliveryListViewModel : ViewModelBase
             if (param != WindowHelper.BUTTON_EVENT_TYPE_FN_ENTER) return;
             if (0 >= DeliveryPageTotalCount) return;
             IsLoadingOrder = true;
-            SetClassesInternalDeliveryLoadPageCommand(param);
+            SetPagingDirection(param);
             await LoadPageCommand.ExecuteAsync(param);
         }
     }
@@ -502,7 +501,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         }
 
         DeliveryPageIndex = DeliveryPageTotalCount;
-        SetClassesInternalDeliveryLoadPageCommand("Last");
+        SetPagingDirection("Last");
         await LoadPageCommand.ExecuteAsync(null);
     }
 
@@ -516,7 +515,7 @@ public partial class DeliveryListViewModel : ViewModelBase
         }
 
         DeliveryPageIndex = 1;
-        SetClassesInternalDeliveryLoadPageCommand("First");
+        SetPagingDirection("First");
         await LoadPageCommand.ExecuteAsync(null);
     }
 

@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
-using Avalonia.Controls;
 using Avalonia.Media.Imaging;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using NLog;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Delivery;
 using WmsCircle.Entity;
@@ -28,9 +26,9 @@ public partial class DeliveryTabItemDetailsViewModel : ViewModelBase
     [ObservableProperty] private bool? _isLoadingOrder;
     [ObservableProperty] private bool? _isLoadingImage;
     /// <summary>
-    /// Holds a decoded bitmap, not a URL, despite the name.
+    /// The chosen line's product picture, decoded.
     /// </summary>
-    [ObservableProperty] private Bitmap? _productImageUrl;
+    [ObservableProperty] private Bitmap? _productImage;
     /// <summary>
     /// Bound to the detail grid height; null leaves the height automatic.
     /// </summary>
@@ -49,18 +47,18 @@ public partial class DeliveryTabItemDetailsViewModel : ViewModelBase
     /// </summary>
     private string? _loadingRequestNo;
 
-    private ObservableCollection<DeliveryItem>? _gridData1;
+    private ObservableCollection<DeliveryItem>? _gridData;
 
     /// <summary>
     /// Detail lines of the open order; scanning matches barcodes or codes against this list.
     /// </summary>
-    public ObservableCollection<DeliveryItem>? GridData1
+    public ObservableCollection<DeliveryItem>? GridData
     {
-        get => _gridData1;
+        get => _gridData;
 
         set
         {
-            _gridData1 = value;
+            _gridData = value;
             OnPropertyChanged();
         }
     }
@@ -130,7 +128,7 @@ public partial class DeliveryTabItemDetailsViewModel : ViewModelBase
             OrderDeliveryItemTitle = new OrderItem { Id = requestNo, RequestNo = requestNo };
         }
         _loadingRequestNo = null;
-        GridData1 = new ObservableCollection<DeliveryItem>(items ?? new List<DeliveryItem>());
+        GridData = new ObservableCollection<DeliveryItem>(items ?? new List<DeliveryItem>());
         IsLoadingOrder = false;
     }
 

@@ -17,10 +17,8 @@ using WmsCircle.Enums;
 using WmsLocalization.Assets;
 using WmsCircle.Messaging;
 using WmsServer.Core;
-using WmsStationUI.Pages;
 using WmsStationUI.Pages.Order;
 using WmsStationUI.Pages.Order.Drawer;
-using WmsStationUI.Pages.OrderUnAssign;
 
 namespace WmsStationUI.ViewModels.Order;
 
@@ -34,7 +32,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     [ObservableProperty] private string? _orderStateListSelectItem;
 
 
-    [ObservableProperty] private ObservableCollection<VReceive> _gridData1;
+    [ObservableProperty] private ObservableCollection<VReceive> _gridData;
 
     [ObservableProperty] private bool _isStationGroupVisible;
 
@@ -55,14 +53,14 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     // The last request sent, so paging keeps the filters of the search (toolbar or drawer) it pages.
     private ReceivePageRequest? _lastRequest;
 
-    #region ???tab
+    #region Detail tabs
 
     private TabControl? _tabControl;
 
     [ObservableProperty] private int _selectedTabIndex;
 
 
-    private ReceiveTabItemDetails? itemDetails;
+    private ReceiveTabItemDetails? _itemDetails;
 
 
     #endregion
@@ -77,7 +75,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     {
         OrderStateList = new ObservableCollection<string?>(UApp.GetTaskStatus());
         StationGroupList = [];
-        GridData1 = new ObservableCollection<VReceive>();
+        GridData = new ObservableCollection<VReceive>();
 
         SearchCommand = new RelayCommand(SearchCommandTask);
         MoreCommand = new AsyncRelayCommand(MoreCommandTask);
@@ -102,8 +100,7 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
             CanResize = false
         };
         var name = "ReceiveListHost";
-        var  result =
-            await Drawer.ShowCustomModal<ReceiveListDrawer, ReceiveListDrawerViewModel, object>(
+        await Drawer.ShowCustomModal<ReceiveListDrawer, ReceiveListDrawerViewModel, object>(
                 new ReceiveListDrawerViewModel(name), name, options);
     }
 
@@ -126,8 +123,8 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
     {
         var page = message.GetData();
         // Each result replaces the grid contents with that page's items only.
-        GridData1.Clear();
-        page.Items.ForEach(a => { GridData1.Add(a); });
+        GridData.Clear();
+        page.Items.ForEach(a => { GridData.Add(a); });
         IsLoadingOrder = false;
         ReceivePageTotalCount = page.TotalPage;
         ReceivePageIndex = page.CurrentPage;
@@ -144,17 +141,17 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
             return;
         }
 
-        int visibleTabItem = 0;
+        int openTabIndex = 0;
         for (int i = 0; i < _tabControl!.Items.Count; i++)
         {
-            if (_tabControl.Items[i] is TabItem tabHeader)
+            if (_tabControl.Items[i] is TabItem tab)
             {
                 // Detail tabs are identified by the header panel's Name, which is set to the
                 // request number when the tab is built below.
-                if (tabHeader.Header is StackPanel && (tabHeader.Header as StackPanel)!.Name == item.RequestNo)
+                if (tab.Header is StackPanel headerPanel && headerPanel.Name == item.RequestNo)
                 {
-                    visibleTabItem = i;
-                    itemDetails = tabHeader.Content as ReceiveTabItemDetails;
+                    openTabIndex = i;
+                    _itemDetails = tab.Content as ReceiveTabItemDetails;
                     break;
                 }
             }
@@ -163,18 +160,18 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         // Zero doubles as "not found", so only tabs after the first can be matched. A match
         // reselects that tab and refreshes it rather than adding a duplicate tab for the same
         // request.
-        if (visibleTabItem > 0)
+        if (openTabIndex > 0)
         {
-            SelectedTabIndex = visibleTabItem;
-            itemDetails?.UpdateParameter(item.RequestNo);
+            SelectedTabIndex = openTabIndex;
+            _itemDetails?.UpdateParameter(item.RequestNo);
             return;
         }
 
 
         ReceiveTabItemDetails tabItemDetails = new ReceiveTabItemDetails();
 
-        TabItem itemDetailsViewModel = new TabItem();
-        itemDetailsViewModel.Content = tabItemDetails;
+        TabItem detailsTab = new TabItem();
+        detailsTab.Content = tabItemDetails;
 
 
         StackPanel headStackPanel = new StackPanel() { Name = item.RequestNo, Height = 12, Orientation = Avalonia.Layout.Orientation.Horizontal };
@@ -197,19 +194,19 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         {
             // The parent is looked up at click time, so the handler removes the tab from whichever
             // TabControl holds it.
-            var tabControl = itemDetailsViewModel.Parent as TabControl;
-            tabControl!.Items.Remove(itemDetailsViewModel);
+            var tabControl = detailsTab.Parent as TabControl;
+            tabControl!.Items.Remove(detailsTab);
         };
 
         headStackPanel.Children.Add(closeButton);
 
-        itemDetailsViewModel.Header = headStackPanel;
+        detailsTab.Header = headStackPanel;
 
 
-        _tabControl!.Items.Add(itemDetailsViewModel);
+        _tabControl!.Items.Add(detailsTab);
         // The new tab was appended last, so Count - 1 selects it.
         SelectedTabIndex = _tabControl.Items.Count - 1;
-        itemDetails = tabItemDetails;
+        _itemDetails = tabItemDetails;
         tabItemDetails.UpdateParameter(item.RequestNo);
     }
 
@@ -302,21 +299,21 @@ public partial class ReceiveListViewModel : BaseViewModel<ReceiveList>
         {
             IsStationGroupVisible = true;
             StationGroupList.Clear();
-            StationGroup? isSystemGroupId = null;
+            StationGroup? systemGroup = null;
             data.ForEach(p =>
             {
                 StationGroupList.Add(p);
                 if (p.StationGroupID == SystemConfig.GroupId)
                 {
-                    isSystemGroupId = p;
+                    systemGroup = p;
                 }
             });
 
             // The configured system group is preferred. Otherwise the first listed group becomes
             // the default.
-            if (isSystemGroupId != null)
+            if (systemGroup != null)
             {
-                StationGroupListSelectItem = isSystemGroupId;
+                StationGroupListSelectItem = systemGroup;
             }
             else
             {

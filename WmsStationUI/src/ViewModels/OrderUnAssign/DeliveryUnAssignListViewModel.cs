@@ -1,14 +1,11 @@
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Layout;
 using Avalonia.Media;
-using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using WmsCherry.BaseModel;
 using WmsCircle.Config;
 using WmsCircle.DataPack;
 using WmsCircle.DataPack.Delivery;
@@ -17,7 +14,6 @@ using System.Windows.Input;
 using Ursa.Controls;
 using Ursa.Common;
 using Ursa.Controls.Options;
-using System;
 using WmsLocalization.Assets;
 using WmsStationUI.Pages.OrderUnAssign;
 using WmsStationUI.Pages.OrderUnAssign.Drawer;
@@ -29,7 +25,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
 {
     public DeliveryUnAssignListViewModel()
     {
-        this.GridData1 = new ObservableCollection<VDelivery>();
+        this.GridData = new ObservableCollection<VDelivery>();
 
         this.SearchCommand = new RelayCommand(this.SearchCommandTask);
 
@@ -40,7 +36,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         this._deliveryDividerContent = ResLanguage.None;
     }
 
-    [ObservableProperty] private ObservableCollection<VDelivery> _gridData1;
+    [ObservableProperty] private ObservableCollection<VDelivery> _gridData;
 
     [ObservableProperty] private string _accountNumber;
 
@@ -114,9 +110,9 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
     {
         var deliveryPageResult = e.GetData();
 
-        this.GridData1.Clear();
+        this.GridData.Clear();
 
-        deliveryPageResult.Items.ForEach(a => { GridData1.Add(a); });
+        deliveryPageResult.Items.ForEach(a => { GridData.Add(a); });
 
         IsLoadingOrder = false;
         // The pager gets the number of pages, not the number of items.
@@ -128,7 +124,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
     
     private TabControl _tabControl;
     [ObservableProperty] private int _selectedTabIndex;
-    private DeliveryUnAssignTabItemDetails itemDetails;
+    private DeliveryUnAssignTabItemDetails _itemDetails;
     
     public void SelectItemCommand(VDelivery item, string columnName)
     {
@@ -136,7 +132,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
             return;
         
         // Zero means not found, so the first tab is never treated as a request tab.
-        var _existTabItemIndex = 0;
+        var openTabIndex = 0;
         // _tabControl is set in OnLoaded, so this method needs OnLoaded to have run.
         for (var i = 0; i < _tabControl.Items.Count; i++)
         {
@@ -145,24 +141,24 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
             // below, giving one tab per request.
             if (tabItem.Header is StackPanel stackPanel && stackPanel.Name == item.RequestNo)
             {
-                _existTabItemIndex = i;
+                openTabIndex = i;
                 break;
             }
         }
 
-        if (_existTabItemIndex > 0)
+        if (openTabIndex > 0)
         {
-            SelectedTabIndex = _existTabItemIndex;
-            if (((TabItem)_tabControl.Items[_existTabItemIndex]).Content is DeliveryUnAssignTabItemDetails existDetails)
-                itemDetails = existDetails;
-            itemDetails.UpdateParameter(item.RequestNo);
+            SelectedTabIndex = openTabIndex;
+            if (((TabItem)_tabControl.Items[openTabIndex]).Content is DeliveryUnAssignTabItemDetails existDetails)
+                _itemDetails = existDetails;
+            _itemDetails.UpdateParameter(item.RequestNo);
             return;
         }
         
-        itemDetails = new DeliveryUnAssignTabItemDetails(); 
-        var itemDetailsViewModel = new TabItem()
+        _itemDetails = new DeliveryUnAssignTabItemDetails(); 
+        var detailsTab = new TabItem()
         {
-            Content = itemDetails
+            Content = _itemDetails
         };
         
         var panel = new StackPanel()
@@ -194,19 +190,19 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         // The tab is removed from whichever TabControl holds it at click time.
         closeButton.Click += (sender, e) =>
         {
-            ((TabControl)itemDetailsViewModel.Parent).Items.Remove(itemDetailsViewModel);
+            ((TabControl)detailsTab.Parent).Items.Remove(detailsTab);
         };
         
         panel.Children.Add(closeButton);
         
-        itemDetailsViewModel.Header = panel;
-        _tabControl.Items.Add(itemDetailsViewModel);
+        detailsTab.Header = panel;
+        _tabControl.Items.Add(detailsTab);
         
         // Selects the tab just added at the end.
         SelectedTabIndex = _tabControl.Items.Count - 1;
         
         // Details load only after the tab is added and selected.
-        itemDetails.UpdateParameter(item.RequestNo);
+        _itemDetails.UpdateParameter(item.RequestNo);
     }
 
     private void SearchCommandTask(int page)
@@ -250,7 +246,7 @@ public partial class DeliveryUnAssignListViewModel : ViewModelBase
         // SelectItemCommand depends on this lookup. Each visit builds a new page whose only tab is
         // the list.
         SelectedTabIndex = 0;
-        _tabControl = (TabControl)FindControl<TabControl>("DeliveryTabControl");
+        _tabControl = FindControl<TabControl>("DeliveryTabControl");
 
         CheckRole();
     }

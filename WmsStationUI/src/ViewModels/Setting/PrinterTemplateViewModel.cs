@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -138,7 +135,7 @@ public partial class PrinterTemplateViewModel : ViewModelBase
     /// Opens the chosen template on the canvas. It opens read-only unless it is the template just
     /// saved; Edit makes it editable.
     /// </summary>
-    public void SelectingItemsControlChanged(PrintTemplateItem? item)
+    public void OpenTemplate(PrintTemplateItem? item)
     {
         if (item == null)
         {

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -9,10 +7,8 @@ using WmsCircle.DataPack.Delivery;
 using WmsCircle.Enums;
 using WmsCircle.Messaging;
 using WmsServer.Core;
-using WmsServer.Core.WebSocket;
 using WmsServer.Utils;
 using WmsLocalization.Assets;
-using Object = System.Object;
 using WmsCircle;
 using WmsCircle.Config;
 using WmsCircle.DataPack;
@@ -122,10 +118,10 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
 
         // The picked dates are sent as they are shown: from the start of the first day to the end
         // of the last day.
-        string startTimeUtcStr= StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
+        string startTime= StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
         
         
-        string endTimeUtcStr= EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
+        string endTime= EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
 
 
         DeliveryPageRequest searchReq = new DeliveryPageRequest();
@@ -136,8 +132,7 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
         }
         else
         {
-            var nowGroup = StationGroupListSelectItem;
-            searchReq.StationGroupId = nowGroup.StationGroupID;
+            searchReq.StationGroupId = StationGroupListSelectItem.StationGroupID;
         }
 
         // If the selected text is not a TaskV2Status name, OrderStatusId keeps its default value.
@@ -146,13 +141,12 @@ public partial class DeliveryListDrawerViewModel : ObservableObject, IDialogCont
             searchReq.OrderStatusId = (int)taskV2Status;
         }
 
-        searchReq.StartTime = startTimeUtcStr;
-        searchReq.EndTime = endTimeUtcStr;
+        searchReq.StartTime = startTime;
+        searchReq.EndTime = endTime;
 
         if (DeliveryTypeListSelectItem != null)
         {
-            var deliveryTypel = DeliveryTypeListSelectItem;
-            searchReq.DeliveryTypeID = deliveryTypel.DeliveryTypeID;
+            searchReq.DeliveryTypeID = DeliveryTypeListSelectItem.DeliveryTypeID;
         }
 
         searchReq.AccountNumber = AccountNumber;

@@ -1,8 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Irihi.Avalonia.Shared.Contracts;
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using WmsCircle;
@@ -11,7 +9,6 @@ using WmsCircle.DataPack.Receive;
 using WmsCircle.Entity;
 using WmsCircle.Enums;
 using WmsCircle.Messaging;
-using WmsServer;
 using WmsServer.Core;
 using WmsServer.Utils;
 
@@ -31,7 +28,7 @@ namespace WmsStationUI.Pages.Order.Drawer
         [ObservableProperty] private string _requestNo;
         [ObservableProperty] private bool? _isStationGroupVisible;
         
-        private string HostId;
+        private string _hostId;
 
         public ICommand SearchCommand { get; }
         public ICommand CancelCommand { get; }
@@ -42,7 +39,7 @@ namespace WmsStationUI.Pages.Order.Drawer
             // opens.
             _orderStateListSelectItem = _orderStateList[0];
             _stationGroupList = new ObservableCollection<StationGroup>();
-            HostId = hostId;
+            _hostId = hostId;
             _startDate = DateTime.Today.AddDays(-4);
             _endDate = DateTime.Today;
             _receiveSearchDrawerTitle = "Receive Search";
@@ -65,7 +62,7 @@ namespace WmsStationUI.Pages.Order.Drawer
             {
                 return;
             }
-            MApp.Send(new ReceivePageSearch(pageRequest,HostId));
+            MApp.Send(new ReceivePageSearch(pageRequest,_hostId));
             Close();
         }
 
@@ -77,41 +74,37 @@ namespace WmsStationUI.Pages.Order.Drawer
                 return null;
             }
             //time
-            DateTime dateTimeStart = StartDate.Value;
             // The picked local dates are sent as whole days: from the start day's midnight to the
             // end of the end day, so the end day's orders are included.
-            string date1 = dateTimeStart.ToString("yyyy-MM-dd 00:00:00");
-            DateTime dateTimeEnd = EndDate.Value;
-            string date2 = dateTimeEnd.ToString("yyyy-MM-dd 23:59:59");
-            ReceivePageRequest page = new ReceivePageRequest();
-            StationGroup stationGroup = StationGroupListSelectItem;
+            string startTime = StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
+            string endTime = EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
+            ReceivePageRequest request = new ReceivePageRequest();
             // With no group chosen (no groups offered for receive orders), the configured station
             // group is sent.
             if (StationGroupListSelectItem == null)
             {
-                page.StationGroupId = SystemConfig.GroupId;
+                request.StationGroupId = SystemConfig.GroupId;
             }
             else
             {
-                page.StationGroupId = stationGroup.StationGroupID;
+                request.StationGroupId = StationGroupListSelectItem.StationGroupID;
             }
             // status
-            bool statusTry = Enum.TryParse(OrderStateListSelectItem, out TaskV2Status status);
-            if (statusTry)
+            if (Enum.TryParse(OrderStateListSelectItem, out TaskV2Status status))
             {
-                page.OrderStatusId = (int)status;
+                request.OrderStatusId = (int)status;
             }
             // others
-            page.StartTime = date1;
-            page.EndTime = date2;
+            request.StartTime = startTime;
+            request.EndTime = endTime;
             
-            page.ProductBarcode = ProductBarcode;
-            page.RequestNo = RequestNo;
-            page.ProductCode = ProductCode;
+            request.ProductBarcode = ProductBarcode;
+            request.RequestNo = RequestNo;
+            request.ProductCode = ProductCode;
             // Every new search starts at the first page.
-            page.CurrentPage = 1;
-            page.EveryPageCount = WmsConfig.GetReceiveListPage();
-            return page;
+            request.CurrentPage = 1;
+            request.EveryPageCount = WmsConfig.GetReceiveListPage();
+            return request;
         }
 
         private void CheckRole()

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -12,7 +10,6 @@ using WmsCircle.DataPack.Delivery;
 using WmsCircle.Messaging;
 using WmsLocalization.Assets;
 using WmsServer.Core;
-using WmsServer.Core.WebSocket;
 using WmsServer.Utils;
 
 namespace WmsStationUI.Pages.OrderUnAssign.Drawer;
@@ -25,7 +22,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
 
     [ObservableProperty] private DeliveryType? _deliveryTypeListSelectItem;
 
-    private string HostId;
+    private string _hostId;
 
     [ObservableProperty] private DateTime? _startDate;
 
@@ -47,7 +44,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
 
     public DeliveryUnAssignListDrawerViewModel(string hostId)
     {
-        HostId = hostId;
+        _hostId = hostId;
         DeliveryTypeList = new ObservableCollection<DeliveryType>();
         // Register before sending the request below, so the reply cannot arrive before the handler
         // exists.
@@ -86,7 +83,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
             return;
         }
 
-        MApp.Send(new DeliveryPageSearch(GetDeliveryPageRequest()!, HostId));
+        MApp.Send(new DeliveryPageSearch(GetDeliveryPageRequest()!, _hostId));
         Close();
     }
 
@@ -114,8 +111,7 @@ public partial class DeliveryUnAssignListDrawerViewModel : ObservableObject, IDi
         deliveryPageRequest.EndTime = endDateStr;
         if (DeliveryTypeListSelectItem != null)
         {
-            var temp = DeliveryTypeListSelectItem;
-            deliveryPageRequest.DeliveryTypeID = temp.DeliveryTypeID;
+            deliveryPageRequest.DeliveryTypeID = DeliveryTypeListSelectItem.DeliveryTypeID;
         }
 
 

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -13,7 +12,7 @@ namespace WmsStationUI.Pages.OrderUnAssign.Drawer;
 
 public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDialogContext
 {
-    private string HostId;
+    private string _hostId;
 
     [ObservableProperty] private string _receiveSearchDrawerTitle;
     [ObservableProperty] private DateTime? _startDate;
@@ -28,7 +27,7 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
 
     public ReceiveUnAssignListDrawerViewModel(string hostId)
     {
-        HostId = hostId;
+        _hostId = hostId;
 
         // The default range runs from four days before today through today.
         _startDate = DateTime.Today.AddDays(-4);
@@ -49,11 +48,11 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
 
     private void SearchCommand_Handler()
     {
-        var q = GetReceivePageRequest();
-        if (q == null) return;
+        var request = GetReceivePageRequest();
+        if (request == null) return;
 
         // The request is sent with the host id, then the drawer closes.
-        MApp.Send(new ReceivePageSearch(q, HostId));
+        MApp.Send(new ReceivePageSearch(request, _hostId));
         
         this.Close();
     }
@@ -71,16 +70,14 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
         }
 
         // The picked local dates are sent as whole days, starting at the start day's midnight.
-        DateTime? start = StartDate.Value;
-        var startStr = start.Value.ToString("yyyy-MM-dd 00:00:00");
+        var startStr = StartDate.Value.ToString("yyyy-MM-dd 00:00:00");
         
         // The end date is sent as the end of that day, so the end day's orders are included.
-        DateTime? end = EndDate.Value;
-        var endStr = end.Value.ToString("yyyy-MM-dd 23:59:59");
+        var endStr = EndDate.Value.ToString("yyyy-MM-dd 23:59:59");
 
         // Always requests the first page. StationGroupId -1 and OrderStatusId 0 are fixed here,
         // not taken from the drawer.
-        var q = new ReceivePageRequest()
+        var request = new ReceivePageRequest()
         {
             StationGroupId = -1,
             OrderStatusId = 0,
@@ -93,7 +90,7 @@ public partial class ReceiveUnAssignListDrawerViewModel : ObservableObject, IDia
             EveryPageCount = WmsCircle.Config.WmsConfig.GetReceiveListPage()
         };
 
-        return q;
+        return request;
     }
 
     private void CheckRole()

@@ -2,43 +2,23 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
-using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
-using System.Linq;
 using Avalonia.Input;
 using WmsCherry.Component;
 using WmsCircle.Entity;
-using WmsCircle.Common;
-using System;
-using Avalonia.Platform.Storage;
-using System.Collections.Generic;
-using WmsStationUI.ViewModels;
 using WmsStationUI.ViewModels.Setting;
 using WmsLocalization.Assets;
-using WmsCircle;
 using MouseButton = Avalonia.Input.MouseButton;
 using TextBox = Avalonia.Controls.TextBox;
 using Avalonia.Controls.Documents;
-using Avalonia.Platform;
-using Avalonia.Threading;
-using NLog;
-using WmsCircle.DataPack;
 using WmsCircle.DataPack.System;
-using WmsServer;
 using WmsServer.Utils;
-using WmsStationUI.Views;
 using Ursa.Common;
 using Avalonia.Controls.Primitives;
-using Avalonia.Controls.Shapes;
 using Avalonia.Data;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Media.Imaging;
-using Avalonia.Media.TextFormatting;
-using CommunityToolkit.Mvvm.Collections;
-using System.Net.Mime;
 using Ursa.Controls;
-using static Avalonia.Controls.Grid;
 
 namespace WmsStationUI.Pages.Setting;
 
@@ -316,9 +296,8 @@ public partial class PrinterTemplate : UserControl
 
             // Entries are dispatched by their ComponentName string. Names not matched below are
             // skipped without error.
-            foreach (var valueObj in templateData.Components.Values)
+            foreach (var componentData in templateData.Components.Values)
             {
-                PrintTemplateComponentData componentData = (PrintTemplateComponentData)valueObj;
                 // The "PanelCherry" entry does not create a control. It sizes and colours the
                 // existing label background (the panel and the canvas it holds, which the colour
                 // picker changes), and stores the data as its Tag.
@@ -347,9 +326,9 @@ public partial class PrinterTemplate : UserControl
                     // read the Tag as PrintTemplateComponentData, so the Tag has to be set to the
                     // entry.
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     cherry.GetInnerTextBlock().FontSize = componentData.FontSize;
                     cherry.GetInnerTextBlock().Foreground = new ImmutableSolidColorBrush(Color.Parse(componentData.Color));
                     CanvasPanelTemplate.Children.Add(cherry);
@@ -365,9 +344,9 @@ public partial class PrinterTemplate : UserControl
                     cherry.Width = componentData.Width;
                     cherry.Height = componentData.Height;
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     // The inner image is inset by 5 px, the same rule that UpdateSelectObjWidth
                     // and UpdateSelectObjHeight apply.
                     cherry.InnerImage.Width = componentData.Width - 5;
@@ -387,9 +366,9 @@ public partial class PrinterTemplate : UserControl
                     cherry.Width = componentData.Width;
                     cherry.Height = componentData.Height;
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     cherry.InnerImage.Width = componentData.Width - 5;
                     cherry.InnerImage.Height = componentData.Height - 5;
                     CanvasPanelTemplate.Children.Add(cherry);
@@ -405,9 +384,9 @@ public partial class PrinterTemplate : UserControl
                     cherry.Width = componentData.Width;
                     cherry.Height = componentData.Height;
                     cherry.Click += PanelTemplate_OnClick;
-                    cherry.MouseDown += TextBlock_PointerPressed;
-                    cherry.MouseMove += TextBlock_PointerMoved;
-                    cherry.MouseUp += TextBlock_PointerReleased;
+                    cherry.MouseDown += Component_PointerPressed;
+                    cherry.MouseMove += Component_PointerMoved;
+                    cherry.MouseUp += Component_PointerReleased;
                     cherry.InnerImage.Width = componentData.Width - 5;
                     cherry.InnerImage.Height = componentData.Height - 5;
                     CanvasPanelTemplate.Children.Add(cherry);
@@ -421,7 +400,7 @@ public partial class PrinterTemplate : UserControl
         private Point _startPoint;
         private bool _isDragging;
 
-        private void TextBlock_PointerPressed(object? sender, MouseDownEventArgs e)
+        private void Component_PointerPressed(object? sender, MouseDownEventArgs e)
         {
             Border control;
             if (sender is TextBlockCherry)
@@ -453,7 +432,7 @@ public partial class PrinterTemplate : UserControl
             _isDragging = true;
         }
 
-        private void TextBlock_PointerMoved(object? sender, MouseMoveEventArgs e)
+        private void Component_PointerMoved(object? sender, MouseMoveEventArgs e)
         {
             if (!_isDragging) return;
             Border control;
@@ -481,19 +460,19 @@ public partial class PrinterTemplate : UserControl
             var currentPosition = e.GetPosition(CanvasPanelTemplate);
             var deltaX = currentPosition.X - _startPoint.X;
             var deltaY = currentPosition.Y - _startPoint.Y;
-            var textBlock = sender as Control;
-            if (textBlock == null) return;
+            var element = sender as Control;
+            if (element == null) return;
             // GetLeft and GetTop return the positions set at load time. Each move adds only the
             // change since the last event. Canvas.GetLeft returns NaN when Left has never been
             // set. Every element added here is given Left and Top first.
-            var left = Canvas.GetLeft(textBlock);
-            var top = Canvas.GetTop(textBlock);
+            var left = Canvas.GetLeft(element);
+            var top = Canvas.GetTop(element);
             var setLeft = left + deltaX;
             var setTop = top + deltaY;
             // Controls are kept at least 2 px from the top-left edge of the canvas.
-            Canvas.SetLeft(textBlock, setLeft < 2 ? 2 : setLeft);
-            Canvas.SetTop(textBlock, setTop < 2 ? 2 : setTop);
-            var tag = (PrintTemplateComponentData?)textBlock.Tag;
+            Canvas.SetLeft(element, setLeft < 2 ? 2 : setLeft);
+            Canvas.SetTop(element, setTop < 2 ? 2 : setTop);
+            var tag = (PrintTemplateComponentData?)element.Tag;
             if (tag != null)
             {
                 tag.X = left + deltaX;
@@ -512,7 +491,7 @@ public partial class PrinterTemplate : UserControl
     /// through Tag change the entry stored in Components. Position and size are cut to whole
     /// numbers, so a Left of 100.7 is stored as 100.
     /// </summary>
-    public void PrintTemplateComponentData(Border border)
+    public void StoreComponentData(Border border)
     {
         var printTemplateData = this.ViewModel.PrintTemplateData;
         // An element already in Components is never re-added, so calling this again for the same
@@ -547,27 +526,23 @@ public partial class PrinterTemplate : UserControl
 
             if (border is TextBlockCherry textBlockCherry)
             {
-                var textBlockCherry1 = border as TextBlockCherry;
-                printTemplateComponentData.Text = textBlockCherry1.Text;
+                printTemplateComponentData.Text = textBlockCherry.Text;
                 // The colour is stored as the brush's ToString() text, so its format depends on
                 // the brush type the inner text block holds.
-                printTemplateComponentData.Color = textBlockCherry1.GetInnerTextBlock().Foreground.ToString();
-                printTemplateComponentData.FontSize = (int)textBlockCherry1.GetInnerTextBlock().FontSize;
+                printTemplateComponentData.Color = textBlockCherry.GetInnerTextBlock().Foreground.ToString();
+                printTemplateComponentData.FontSize = (int)textBlockCherry.GetInnerTextBlock().FontSize;
             }
             else if (border is BarcodeCherry barcodeCherry)
             {
-                var barcodeCherry1 = border as BarcodeCherry;
-                printTemplateComponentData.Text = barcodeCherry1.Barcode;
+                printTemplateComponentData.Text = barcodeCherry.Barcode;
             }
             else if (border is ImageCherry imageCherry)
             {
-                var imageCherry1 = border as ImageCherry;
-                printTemplateComponentData.Text = imageCherry1.ImageUrl;
+                printTemplateComponentData.Text = imageCherry.ImageUrl;
             }
             else if (border is QrcodeCherry qrcodeCherry)
             {
-                var qrcodeCherry1 = border as QrcodeCherry;
-                printTemplateComponentData.Text = qrcodeCherry1.Barcode;
+                printTemplateComponentData.Text = qrcodeCherry.Barcode;
             }
         }
     }
@@ -580,7 +555,7 @@ public partial class PrinterTemplate : UserControl
         if (btn.Content.Equals(ResLanguage.Text))
         {
             // Every new element starts at (100, 100) with the same pointer handlers. It has to be
-            // on the canvas and positioned before PrintTemplateComponentData reads its Left, Top,
+            // on the canvas and positioned before StoreComponentData reads its Left, Top,
             // Width and Height.
             var textBlock = new TextBlockCherry
             {
@@ -589,52 +564,52 @@ public partial class PrinterTemplate : UserControl
                 Height = 30,
             };
             textBlock.Click += PanelTemplate_OnClick;
-            textBlock.MouseDown += TextBlock_PointerPressed;
-            textBlock.MouseMove += TextBlock_PointerMoved;
-            textBlock.MouseUp += TextBlock_PointerReleased;
+            textBlock.MouseDown += Component_PointerPressed;
+            textBlock.MouseMove += Component_PointerMoved;
+            textBlock.MouseUp += Component_PointerReleased;
             CanvasPanelTemplate.Children.Add(textBlock);
             Canvas.SetLeft(textBlock, 100);
             Canvas.SetTop(textBlock, 100);
-            PrintTemplateComponentData(textBlock);
+            StoreComponentData(textBlock);
         }
         else if (btn.Content.Equals(ResLanguage.Image))
         {
             var imageCherry = new ImageCherry();
             imageCherry.Click += PanelTemplate_OnClick;
-            imageCherry.MouseDown += TextBlock_PointerPressed;
-            imageCherry.MouseMove += TextBlock_PointerMoved;
-            imageCherry.MouseUp += TextBlock_PointerReleased;
+            imageCherry.MouseDown += Component_PointerPressed;
+            imageCherry.MouseMove += Component_PointerMoved;
+            imageCherry.MouseUp += Component_PointerReleased;
             imageCherry.ImageUrl = "avares://WmsStationUI/Assets/welletra_logo.png";
             CanvasPanelTemplate.Children.Add(imageCherry);
             Canvas.SetLeft(imageCherry, 100);
             Canvas.SetTop(imageCherry, 100);
-            PrintTemplateComponentData(imageCherry);
+            StoreComponentData(imageCherry);
         }
         else if (btn.Content.Equals(ResLanguage.Barcode))
         {
             var barcodeCherry = new BarcodeCherry();
             barcodeCherry.Barcode = "1234567890";
             barcodeCherry.Click += PanelTemplate_OnClick;
-            barcodeCherry.MouseDown += TextBlock_PointerPressed;
-            barcodeCherry.MouseMove += TextBlock_PointerMoved;
-            barcodeCherry.MouseUp += TextBlock_PointerReleased;
+            barcodeCherry.MouseDown += Component_PointerPressed;
+            barcodeCherry.MouseMove += Component_PointerMoved;
+            barcodeCherry.MouseUp += Component_PointerReleased;
             CanvasPanelTemplate.Children.Add(barcodeCherry);
             Canvas.SetLeft(barcodeCherry, 100);
             Canvas.SetTop(barcodeCherry, 100);
-            PrintTemplateComponentData(barcodeCherry);
+            StoreComponentData(barcodeCherry);
         }
         else if (btn.Content.Equals(ResLanguage.Qrcode))
         {
             var qrcodeCherry = new QrcodeCherry();
             qrcodeCherry.Barcode = "1234567890";
             qrcodeCherry.Click += PanelTemplate_OnClick;
-            qrcodeCherry.MouseDown += TextBlock_PointerPressed;
-            qrcodeCherry.MouseMove += TextBlock_PointerMoved;
-            qrcodeCherry.MouseUp += TextBlock_PointerReleased;
+            qrcodeCherry.MouseDown += Component_PointerPressed;
+            qrcodeCherry.MouseMove += Component_PointerMoved;
+            qrcodeCherry.MouseUp += Component_PointerReleased;
             CanvasPanelTemplate.Children.Add(qrcodeCherry);
             Canvas.SetLeft(qrcodeCherry, 100);
             Canvas.SetTop(qrcodeCherry, 100);
-            PrintTemplateComponentData(qrcodeCherry);
+            StoreComponentData(qrcodeCherry);
         }
         else if (btn.Content.Equals(ResLanguage.Delete))
         {
@@ -645,16 +620,16 @@ public partial class PrinterTemplate : UserControl
             }
             // Any element selected through PanelTemplate_OnClick is a Border-derived element, so
             // the cast holds for every type added on this page.
-            Border obj = (Border)_currentClickObj;
-            CanvasPanelTemplate.Children.Remove(obj);
+            Border selected = (Border)_currentClickObj;
+            CanvasPanelTemplate.Children.Remove(selected);
             
             // 从 ViewModel 中移除组件数据
             var printTemplateData = this.ViewModel.PrintTemplateData;
-            printTemplateData.Components.Remove(obj.Name);
+            printTemplateData.Components.Remove(selected.Name);
         }
     }
 
-    private void TextBlock_PointerReleased(object sender, MouseUpEventArgs e)
+    private void Component_PointerReleased(object sender, MouseUpEventArgs e)
     {
         // Dragging stops only when the left button is released.
         if (e.Args.InitialPressMouseButton == MouseButton.Left)
@@ -680,9 +655,8 @@ public partial class PrinterTemplate : UserControl
         // the width and font change.
         FontChangedNumericByteUpDown.Value = 2;
         
-        if (sender is PanelCherry)
+        if (sender is PanelCherry panel)
         {
-            var panel = (PanelCherry)sender;
             TextBoxPanelWidth.Text = panel.Width.ToString();
             TextBoxPanelHeight.Text = panel.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(panel).ToString();
@@ -695,11 +669,10 @@ public partial class PrinterTemplate : UserControl
             {
                 this.ColorPickerTemplate.Color = brush.Color;
             }
-            TextBlockCherryId.Text = panel.Name;
+            SelectedComponentName.Text = panel.Name;
         }
-        else if (sender is TextBlockCherry)
+        else if (sender is TextBlockCherry textBlockCherry)
         {
-            var textBlockCherry = (TextBlockCherry)sender;
             TextBoxPanelWidth.Text = textBlockCherry.Width.ToString();
             TextBoxPanelHeight.Text = textBlockCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(textBlockCherry).ToString();
@@ -716,7 +689,7 @@ public partial class PrinterTemplate : UserControl
             // The font size is cut to a byte for the numeric control, so a size of 12.6 is shown
             // as 12.
             FontChangedNumericByteUpDown.Value = (byte)textBlockCherry.GetInnerTextBlock().FontSize;
-            TextBlockCherryId.Text = textBlockCherry.Name;
+            SelectedComponentName.Text = textBlockCherry.Name;
             var printTemplateComponentData = textBlockCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -739,14 +712,13 @@ public partial class PrinterTemplate : UserControl
             }
             
         }
-        else if (sender is BarcodeCherry)
+        else if (sender is BarcodeCherry barcodeCherry)
         {
-            var barcodeCherry = (BarcodeCherry)sender;
             TextBoxPanelWidth.Text = barcodeCherry.Width.ToString();
             TextBoxPanelHeight.Text = barcodeCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(barcodeCherry).ToString();
             TextBoxPanelY.Text = Canvas.GetTop(barcodeCherry).ToString();
-            TextBlockCherryId.Text = barcodeCherry.Name;
+            SelectedComponentName.Text = barcodeCherry.Name;
             var printTemplateComponentData = barcodeCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -766,14 +738,13 @@ public partial class PrinterTemplate : UserControl
                 }
             }
         }
-        else if (sender is QrcodeCherry)
+        else if (sender is QrcodeCherry qrcodeCherry)
         {
-            var qrcodeCherry = (QrcodeCherry)sender;
             TextBoxPanelWidth.Text = qrcodeCherry.Width.ToString();
             TextBoxPanelHeight.Text = qrcodeCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(qrcodeCherry).ToString();
             TextBoxPanelY.Text = Canvas.GetTop(qrcodeCherry).ToString();
-            TextBlockCherryId.Text = qrcodeCherry.Name;
+            SelectedComponentName.Text = qrcodeCherry.Name;
             var printTemplateComponentData = qrcodeCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -793,14 +764,13 @@ public partial class PrinterTemplate : UserControl
                 }
             }
         }
-        else if (sender is ImageCherry)
+        else if (sender is ImageCherry imageCherry)
         {
-            var imageCherry = (ImageCherry)sender;
             TextBoxPanelWidth.Text = imageCherry.Width.ToString();
             TextBoxPanelHeight.Text = imageCherry.Height.ToString();
             TextBoxPanelX.Text = Canvas.GetLeft(imageCherry).ToString();
             TextBoxPanelY.Text = Canvas.GetTop(imageCherry).ToString();
-            TextBlockCherryId.Text = imageCherry.Name;
+            SelectedComponentName.Text = imageCherry.Name;
             var printTemplateComponentData = imageCherry.Tag as PrintTemplateComponentData;
             if (printTemplateComponentData != null)
             {
@@ -956,22 +926,21 @@ public partial class PrinterTemplate : UserControl
         {
             return;
         }
-        if (_currentClickObj is TextBlockCherry)
+        if (_currentClickObj is TextBlockCherry textBlockCherry)
         {
-            var textBlockCherry = (TextBlockCherry)_currentClickObj;
             if (e.NewValue != null && e.OldValue != null)
             {
                 // Each step in font size changes the element's width by 10. Going from 12 to 15
                 // widens it by 30, and going from 15 to 12 narrows it by 30.
-                var temp = e.NewValue - e.OldValue;
-                if (temp > 0)
+                var fontSizeChange = e.NewValue - e.OldValue;
+                if (fontSizeChange > 0)
                 {
-                    textBlockCherry.Width += temp.Value * 10;
+                    textBlockCherry.Width += fontSizeChange.Value * 10;
                 }
-                else if (temp < 0)
+                else if (fontSizeChange < 0)
                 {
-                    temp = -temp;
-                    textBlockCherry.Width -= temp.Value * 10;
+                    fontSizeChange = -fontSizeChange;
+                    textBlockCherry.Width -= fontSizeChange.Value * 10;
                 }
 
                 TextBoxPanelWidth.Text = textBlockCherry.Width.ToString();
@@ -1014,32 +983,28 @@ public partial class PrinterTemplate : UserControl
         {
             return;
         }
-        if (_currentClickObj is TextBlockCherry)
+        if (_currentClickObj is TextBlockCherry textBlockCherry)
         {
-            TextBlockCherry textBlockCherry = (TextBlockCherry)_currentClickObj;
             var printTemplateComponentData = textBlockCherry.Tag as PrintTemplateComponentData;
             // Tag is read with 'as' but used without a null check, so this expects the element to
-            // have been through PrintTemplateComponentData.
+            // have been through StoreComponentData.
             printTemplateComponentData.Text = textBox.Text;
             textBlockCherry.Text = textBox.Text;
         }
-        else if (_currentClickObj is BarcodeCherry)
+        else if (_currentClickObj is BarcodeCherry barcodeCherry)
         {
-            BarcodeCherry barcodeCherry = (BarcodeCherry)_currentClickObj;
             var printTemplateComponentData = barcodeCherry.Tag as PrintTemplateComponentData;
             printTemplateComponentData.Text = textBox.Text;
             barcodeCherry.Barcode = textBox.Text;
         }
-        else if (_currentClickObj is QrcodeCherry)
+        else if (_currentClickObj is QrcodeCherry qrcodeCherry)
         {
-            QrcodeCherry qrcodeCherry = (QrcodeCherry)_currentClickObj;
             var printTemplateComponentData = qrcodeCherry.Tag as PrintTemplateComponentData;
             printTemplateComponentData.Text = textBox.Text;
             qrcodeCherry.Barcode = textBox.Text;
         }
-        else if (_currentClickObj is ImageCherry)
+        else if (_currentClickObj is ImageCherry imageCherry)
         {
-            ImageCherry imageCherry = (ImageCherry)_currentClickObj;
             var printTemplateComponentData = imageCherry.Tag as PrintTemplateComponentData;
             printTemplateComponentData.Text = textBox.Text;
             imageCherry.ImageUrl = textBox.Text;
@@ -1054,24 +1019,24 @@ public partial class PrinterTemplate : UserControl
             // selection.
             if ((_currentClickObj as Border)!.Tag != null)
             {
-                var comData = ((Border)_currentClickObj).Tag as PrintTemplateComponentData;
-                comData!.Bind = e.AddedItems[0].ToString();
-                if (_currentClickObj is TextBlockCherry tc)
+                var componentData = ((Border)_currentClickObj).Tag as PrintTemplateComponentData;
+                componentData!.Bind = e.AddedItems[0].ToString();
+                if (_currentClickObj is TextBlockCherry textBlockCherry)
                 {
                     // A bound text element shows its binding name in brackets, e.g. "[OrderNo]",
                     // and that text is stored back into the template.
-                    tc.Text = "[" + comData.Bind + "]";
-                    comData.Text = tc.Text;
+                    textBlockCherry.Text = "[" + componentData.Bind + "]";
+                    componentData.Text = textBlockCherry.Text;
                 }
             }
         }
     }
 
-    private void SelectingItemsControl_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+    private void TemplateComboBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         if (e.AddedItems.Count > 0)
         {
-            ViewModel.SelectingItemsControlChanged(e.AddedItems[0] as PrintTemplateItem);
+            ViewModel.OpenTemplate(e.AddedItems[0] as PrintTemplateItem);
         }
     }
 
@@ -1151,7 +1116,7 @@ public partial class PrinterTemplate : UserControl
     private ScrollViewer ScrollViewerTemplate;
     private PanelCherry PanelTemplate;
     private Canvas CanvasPanelTemplate;
-    private Run TextBlockCherryId;
+    private Run SelectedComponentName;
     private TextBox TextBoxTemplateName;
     private ColorPicker ColorPickerTemplate;
     private NumericByteUpDown FontChangedNumericByteUpDown;
@@ -1231,7 +1196,7 @@ public partial class PrinterTemplate : UserControl
         // 第二行：模板选择
         var templateComboBox = new ComboBox { Width = 200 };
         templateComboBox.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedTemplate"));
-        templateComboBox.SelectionChanged += SelectingItemsControl_OnSelectionChanged;
+        templateComboBox.SelectionChanged += TemplateComboBox_OnSelectionChanged;
         templateComboBox.Bind(ComboBox.ItemsSourceProperty, new Binding("TemplateList"));
 
         IconButtonAddTemplate = Named(CreateIconButton(ResLanguage.New, 16, "TemplateIcon"), nameof(IconButtonAddTemplate));
@@ -1342,7 +1307,7 @@ public partial class PrinterTemplate : UserControl
         Grid.SetColumn(StackPanelTemplate, 0);
 
         // 属性面板
-        TextBlockCherryId = Named(new Run { FontSize = 12, Foreground = Brushes.Maroon }, nameof(TextBlockCherryId));
+        SelectedComponentName = Named(new Run { FontSize = 12, Foreground = Brushes.Maroon }, nameof(SelectedComponentName));
 
         TextBoxTemplateName = Named(new TextBox { Width = 220 }, nameof(TextBoxTemplateName));
         FormItem.SetLabel(TextBoxTemplateName, ResLanguage.Name);
@@ -1416,7 +1381,7 @@ public partial class PrinterTemplate : UserControl
                 Centered(new TextBlock
                 {
                     HorizontalAlignment = HorizontalAlignment.Left,
-                    Inlines = { TextBlockCherryId },
+                    Inlines = { SelectedComponentName },
                 }, new Thickness(0, 10, 0, 0)),
                 new Form
                 {
